@@ -1,0 +1,76 @@
+#region Using directives
+
+using System;
+using System.Data;
+using System.Linq;
+using System.Collections.Generic;
+using System.Diagnostics.CodeAnalysis;
+
+using SD.EldeRia.Pro.Core;
+using SD.EldeRia.Pro.Core.CodeGeneration;
+using SD.EldeRia.Pro.Core.PrimitiveTypes;
+using SD.EldeRia.Pro.DBDriverCore;
+using SD.EldeRia.Pro.ApplicationCore;
+using SD.EldeRia.Pro.ApplicationCore.CustomProperties;
+using SD.EldeRia.Pro.ApplicationCore.EntityModel;
+using SD.EldeRia.Pro.ApplicationCore.HelperClasses;
+using SD.EldeRia.Pro.ApplicationCore.Inheritance;
+using SD.EldeRia.Pro.ApplicationCore.Mapping;
+using SD.EldeRia.Pro.ApplicationCore.ObjectTemplates;
+using SD.EldeRia.Pro.ApplicationCore.ProjectClasses;
+using DbType=System.Data.DbType;
+using ResourceUtils=SD.EldeRia.Pro.Core.ResourceUtils;
+using SP = SD.EldeRia.Pro.DBDriverCore.StoredProcedures;
+using SD.EldeRia.Pro.ApplicationCore.CrossCutTemplates;
+using SD.EldeRia.Pro.ApplicationCore.Templates;
+using SD.EldeRia.Pro.ApplicationCore.RelationshipTemplates;
+using SD.Tools.Algorithmia.GeneralDataStructures;
+
+#endregion
+namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
+{
+	/// <summary>
+	/// The root project.
+	/// </summary>
+	public partial class Project: ISerializableToXml, Interfaces.IOutputSettingValuesTarget
+	{
+        #region Class Member Declarations
+		#endregion
+
+
+		#region Class Property Declarations
+		#endregion
+		
+		#region Class Constructor
+		#endregion
+	
+		#region Methods
+        #region Structural reversing methods
+        internal void ReverseEngineerUniqueConstraints(MultiValueDictionary<IProjectElementMapTargetElement, EntityDefinition> entitiesToProcessPerTarget, HashSet<DBUniqueConstraint> ucsToIgnore, string driverID)
+        {
+            foreach(var targetAndEntity in entitiesToProcessPerTarget)
+            {
+                foreach(EntityDefinition entity in targetAndEntity.Value)
+                {
+                    var entityMapping = MappingData.GetGroupableModelElementMapping(entity, driverID) as EntityMapping;
+                    if(entityMapping != null)
+                    {
+                        var ucs = targetAndEntity.Key.UniqueConstraints.Where(u => ((ucsToIgnore == null) || ((ucsToIgnore != null) && !ucsToIgnore.Contains(u))) && u.CheckIfIsValid());
+                        foreach(var uc in ucs)
+                        {
+                            var mappedFields = entityMapping.GetAllMappedFieldsForGivenTargets(uc.Fields.Cast<IProjectElementFieldMapTargetElement>());
+                            var newUC = new UniqueConstraint(uc.ConstraintName.MakeCLSCompliantName(this.Properties.MakeElementNamePascalCasing, this.Properties.RemoveUnderscoresFromElementName));
+                            newUC.SetAsNewContents(mappedFields.Select(w => w.ReferredField).Cast<IFieldElementCore>());
+                            if(newUC.Count > 0)
+                            {
+                                entityMapping.MappedEntity.UniqueConstraints.Add(newUC);
+                            }
+                        }
+                    }
+                }
+            }
+        }
+        #endregion
+        #endregion
+    }
+}
