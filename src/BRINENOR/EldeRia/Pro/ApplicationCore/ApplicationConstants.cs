@@ -1,6 +1,6 @@
-using BRINENOR.Tools.Algorithmia.UtilityClasses;
+using SD.Tools.Algorithmia.UtilityClasses;
 
-namespace BRINENOR.EldeRia.Pro.ApplicationCore
+namespace SD.EldeRia.Pro.ApplicationCore
 {
 	/// <summary>
 	/// Contains messagesource constants for the MessageManager

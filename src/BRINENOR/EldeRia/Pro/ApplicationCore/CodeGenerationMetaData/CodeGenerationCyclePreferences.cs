@@ -2,10 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
-using BRINENOR.EldeRia.Pro.Core;
-using BRINENOR.EldeRia.Pro.Core.Xml;
+using SD.EldeRia.Pro.Core;
+using SD.EldeRia.Pro.Core.Xml;
 
-namespace BRINENOR.EldeRia.Pro.ApplicationCore.CodeGenerationMetaData
+namespace SD.EldeRia.Pro.ApplicationCore.CodeGenerationMetaData
 {
 	/// <summary>
 	/// Container for the last code generation preferences the user inputted into the user interface, so they can be stored, reloaded and used in command line mode.

@@ -6,19 +6,19 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using System.Xml;
-using BRINENOR.EldeRia.Pro.ApplicationCore.EventArguments;
-using BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel.Validation;
-using BRINENOR.EldeRia.Pro.ApplicationCore.Mapping;
-using BRINENOR.EldeRia.Pro.ApplicationCore.MessageReporting;
-using BRINENOR.EldeRia.Pro.ApplicationCore.ProjectClasses;
-using BRINENOR.EldeRia.Pro.ApplicationCore.Xml;
-using BRINENOR.EldeRia.Pro.Core;
-using BRINENOR.EldeRia.Pro.Core.Exceptions;
-using BRINENOR.EldeRia.Pro.Core.FilterableList;
-using BRINENOR.Tools.Algorithmia.Commands;
-using BRINENOR.Tools.BCLExtensions.SystemRelated;
+using SD.EldeRia.Pro.ApplicationCore.EventArguments;
+using SD.EldeRia.Pro.ApplicationCore.EntityModel.Validation;
+using SD.EldeRia.Pro.ApplicationCore.Mapping;
+using SD.EldeRia.Pro.ApplicationCore.MessageReporting;
+using SD.EldeRia.Pro.ApplicationCore.ProjectClasses;
+using SD.EldeRia.Pro.ApplicationCore.Xml;
+using SD.EldeRia.Pro.Core;
+using SD.EldeRia.Pro.Core.Exceptions;
+using SD.EldeRia.Pro.Core.FilterableList;
+using SD.Tools.Algorithmia.Commands;
+using SD.Tools.BCLExtensions.SystemRelated;
 
-namespace BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel
+namespace SD.EldeRia.Pro.ApplicationCore.EntityModel
 {
 	/// <summary>
 	/// Base class for entity and complex type elements.

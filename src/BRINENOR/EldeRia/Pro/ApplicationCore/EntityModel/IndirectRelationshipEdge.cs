@@ -2,19 +2,19 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
-using BRINENOR.EldeRia.Pro.ApplicationCore.Logging;
-using BRINENOR.EldeRia.Pro.ApplicationCore.ProjectClasses;
-using BRINENOR.EldeRia.Pro.Core;
-using BRINENOR.EldeRia.Pro.Core.Attributes;
-using BRINENOR.EldeRia.Pro.Core.Xml;
-using BRINENOR.Tools.Algorithmia.GeneralDataStructures;
-using BRINENOR.Tools.Algorithmia.GeneralDataStructures.EventArguments;
-using BRINENOR.Tools.Algorithmia.UtilityClasses;
-using BRINENOR.Tools.BCLExtensions.CollectionsRelated;
-using BRINENOR.Tools.Algorithmia.Graphs;
-using BRINENOR.EldeRia.Pro.ApplicationCore.Xml;
+using SD.EldeRia.Pro.ApplicationCore.Logging;
+using SD.EldeRia.Pro.ApplicationCore.ProjectClasses;
+using SD.EldeRia.Pro.Core;
+using SD.EldeRia.Pro.Core.Attributes;
+using SD.EldeRia.Pro.Core.Xml;
+using SD.Tools.Algorithmia.GeneralDataStructures;
+using SD.Tools.Algorithmia.GeneralDataStructures.EventArguments;
+using SD.Tools.Algorithmia.UtilityClasses;
+using SD.Tools.BCLExtensions.CollectionsRelated;
+using SD.Tools.Algorithmia.Graphs;
+using SD.EldeRia.Pro.ApplicationCore.Xml;
 
-namespace BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel
+namespace SD.EldeRia.Pro.ApplicationCore.EntityModel
 {
 	/// <summary>
 	/// EdgeType for indirect (m:n) relationship between two EntityDefinition objects.

@@ -13,19 +13,19 @@ using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
-using BRINENOR.EldeRia.Pro.Core;
-using BRINENOR.EldeRia.Pro.Core.GeneralDataStructures;
-using BRINENOR.EldeRia.Pro.Core.Xml;
-using BRINENOR.Tools.Algorithmia.GeneralDataStructures;
-using BRINENOR.Tools.Algorithmia.PublicEvents;
-using BRINENOR.Tools.BCLExtensions.CollectionsRelated;
-using BRINENOR.EldeRia.Pro.ApplicationCore.WorkBroker;
+using SD.EldeRia.Pro.Core;
+using SD.EldeRia.Pro.Core.GeneralDataStructures;
+using SD.EldeRia.Pro.Core.Xml;
+using SD.Tools.Algorithmia.GeneralDataStructures;
+using SD.Tools.Algorithmia.PublicEvents;
+using SD.Tools.BCLExtensions.CollectionsRelated;
+using SD.EldeRia.Pro.ApplicationCore.WorkBroker;
 using System.Xml;
-using BRINENOR.Tools.Algorithmia.GeneralInterfaces;
-using BRINENOR.EldeRia.Pro.ApplicationCore.MessageReporting;
-using BRINENOR.Tools.BCLExtensions.SystemRelated;
+using SD.Tools.Algorithmia.GeneralInterfaces;
+using SD.EldeRia.Pro.ApplicationCore.MessageReporting;
+using SD.Tools.BCLExtensions.SystemRelated;
 
-namespace BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel
+namespace SD.EldeRia.Pro.ApplicationCore.EntityModel
 {
 	/// <summary>
 	/// Represents a TypeShortcut which represents a type used in fields of entity definitions. A Type can be encapsulated in a TypeShortcut, various built-in and custom user defined types are possible.

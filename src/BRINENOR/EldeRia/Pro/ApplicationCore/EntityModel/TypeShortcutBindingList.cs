@@ -1,10 +1,10 @@
-using BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel.Validation;
-using BRINENOR.EldeRia.Pro.ApplicationCore.ProjectClasses;
-using BRINENOR.EldeRia.Pro.Core;
-using BRINENOR.Tools.Algorithmia.GeneralDataStructures;
-using BRINENOR.Tools.Algorithmia.UtilityClasses;
+using SD.EldeRia.Pro.ApplicationCore.EntityModel.Validation;
+using SD.EldeRia.Pro.ApplicationCore.ProjectClasses;
+using SD.EldeRia.Pro.Core;
+using SD.Tools.Algorithmia.GeneralDataStructures;
+using SD.Tools.Algorithmia.UtilityClasses;
 
-namespace BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel
+namespace SD.EldeRia.Pro.ApplicationCore.EntityModel
 {
 	/// <summary>
 	/// TypeShortcutBindingList. Specialization of a Commandified list which holds User defined TypeShortcut instances for a BindableList

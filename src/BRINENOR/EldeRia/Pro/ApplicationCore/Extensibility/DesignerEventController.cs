@@ -2,15 +2,15 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel;
-using BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel.TypedLists;
-using BRINENOR.EldeRia.Pro.ApplicationCore.EventArguments;
-using BRINENOR.EldeRia.Pro.ApplicationCore.ProjectClasses;
-using BRINENOR.EldeRia.Pro.ApplicationCore.StoredProcedureCalls;
-using BRINENOR.EldeRia.Pro.ApplicationCore.TvfCalls;
-using BRINENOR.EldeRia.Pro.ApplicationCore.TypedViews;
+using SD.EldeRia.Pro.ApplicationCore.EntityModel;
+using SD.EldeRia.Pro.ApplicationCore.EntityModel.TypedLists;
+using SD.EldeRia.Pro.ApplicationCore.EventArguments;
+using SD.EldeRia.Pro.ApplicationCore.ProjectClasses;
+using SD.EldeRia.Pro.ApplicationCore.StoredProcedureCalls;
+using SD.EldeRia.Pro.ApplicationCore.TvfCalls;
+using SD.EldeRia.Pro.ApplicationCore.TypedViews;
 
-namespace BRINENOR.EldeRia.Pro.ApplicationCore.Extensibility
+namespace SD.EldeRia.Pro.ApplicationCore.Extensibility
 {
 	/// <summary>
 	/// Controller class for the designer events and plugins

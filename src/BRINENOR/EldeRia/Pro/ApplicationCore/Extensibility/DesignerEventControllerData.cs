@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
-using BRINENOR.EldeRia.Pro.ApplicationCore.EventArguments;
+using SD.EldeRia.Pro.ApplicationCore.EventArguments;
 
-namespace BRINENOR.EldeRia.Pro.ApplicationCore.Extensibility
+namespace SD.EldeRia.Pro.ApplicationCore.Extensibility
 {
     internal class DesignerEventControllerData
     {

@@ -2,19 +2,19 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using BRINENOR.EldeRia.Pro.ApplicationCore.Configuration;
-using BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel;
-using BRINENOR.EldeRia.Pro.ApplicationCore.Mapping;
-using BRINENOR.EldeRia.Pro.ApplicationCore.MessageReporting;
-using BRINENOR.EldeRia.Pro.ApplicationCore.MessageReporting.SourceLocationDataClasses;
-using BRINENOR.EldeRia.Pro.ApplicationCore.ProjectClasses;
-using BRINENOR.EldeRia.Pro.DBDriverCore;
-using BRINENOR.EldeRia.Pro.ApplicationCore.TvfCalls;
-using Algo=BRINENOR.Tools.Algorithmia.GeneralDataStructures;
-using BRINENOR.Tools.BCLExtensions.CollectionsRelated;
-using BRINENOR.Tools.BCLExtensions.SystemRelated;
+using SD.EldeRia.Pro.ApplicationCore.Configuration;
+using SD.EldeRia.Pro.ApplicationCore.EntityModel;
+using SD.EldeRia.Pro.ApplicationCore.Mapping;
+using SD.EldeRia.Pro.ApplicationCore.MessageReporting;
+using SD.EldeRia.Pro.ApplicationCore.MessageReporting.SourceLocationDataClasses;
+using SD.EldeRia.Pro.ApplicationCore.ProjectClasses;
+using SD.EldeRia.Pro.DBDriverCore;
+using SD.EldeRia.Pro.ApplicationCore.TvfCalls;
+using Algo=SD.Tools.Algorithmia.GeneralDataStructures;
+using SD.Tools.BCLExtensions.CollectionsRelated;
+using SD.Tools.BCLExtensions.SystemRelated;
 
-namespace BRINENOR.EldeRia.Pro.ApplicationCore.Extensibility
+namespace SD.EldeRia.Pro.ApplicationCore.Extensibility
 {
 	/// <summary>
 	/// Validator helper class with all different checks that can be done on a project. Used by framework drivers to 
@@ -30,7 +30,7 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.Extensibility
 		/// </summary>
 		/// <param name="toValidate">The project to validate.</param>
 		/// <returns>true if the project is valid for usage for a particular framework, otherwise false.</returns>
-		public abstract bool Validate(BRINENOR.EldeRia.Pro.ApplicationCore.ProjectClasses.Project toValidate);
+		public abstract bool Validate(SD.EldeRia.Pro.ApplicationCore.ProjectClasses.Project toValidate);
 	
 
 		/// <summary>

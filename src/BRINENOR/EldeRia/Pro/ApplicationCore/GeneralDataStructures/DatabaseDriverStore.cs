@@ -4,12 +4,12 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Xml;
-using BRINENOR.EldeRia.Pro.ApplicationCore.Configuration;
-using BRINENOR.EldeRia.Pro.ApplicationCore.MessageReporting;
-using BRINENOR.EldeRia.Pro.ApplicationCore.ProjectClasses;
-using BRINENOR.EldeRia.Pro.DBDriverCore;
+using SD.EldeRia.Pro.ApplicationCore.Configuration;
+using SD.EldeRia.Pro.ApplicationCore.MessageReporting;
+using SD.EldeRia.Pro.ApplicationCore.ProjectClasses;
+using SD.EldeRia.Pro.DBDriverCore;
 
-namespace BRINENOR.EldeRia.Pro.ApplicationCore.GeneralDataStructures
+namespace SD.EldeRia.Pro.ApplicationCore.GeneralDataStructures
 {
 	/// <summary>
 	/// Store class for database drivers. It contains instances of database driver instantiations. 

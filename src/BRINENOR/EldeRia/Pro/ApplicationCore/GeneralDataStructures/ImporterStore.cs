@@ -10,11 +10,11 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using BRINENOR.EldeRia.Pro.ApplicationCore;
-using BRINENOR.EldeRia.Pro.ApplicationCore.MessageReporting;
+using SD.EldeRia.Pro.ApplicationCore;
+using SD.EldeRia.Pro.ApplicationCore.MessageReporting;
 using System.Reflection;
 
-namespace BRINENOR.EldeRia.Pro.ApplicationCore.GeneralDataStructures
+namespace SD.EldeRia.Pro.ApplicationCore.GeneralDataStructures
 {
 	/// <summary>
 	/// Collection which contains the instantiated plug-in instances.

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Specialized;
 
-namespace BRINENOR.EldeRia.Pro.ApplicationCore.GeneralDataStructures
+namespace SD.EldeRia.Pro.ApplicationCore.GeneralDataStructures
 {
 	/// <summary>
 	/// Class which represents a log node in a logging tree of hierarchy.

@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using BRINENOR.EldeRia.Pro.ApplicationCore.Extensibility;
-using BRINENOR.EldeRia.Pro.ApplicationCore.MessageReporting;
+using SD.EldeRia.Pro.ApplicationCore.Extensibility;
+using SD.EldeRia.Pro.ApplicationCore.MessageReporting;
 
-namespace BRINENOR.EldeRia.Pro.ApplicationCore.GeneralDataStructures
+namespace SD.EldeRia.Pro.ApplicationCore.GeneralDataStructures
 {
 	/// <summary>
 	/// Store class which maps instances of plugins (which are directly runnable from a menu item) to their descriptions.

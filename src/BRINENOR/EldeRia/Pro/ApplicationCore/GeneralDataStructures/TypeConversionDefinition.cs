@@ -12,15 +12,15 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Xml;
-using BRINENOR.EldeRia.Pro.ApplicationCore.ProjectClasses;
-using BRINENOR.EldeRia.Pro.Core;
-using BRINENOR.EldeRia.Pro.ApplicationCore.MessageReporting;
-using BRINENOR.EldeRia.Pro.Core.Xml;
-using BRINENOR.Tools.Algorithmia.UtilityClasses;
-using BRINENOR.Tools.BCLExtensions.CollectionsRelated;
-using BRINENOR.Tools.BCLExtensions.SystemRelated;
+using SD.EldeRia.Pro.ApplicationCore.ProjectClasses;
+using SD.EldeRia.Pro.Core;
+using SD.EldeRia.Pro.ApplicationCore.MessageReporting;
+using SD.EldeRia.Pro.Core.Xml;
+using SD.Tools.Algorithmia.UtilityClasses;
+using SD.Tools.BCLExtensions.CollectionsRelated;
+using SD.Tools.BCLExtensions.SystemRelated;
 
-namespace BRINENOR.EldeRia.Pro.ApplicationCore.GeneralDataStructures
+namespace SD.EldeRia.Pro.ApplicationCore.GeneralDataStructures
 {
 	/// <summary>
 	/// Class which is used as data container for a Type conversion definition, to specify how a type should be converted using a type converter.

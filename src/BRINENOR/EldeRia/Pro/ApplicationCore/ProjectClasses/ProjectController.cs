@@ -1,22 +1,22 @@
-namespace BRINENOR.EldeRia.Pro.ApplicationCore.ProjectClasses
+namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
 {
 	using System;
 	using System.Data.Common;
-	using BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel;
-	using BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel.Algorithms;
-	using BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel.TypedLists;
-	using BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel.Visualization;
-	using BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel.Visualization.Layout;
-	using BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel.XmlSerializationStrategies;
-	using BRINENOR.EldeRia.Pro.ApplicationCore.EventArguments;
-	using BRINENOR.EldeRia.Pro.ApplicationCore.Licensing;
-	using BRINENOR.EldeRia.Pro.ApplicationCore.Presenters;
-	using BRINENOR.EldeRia.Pro.ApplicationCore.ProjectClasses.ExtensionHandling;
-	using BRINENOR.EldeRia.Pro.ApplicationCore.TemplateBindings;
-	using BRINENOR.EldeRia.Pro.DBDriverCore;
-	using BRINENOR.Tools.Algorithmia.GeneralDataStructures;
-	using BRINENOR.Tools.Algorithmia.GeneralDataStructures.EventArguments;
-	using BRINENOR.Tools.BCLExtensions.StringRelated;
+	using SD.EldeRia.Pro.ApplicationCore.EntityModel;
+	using SD.EldeRia.Pro.ApplicationCore.EntityModel.Algorithms;
+	using SD.EldeRia.Pro.ApplicationCore.EntityModel.TypedLists;
+	using SD.EldeRia.Pro.ApplicationCore.EntityModel.Visualization;
+	using SD.EldeRia.Pro.ApplicationCore.EntityModel.Visualization.Layout;
+	using SD.EldeRia.Pro.ApplicationCore.EntityModel.XmlSerializationStrategies;
+	using SD.EldeRia.Pro.ApplicationCore.EventArguments;
+	using SD.EldeRia.Pro.ApplicationCore.Licensing;
+	using SD.EldeRia.Pro.ApplicationCore.Presenters;
+	using SD.EldeRia.Pro.ApplicationCore.ProjectClasses.ExtensionHandling;
+	using SD.EldeRia.Pro.ApplicationCore.TemplateBindings;
+	using SD.EldeRia.Pro.DBDriverCore;
+	using SD.Tools.Algorithmia.GeneralDataStructures;
+	using SD.Tools.Algorithmia.GeneralDataStructures.EventArguments;
+	using SD.Tools.BCLExtensions.StringRelated;
 
 	/// <summary>
 	/// Controller class for the project. Manages a model and the visual representation of it. 

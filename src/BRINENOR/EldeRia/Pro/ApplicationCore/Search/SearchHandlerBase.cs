@@ -9,11 +9,11 @@ using System.Collections;
 using Microsoft.CSharp;
 using System.Linq;
 using Microsoft.VisualBasic;
-using BRINENOR.EldeRia.Pro.ApplicationCore.ProjectClasses;
-using BRINENOR.EldeRia.Pro.ApplicationCore.Configuration;
+using SD.EldeRia.Pro.ApplicationCore.ProjectClasses;
+using SD.EldeRia.Pro.ApplicationCore.Configuration;
 
 
-namespace BRINENOR.EldeRia.Pro.ApplicationCore.Search
+namespace SD.EldeRia.Pro.ApplicationCore.Search
 {
 	/// <summary>
 	/// Base class for query language handlers
@@ -535,7 +535,7 @@ namespace BRINENOR.EldeRia.Pro.ApplicationCore.Search
                 {
                     continue;
                 }
-                string driverIdName = string.Format("{0}DriverID", BRINENOR.EldeRia.Pro.Core.CoreUtils.MakeCLSCompliantName(dbConfig.ShortName, true, true, true));
+                string driverIdName = string.Format("{0}DriverID", SD.EldeRia.Pro.Core.CoreUtils.MakeCLSCompliantName(dbConfig.ShortName, true, true, true));
                 toReturn[driverIdName] = driverID;
             }
             return toReturn;

@@ -2,13 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using BRINENOR.EldeRia.Pro.ApplicationCore.ProjectClasses;
+using SD.EldeRia.Pro.ApplicationCore.ProjectClasses;
 using System.CodeDom.Compiler;
 using System.CodeDom;
 using System.Windows.Forms;
 using Microsoft.CSharp;
 
-namespace BRINENOR.EldeRia.Pro.ApplicationCore.Search
+namespace SD.EldeRia.Pro.ApplicationCore.Search
 {
 	/// <summary>
 	/// Handler for C# queries

@@ -1,9 +1,9 @@
-using BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel;
-using BRINENOR.EldeRia.Pro.ApplicationCore.Mapping;
-using BRINENOR.EldeRia.Pro.ApplicationCore.MessageReporting;
-using BRINENOR.EldeRia.Pro.ApplicationCore.MessageReporting.SourceLocationDataClasses;
-using BRINENOR.EldeRia.Pro.DBDriverCore;
-namespace BRINENOR.EldeRia.Pro.ApplicationCore.StoredProcedureCalls
+using SD.EldeRia.Pro.ApplicationCore.EntityModel;
+using SD.EldeRia.Pro.ApplicationCore.Mapping;
+using SD.EldeRia.Pro.ApplicationCore.MessageReporting;
+using SD.EldeRia.Pro.ApplicationCore.MessageReporting.SourceLocationDataClasses;
+using SD.EldeRia.Pro.DBDriverCore;
+namespace SD.EldeRia.Pro.ApplicationCore.StoredProcedureCalls
 {
 	/// <summary>
 	/// Class for defining a stored procedure call in a stored procedure project.

@@ -1,11 +1,11 @@
 using System;
 using System.Linq;
-using BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel.Validation;
-using BRINENOR.EldeRia.Pro.ApplicationCore.ProjectClasses;
-using BRINENOR.EldeRia.Pro.Core;
-using BRINENOR.Tools.Algorithmia.UtilityClasses;
+using SD.EldeRia.Pro.ApplicationCore.EntityModel.Validation;
+using SD.EldeRia.Pro.ApplicationCore.ProjectClasses;
+using SD.EldeRia.Pro.Core;
+using SD.Tools.Algorithmia.UtilityClasses;
 
-namespace BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel.TypedLists
+namespace SD.EldeRia.Pro.ApplicationCore.EntityModel.TypedLists
 {
 	/// <summary>
 	/// Class used for verifying if alias names are correct and don't contain duplicate references

@@ -3,18 +3,18 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Xml;
-using BRINENOR.EldeRia.Pro.ApplicationCore.ProjectClasses;
-using BRINENOR.EldeRia.Pro.Core;
-using BRINENOR.EldeRia.Pro.Core.Exceptions;
-using BRINENOR.EldeRia.Pro.Core.Xml;
-using BRINENOR.Tools.Algorithmia.GeneralDataStructures;
-using BRINENOR.Tools.Algorithmia.GeneralDataStructures.EventArguments;
-using BRINENOR.Tools.Algorithmia.UtilityClasses;
-using BRINENOR.Tools.BCLExtensions.CollectionsRelated;
-using BRINENOR.Tools.BCLExtensions.SystemRelated;
+using SD.EldeRia.Pro.ApplicationCore.ProjectClasses;
+using SD.EldeRia.Pro.Core;
+using SD.EldeRia.Pro.Core.Exceptions;
+using SD.EldeRia.Pro.Core.Xml;
+using SD.Tools.Algorithmia.GeneralDataStructures;
+using SD.Tools.Algorithmia.GeneralDataStructures.EventArguments;
+using SD.Tools.Algorithmia.UtilityClasses;
+using SD.Tools.BCLExtensions.CollectionsRelated;
+using SD.Tools.BCLExtensions.SystemRelated;
 
 
-namespace BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel.TypedLists
+namespace SD.EldeRia.Pro.ApplicationCore.EntityModel.TypedLists
 {
 	/// <summary>
 	/// Collection of TypedListFieldDefinition objects.

@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
-using BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel;
-using BRINENOR.EldeRia.Pro.Core;
+using SD.EldeRia.Pro.ApplicationCore.EntityModel;
+using SD.EldeRia.Pro.Core;
 
-namespace BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel.Validation
+namespace SD.EldeRia.Pro.ApplicationCore.EntityModel.Validation
 {
 	/// <summary>
 	/// TypeShortcutStringValidator, validator specifically for validating shortcuts for editing in the TypeShortcutControl
