@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using SD.EldeRia.Pro.ApplicationCore.Configuration;
 using SD.EldeRia.Pro.ApplicationCore.Interfaces;
 using SD.EldeRia.Pro.ApplicationCore.ProjectClasses;
 using SD.Tools.Algorithmia.UtilityClasses;

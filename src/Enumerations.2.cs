@@ -166,7 +166,8 @@ namespace SD.EldeRia.Pro.ApplicationCore
 		TableValuedFunction = 26,
 		TableValuedFunctionParameter = 27,
 		TableValuedFunctionCall = 28,
-		TableValuedFunctionCallParameter = 29
+		TableValuedFunctionCallParameter = 29,
+		ForeignKeyField = 30
 	};
 
 	/// <summary>

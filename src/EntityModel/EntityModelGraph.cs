@@ -14,7 +14,6 @@ using SD.Tools.BCLExtensions.CollectionsRelated;
 using SD.Tools.BCLExtensions.SystemRelated;
 using SD.EldeRia.Pro.ApplicationCore.ProjectClasses;
 using SD.EldeRia.Pro.ApplicationCore.Mapping;
-using SD.EldeRia.Pro.ApplicationCore.Templates;
 using SD.Tools.Algorithmia.GeneralDataStructures.EventArguments;
 using System.Data;
 using System.Xml;
@@ -260,7 +259,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.EntityModel
 			}
 
 			// if groups are used as a visual grouping mechanism, check if the entities are all unique by name.
-			if(_containingProject.Properties.GroupUsage == VisualGroupingUsageType.AsVisualGroupingMechanism)
+			if(_containingProject.Properties.GroupUsage == GroupUsageType.AsVisualGroupingMechanism)
 			{
 				var toReport = this.Vertices.GroupBy(v => v.Name).Where(g => g.Count() > 1);
 				foreach(var entityError in toReport)

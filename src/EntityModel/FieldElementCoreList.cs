@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
-using SD.EldeRia.Pro.Core.GeneralEnums;
 using SD.Tools.BCLExtensions.SystemRelated;
 using SD.Tools.Algorithmia.Commands;
 using SD.Tools.Algorithmia.GeneralDataStructures.EventArguments;

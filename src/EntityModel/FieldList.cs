@@ -5,7 +5,6 @@ using SD.Tools.Algorithmia.GeneralDataStructures.EventArguments;
 using SD.Tools.BCLExtensions.SystemRelated;
 using SD.EldeRia.Pro.Core;
 using SD.EldeRia.Pro.Core.Xml;
-using SD.Tools.BCLExtensions.GraphRelated;
 using SD.EldeRia.Pro.ApplicationCore.ProjectClasses;
 using System.Xml;
 using SD.Tools.Algorithmia.Commands;

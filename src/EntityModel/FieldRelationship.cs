@@ -13,7 +13,6 @@ using System.ComponentModel;
 using SD.Tools.Algorithmia.GeneralInterfaces;
 using SD.Tools.Algorithmia.UtilityClasses;
 using SD.Tools.BCLExtensions.SystemRelated;
-using SD.EldeRia.Pro.ApplicationCore.Commands.Impl;
 using SD.Tools.Algorithmia.GeneralDataStructures.EventArguments;
 using SD.EldeRia.Pro.Core;
 

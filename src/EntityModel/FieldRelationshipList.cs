@@ -6,7 +6,6 @@ using SD.EldeRia.Pro.Core;
 using SD.Tools.Algorithmia.GeneralDataStructures;
 using SD.EldeRia.Pro.Core.Exceptions;
 using SD.Tools.BCLExtensions.CollectionsRelated;
-using SD.Tools.BCLExtensions.StringRelated;
 using System.Xml;
 using SD.EldeRia.Pro.Core.Xml;
 using SD.Tools.BCLExtensions.SystemRelated;
@@ -47,7 +46,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.EntityModel
 				return;
 			}
 			
-			WriterWrapper writer= serializer.Writer;
+			XmlWriter writer= serializer.Writer;
 							
 			writer.WriteStartElement("FieldRelationships");
 			foreach(FieldRelationship relationInfo in this.OrderBy(f => f.PkField.Name, ApplicationUtils.GetNameOrderingComparer()))
@@ -69,7 +68,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.EntityModel
 		{
 			// preparation of deserialization of this object: read the data and store the read data into a key/value pair. Add that pair to the deserializationtempdata
 			// in the project. In phase 2 of deserialization the Load() routine will read out the data and use it to fill this list.		
-			using(XmlReader subReader = ExtensionMethods.GetSubtreeReader(reader))		// read the FieldRelationship subtree.
+			using(XmlReader subReader = reader.GetSubtreeReader())		// read the FieldRelationship subtree.
 			{
 				var fieldRelationInfo = new List<Pair<string, string>>();
 				while(subReader.ReadNext())

@@ -22,7 +22,6 @@ using SD.EldeRia.Pro.ApplicationCore.Interfaces;
 using SD.EldeRia.Pro.ApplicationCore.Mapping;
 using SD.EldeRia.Pro.ApplicationCore.MessageReporting;
 using SD.EldeRia.Pro.ApplicationCore.ProjectClasses;
-using SD.EldeRia.Pro.ApplicationCore.TemplateBindings;
 using SD.EldeRia.Pro.ApplicationCore.Validation;
 using SD.EldeRia.Pro.Core;
 using SD.EldeRia.Pro.Core.Attributes;
@@ -34,7 +33,7 @@ using SD.Tools.Algorithmia.Commands;
 using SD.Tools.Algorithmia.GeneralDataStructures;
 using SD.Tools.Algorithmia.GeneralDataStructures.EventArguments;
 using SD.Tools.Algorithmia.GeneralInterfaces;
-using SD.Tools.BCLExtensions.CollectionRelated;
+using SD.Tools.BCLExtensions.CollectionsRelated;
 using SD.Tools.BCLExtensions.SystemRelated;
 
 namespace SD.EldeRia.Pro.ApplicationCore.EntityModel

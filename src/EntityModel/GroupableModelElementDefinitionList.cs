@@ -111,7 +111,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.EntityModel
 			}
 
 			// When GroupUsage == AsVisualGroupingMechanism, all elements in the list need to have unique names. 
-			if(_containingProject.Properties.GroupUsage == ProjectGroupUsage.AsVisualGroupingMechanism)
+			if(_containingProject.Properties.GroupUsage == GroupUsageType.AsVisualGroupingMechanism)
 			{
 				// get the names which are used multiple times
 				var duplicateNames = from v in this group v by v.Name into g where g.Count() > 1 select g;

@@ -1,6 +1,7 @@
 using SD.Tools.Algorithmia.GeneralDataStructures;
 using SD.Tools.Algorithmia.Graphs;
 using SD.Tools.Algorithmia.UtilityClasses;
+using SD.Tools.BCLExtensions.CollectionsRelated;
 using System;
 using System.Collections.Generic;
 using System.Linq;

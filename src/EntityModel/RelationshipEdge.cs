@@ -140,7 +140,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.EntityModel
 		/// Gets the full description.
 		/// </summary>
 		/// <value>The full description.</value>
-		[AllowInFilter(FilterType.Default)]
+		[AllowInFilter(FilterPropertyType.Default)]
 		public string FullDescription { get { return ToString(); } }
 
 		

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Xml;
 using SD.EldeRia.Pro.Core;
 using SD.EldeRia.Pro.Core.GeneralDataStructures;
-using SD.EldeRia.Pro.ApplicationCore.GeneralUtils;
 using SD.EldeRia.Pro.ApplicationCore.MessageReporting;
 using SD.EldeRia.Pro.ApplicationCore.Xml;
 using SD.Tools.Algorithmia.GeneralDataStructures;

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Xml;
 using SD.EldeRia.Pro.ApplicationCore.EventArguments;
-using SD.EldeRia.Pro.ApplicationCore.GeneralUtils;
 using SD.EldeRia.Pro.ApplicationCore.ProjectClasses;
 using SD.EldeRia.Pro.ApplicationCore.Xml;
 using SD.EldeRia.Pro.Core;

@@ -242,7 +242,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.EntityModel
 			
 			// Check whether groups are used as opposed to GroupUsage == AsVisualGroupingMechanism. In case AsVisualGroupingMechanism is used, the 
 			// names of the value types have to be unique across the entire project
-			if(_containingProject.Properties.GroupUsage == GroupUsage.AsVisualGroupingMechanism)
+			if(_containingProject.Properties.GroupUsage == GroupUsageType.AsVisualGroupingMechanism)
 			{
 				// get each name with count > 1, i.e. duplicated value types.
 				var groupedItems = this.GroupBy(v => v.Name).Where(g => g.Count() > 1);

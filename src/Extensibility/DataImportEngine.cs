@@ -11,7 +11,6 @@ using SD.Tools.Algorithmia.Graphs.Algorithms;
 using SD.EldeRia.Pro.ApplicationCore.Configuration;
 using SD.EldeRia.Pro.ApplicationCore.Interfaces;
 using SD.EldeRia.Pro.ApplicationCore.EntityModel;
-using SD.EldeRia.Pro.ApplicationCore.FrameworkElements;
 using SD.EldeRia.Pro.ApplicationCore.GeneralDataStructures;
 using SD.EldeRia.Pro.ApplicationCore.TypedViews;
 using SD.EldeRia.Pro.ApplicationCore.StoredProcedureCalls;
@@ -1392,7 +1391,6 @@ namespace SD.EldeRia.Pro.ApplicationCore.Extensibility
 				case DBElementType.View:
 				case DBElementType.TableValuedFunction:
 				case DBElementType.StoredProcedure:
-				case DBElementType.Procedure:
 					// use the meta data store to find this map target element
 					toReturn = _importDestination.MetaData.FindMapTargetElement(dbTarget.FullNameForMetaData, driverId);
 					break;
@@ -1487,13 +1485,13 @@ namespace SD.EldeRia.Pro.ApplicationCore.Extensibility
 			int counter = 0;
 			// first create the absolutely unique name, which is a combination of group name + . + aliastocheck + counter.
 			string totalNameToCheck = groupNameToUse + newName.ToLowerInvariant();
-			while(_existingNames.Contains(totalNameToCheck + ExtensionMethods.PaddingCounterToString(counter)))
+			while(_existingNames.Contains(totalNameToCheck + counter.PaddingCounterToString()))
 			{
 				counter++;
 			}
 			// create unique name
-			_existingNames.Add(totalNameToCheck + ExtensionMethods.PaddingCounterToString(counter));
-			return newName + ExtensionMethods.PaddingCounterToString(counter);
+			_existingNames.Add(totalNameToCheck + counter.PaddingCounterToString());
+			return newName + counter.PaddingCounterToString();
 		}
 
 

@@ -112,12 +112,12 @@ namespace SD.EldeRia.Pro.ApplicationCore.Extensibility
 		/// <param name="callBacks">The call backs.</param>
 		public void SetCallBacks(Dictionary<ProgressCallBack, object> callBacks)
 		{
-			this.TaskProgressInitHandler = (Action<int>)callBacks.GetValue(ProgressCallBack.MasterProgressInitCallBackAction);
-			this.TaskProgressTaskStartHandler = (Action<string>)callBacks.GetValue(ProgressCallBack.MasterProgressTaskStartCallBackAction);
-			this.TaskProgressTaskCompletedHandler = (Action)callBacks.GetValue(ProgressCallBack.MasterProgressTaskCompletedCallBackAction);
-			this.SubTaskProgressInitHandler = (Action<int>)callBacks.GetValue(ProgressCallBack.SlaveProgressInitCallBackAction);
-			this.SubTaskProgressTaskStartHandler = (Action<string>)callBacks.GetValue(ProgressCallBack.SlaveProgressTaskStartCallBackAction);
-			this.SubTaskProgressTaskCompletedHandler = (Action)callBacks.GetValue(ProgressCallBack.SlaveProgressTaskCompletedCallBackAction);
+			this.TaskProgressInitHandler = (Action<int>)callBacks.GetValue(ProgressCallBack.TaskInit);
+			this.TaskProgressTaskStartHandler = (Action<string>)callBacks.GetValue(ProgressCallBack.TaskStart);
+			this.TaskProgressTaskCompletedHandler = (Action)callBacks.GetValue(ProgressCallBack.TaskComplete);
+			this.SubTaskProgressInitHandler = (Action<int>)callBacks.GetValue(ProgressCallBack.SubTaskInit);
+			this.SubTaskProgressTaskStartHandler = (Action<string>)callBacks.GetValue(ProgressCallBack.SubTaskStart);
+			this.SubTaskProgressTaskCompletedHandler = (Action)callBacks.GetValue(ProgressCallBack.SubTaskComplete);
 		}
 
 

@@ -334,7 +334,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.Extensibility
 			}
 			if(_callBacks.ContainsKey(ProgressCallBack.ApplicationOutput))
 			{
-				ApplicationOutputLogLineCallBack applOutputCallBack = (ApplicationOutputLogLineCallBack)_callBacks[ProgressCallBack.ApplicationOutput];
+				LogLineInApplicationOutputCallBack applOutputCallBack = (LogLineInApplicationOutputCallBack)_callBacks[ProgressCallBack.ApplicationOutput];
 				applOutputCallBack(lineToLog, source, isVerboseMessage, appendNewLine);
 			}
 		}

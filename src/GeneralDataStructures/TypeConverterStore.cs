@@ -16,11 +16,9 @@ namespace SD.EldeRia.Pro.ApplicationCore.GeneralDataStructures
 	using System.Reflection;
 	using System.Xml;
 	using SD.EldeRia.Pro.ApplicationCore.ProjectClasses;
-	using SD.EldeRia.Pro.ApplicationCore.XmlProcessingClasses;
 	using SD.EldeRia.Pro.ApplicationCore.MessageReporting;
 	using SD.EldeRia.Pro.Core.Xml;
 	using System.Linq;
-	using SD.EldeRia.Pro.ApplicationCore.TypeSystem;
 
 	/// <summary>
 	/// This singleton type keeps track of the type converters which are available in folders and loaded.

@@ -588,7 +588,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.Mapping
             // at the orphans and check if they can be handled with an empty element reference. This is the case for parameters in stored
             // procedure which are all mapped by the mappings in the mapping store.
             IEnumerable<IProjectElementMapTargetElement> mappedTargetsAsList = this.GetAllMappedTargets();
-            if(containingProject.Properties.NonExcludableOrphanedElementDetectedAction != NonExcludableOrphanedElementDetectedActionType.DoNothing)
+            if(containingProject.Properties.NonExcludableOrphanedElementDetectedAction != NonExcludableOrphanedElementDetectedActionType.Ignore)
             {
                 IEnumerable<IGrouping<ProjectElementMapTargetElementType, IProjectElementMapTargetElement>> orphansPerElementType =
                     (from t in mappedTargetsAsList

@@ -4,10 +4,11 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Reflection;
 using System.Xml;
-using SD.EldeRia.Pro.ApplicationCore.Constants;
 using SD.EldeRia.Pro.ApplicationCore.EntityModel;
 using SD.EldeRia.Pro.ApplicationCore.GeneralDataStructures;
 using SD.EldeRia.Pro.ApplicationCore.ProjectClasses;
+using SD.EldeRia.Pro.ApplicationCore.Interfaces;
+using SD.EldeRia.Pro.ApplicationCore.MetaData;
 using SD.EldeRia.Pro.Core;
 using SD.EldeRia.Pro.Core.Exceptions;
 using SD.EldeRia.Pro.Core.Xml;
@@ -141,7 +142,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.Mapping
 		protected override void DeserializeAdditionalAttributes(XmlReader localReader)
 		{
 			ActionCombinationType aType = ActionCombinationType.CreateRetrieveUpdateDelete;
-			if((this.MappedTarget != null) && (this.MappedTarget.ElementType == ProjectElementMapTargetElementType.QueryDerivedEntities))
+			if((this.MappedTarget != null) && (this.MappedTarget.ElementType == ProjectElementMapTargetElementType.StoredProcedureResultset))
 			{
 				aType = ActionCombinationType.Retrieve;
 			}
@@ -208,7 +209,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.Mapping
 			{
 				int uniqueConstraintFieldMappingCount = (from efm in this.FieldMappings
 													  where (efm.MappedTarget != null) &&
-														  (efm.MappedFieldInstance.TypeOfMappableField == MappableFieldType.Field) &&
+														  (efm.MappedFieldInstance.TypeOfMappableField == MappableFieldType.FieldElement) &&
 														  uc.Contains((FieldElement)efm.MappedFieldInstance)
 													  select efm.MappedTarget.Parent).Distinct().Count();
 				if(uniqueConstraintFieldMappingCount > 1)

@@ -7,7 +7,6 @@ using System.Xml;
 using SD.EldeRia.Pro.ApplicationCore.ProjectClasses;
 using SD.EldeRia.Pro.ApplicationCore.EntityModel;
 using SD.EldeRia.Pro.ApplicationCore.Interfaces;
-using SD.EldeRia.Pro.ApplicationCore.JLF;
 using SD.EldeRia.Pro.ApplicationCore.MessageReporting;
 using SD.Tools.Algorithmia.UtilityClasses;
 using SD.Tools.Algorithmia.GeneralDataStructures;
@@ -16,7 +15,6 @@ using SD.Tools.Algorithmia.GeneralInterfaces;
 using SD.EldeRia.Pro.DBDriverCore;
 using SD.EldeRia.Pro.ApplicationCore.Configuration;
 using SD.EldeRia.Pro.ApplicationCore.GeneralDataStructures;
-using SD.EldeRia.Pro.ApplicationCore.GeneralUtils;
 using SD.EldeRia.Pro.Core;
 using SD.EldeRia.Pro.Core.Xml;
 using SD.Tools.BCLExtensions.CollectionsRelated;
@@ -515,7 +513,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.Mapping
 				MessageManager mm = MessageManagerSingleton.GetInstance();
 				mm.DispatchMessage(new ErrorMessage("{0} mapping".AsFormatted(MappedElement.FullName), true, "The mapping of {0} '{1}' for the target database with the driver '{2}' has the following errors:\n{3}",
 					MappedElement.GetElementNameForErrorReporting().ToLowerInvariant(), MappedElement.FullName, dbDescription, LoggedErrors.ConvertToNewLineDelimitedList(true))
-					.AddCorrection("Open containing element '{0}' in its editor and manually correct the errors.".AsFormatted(MappedElement.FullName), CorrectionRisk.Safe, goLocationFunc));
+					.AddCorrection("Open containing element '{0}' in its editor and manually correct the errors.".AsFormatted(MappedElement.FullName), 1, goLocationFunc));
 			}
 			return toReturn;
 		}

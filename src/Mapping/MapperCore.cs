@@ -111,7 +111,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.Mapping
 			}
 
 			Dictionary<FieldMapping, IProjectElementFieldMapTargetElement> createdMappings;
-			if((target.Fields.Count<=0)&& (driverToUse!=null) && (target.ElementType == ProjectElementMapTargetElementType.DBTable))
+			if((target.Fields.Count<=0)&& (driverToUse!=null) && (target.ElementType == ProjectElementMapTargetElementType.Table))
 			{
 				createdMappings = MapperCore.CreateNewTargetFieldsFromMapping(mapping, target, driverToUse, containingProject);
 			}
@@ -290,7 +290,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.Mapping
 		private static Dictionary<FieldMapping, IProjectElementFieldMapTargetElement> CreateNewTargetFieldsFromMapping(GroupableModelElementMapping mapping, IProjectElementMapTargetElement target, DBDriverBase driverToUse, Project containingProject)
 		{
 			Dictionary<FieldMapping, IProjectElementFieldMapTargetElement> toReturn = new Dictionary<FieldMapping, IProjectElementFieldMapTargetElement>();
-			if(target==null || mapping.FieldMappings.Count <=0 || target.ElementType != ProjectElementMapTargetElementType.DBTable || driverToUse==null)
+			if(target==null || mapping.FieldMappings.Count <=0 || target.ElementType != ProjectElementMapTargetElementType.Table || driverToUse==null)
 			{
 				return toReturn;
 			}

@@ -601,13 +601,13 @@ namespace SD.EldeRia.Pro.ApplicationCore.Mapping
 			{
 				switch(mappedTarget.ElementType)
 				{
-					case ProjectElementMapTargetElementType.DbTable:
+					case ProjectElementMapTargetElementType.Table:
 						actionCombination = _containingProject.Properties.EntityActionCombinationDefaultForTable;
 						break;
-					case ProjectElementMapTargetElementType.DbView:
+					case ProjectElementMapTargetElementType.View:
 						actionCombination = _containingProject.Properties.EntityActionCombinationDefaultForView;
 						break;
-					case ProjectElementMapTargetElementType.SPQueryTable:
+					case ProjectElementMapTargetElementType.StoredProcedureResultset:
 						actionCombination = ActionCombinationType.Retrieve;
 						break;
 				}
@@ -638,8 +638,8 @@ namespace SD.EldeRia.Pro.ApplicationCore.Mapping
 				MessageManagerSingleton.GetInstance().DispatchMessage(
 					new ErrorMessage("MappingDataStore", true, "There is no relational model data store defined for mappings for any database.")
 						.AddCorrection("Add manually to the project an empty relational model data store for a database and then add mappings for all elements in the project.",
-						ErrorMessageCorrectionType.Manual, () => MessageManagerSingleton.GetInstance().RaiseGoLocationRequested(new SourceLocationData(SourceLocationDataType.RequestMetaDataManual)))
-						.AddCorrection("Add manually to the project a relational model data store and retrieve relational model data from a database and then add mappings for all elements in the project.", ErrorMessageCorrectionType.ManualWithWizard,
+						1, () => MessageManagerSingleton.GetInstance().RaiseGoLocationRequested(new SourceLocationData(SourceLocationDataType.RequestMetaDataManual)))
+						.AddCorrection("Add manually to the project a relational model data store and retrieve relational model data from a database and then add mappings for all elements in the project.", 2,
 						() => MessageManagerSingleton.GetInstance().RaiseGoLocationRequested(new SourceLocationData(SourceLocationDataType.RequestMetaDataRetrieve))));
 			}
 			else
@@ -649,7 +649,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.Mapping
 				{
 					validationResult &= data.Validate(_containingProject);
 					// collect all entity mappings which are mapped on an element (not null) and the element is not the artificial set op, a table
-					entityMappingsWhichAreMappedOnAnElement.AddRange(data.EntityMappings.Cast<EntityMapping>().Where(m => m.MappedTarget != null && (m.MappedTarget.ElementType != ProjectElementMapTargetElementType.SPQueryTable)));
+					entityMappingsWhichAreMappedOnAnElement.AddRange(data.EntityMappings.Cast<EntityMapping>().Where(m => m.MappedTarget != null && (m.MappedTarget.ElementType != ProjectElementMapTargetElementType.StoredProcedureResultset)));
 				}
 				
 				// check that for all mappings for the same mapped entity, the fields with sequenced information is mapped identically.
@@ -687,7 +687,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.Mapping
 					MessageManagerSingleton.GetInstance().DispatchMessage(
 						new ErrorMessage("{0} mapping".AsFormatted(entity.FullName), true, "At least one field in the entity '{0}' is a sequenced field however it's not specified as such in at least one target database's mappings.", entity.FullName)
 							.AddCorrection("Open entity '{0}' in its editor and manually correct the errors in the field mappings.".AsFormatted(entity.FullName),
-							ErrorMessageCorrectionType.Manual, () => MessageManagerSingleton.GetInstance().RaiseGoLocationRequested(entityToDispatch.CreateSourceLocationDataObject())));
+							1, () => MessageManagerSingleton.GetInstance().RaiseGoLocationRequested(entityToDispatch.CreateSourceLocationDataObject())));
 				}
 			}
 			return validationResult;

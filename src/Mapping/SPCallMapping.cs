@@ -24,7 +24,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.Mapping
 			get
 			{
 				List<ProjectElementMapTargetElementType> toReturn = new List<ProjectElementMapTargetElementType>();
-				toReturn.Add(ProjectElementMapTargetElementType.DBStoredProcedure);
+				toReturn.Add(ProjectElementMapTargetElementType.StoredProcedure);
 				return toReturn;
 			}
 		}

@@ -25,7 +25,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.Mapping
 			get
 			{
 				List<ProjectElementMapTargetElementType> toReturn = new List<ProjectElementMapTargetElementType>();
-				toReturn.Add(ProjectElementMapTargetElementType.DBTableValuedFunction);
+				toReturn.Add(ProjectElementMapTargetElementType.TableValuedFunction);
 				return toReturn;
 			}
 		}

@@ -25,12 +25,12 @@ namespace SD.EldeRia.Pro.ApplicationCore.Mapping
 			get
 			{
 				List<ProjectElementMapTargetElementType> toReturn = new List<ProjectElementMapTargetElementType>();
-				toReturn.Add(ProjectElementMapTargetElementType.DBTable);
-				toReturn.Add(ProjectElementMapTargetElementType.DBView);
-				toReturn.Add(ProjectElementMapTargetElementType.DBQuery);
+				toReturn.Add(ProjectElementMapTargetElementType.Table);
+				toReturn.Add(ProjectElementMapTargetElementType.View);
+				toReturn.Add(ProjectElementMapTargetElementType.StoredProcedureResultset);
 				if(IsAutoCreated)
 				{
-					toReturn.Add(ProjectElementMapTargetElementType.TypedViewEntity);
+					toReturn.Add(ProjectElementMapTargetElementType.TableValuedFunctionResultset);
 				}
 				return toReturn;
 			}

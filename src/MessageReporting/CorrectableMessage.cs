@@ -14,7 +14,6 @@ using System.Text;
 using SD.Tools.Algorithmia.Commands;
 using SD.Tools.Algorithmia.UtilityClasses;
 using System;
-using SD.Tools.Algorithmia.Generators;
 
 
 namespace SD.EldeRia.Pro.ApplicationCore.MessageReporting

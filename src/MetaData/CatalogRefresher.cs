@@ -4,11 +4,8 @@ using System.Collections.Generic;
 using System.Linq;
 
 using SD.EldeRia.Pro.ApplicationCore.EntityModel;
-using SD.EldeRia.Pro.ApplicationCore.EntityModel.EntityElements;
 using SD.EldeRia.Pro.ApplicationCore.GeneralDataStructures;
 using SD.EldeRia.Pro.ApplicationCore.Mapping;
-using SD.EldeRia.Pro.ApplicationCore.MetaData.RefreshCatalog;
-using SD.EldeRia.Pro.ApplicationCore.MetaData.RefreshCatalog.PreRefreshActions;
 using SD.EldeRia.Pro.ApplicationCore.ProjectClasses;
 using SD.EldeRia.Pro.ApplicationCore.StoredProcedureCalls;
 using SD.EldeRia.Pro.ApplicationCore.TvfCalls;
@@ -493,6 +490,76 @@ namespace SD.EldeRia.Pro.ApplicationCore.MetaData
 
 
 		/// <summary>
+		/// Migrates the field mappings of the element specified to the fields of the mapping's new target. Each mapped field is re-mapped onto the
+		/// new target's field with the same name (in a renamed target of the same layout: the field at the same position) and adjusted to it, or
+		/// unmapped if there's none. Then the sequences and identifying fields follow the new target, and new target fields become new fields
+		/// of an entity if the preferences say so; the others are logged as a hint.
+		/// </summary>
+		/// <param name="elementToMigrate">The element to migrate.</param>
+		/// <param name="mapping">The mapping, already set to the new target, its field mappings still on the old target's fields.</param>
+		/// <param name="parentLogNode">The log node of the element.</param>
+		/// <param name="unmappedFields">The fields of the old target which were unmapped before the refresh: fields the user removed.</param>
+		private void MigrateElementFields(GroupableModelElement elementToMigrate, GroupableModelElementMapping mapping, LogNode parentLogNode, HashSet<IProjectElementFieldMapTargetElement> unmappedFields)
+		{
+			var newTarget = mapping.MappedTarget;
+			foreach(var fieldMapping in mapping.FieldMappings.ToList())
+			{
+				var oldField = fieldMapping.MappedTarget;
+				if(oldField == null)
+				{
+					continue;
+				}
+				IProjectElementFieldMapTargetElement newField = null;
+				if(newTarget != null)
+				{
+					newField = newTarget.FindFieldByName(oldField.FieldName);
+					if((newField == null) && (oldField.Parent != null) && (oldField.Parent.Fields.Count == newTarget.Fields.Count))
+					{
+						// a renamed target with the same layout (see FindTargetForGroupableModelElement): the field at the same position
+						newField = (IProjectElementFieldMapTargetElement)newTarget.Fields[oldField.Parent.Fields.IndexOf(oldField)];
+					}
+				}
+				if(newField == null)
+				{
+					parentLogNode.Nodes.Add(Guid.NewGuid(), new LogNode(string.Format("The field '{0}' has been unmapped because its target field '{1}' wasn't found in the new target.",
+																						fieldMapping.MappedFieldWrapper.PathAsString, oldField.FullName), LogNodeType.ChangeDescription));
+					fieldMapping.MappedTarget = null;
+					continue;
+				}
+				SetFieldMappingToNewTargetAndAdjustField(mapping, fieldMapping.MappedFieldWrapper, fieldMapping, newField, parentLogNode);
+			}
+			MigrateSequences(mapping, parentLogNode);
+			RepopulateIdentifyingFields(mapping, parentLogNode);
+			if(newTarget == null)
+			{
+				return;
+			}
+
+			// target fields which are unmapped now and weren't before are new. Entities get them as new fields; in a TargetPerEntityHierarchy only
+			// the root does, and only the fields which aren't nullable (nullable ones may belong to any subtype).
+			var removedFieldNames = new HashSet<string>(unmappedFields.Select(f => f.FieldName));
+			var newTargetFields = mapping.GetAllUnmappedTargetElements().Where(f => !f.MarkedForDeletion && !removedFieldNames.Contains(f.FieldName)).ToList();
+			var entity = elementToMigrate as EntityDefinition;
+			bool inTargetPerEntityHierarchy = (entity != null) && (entity.InheritanceType == InheritanceHierarchyType.TargetPerEntityHierarchy);
+			bool addNewFields = _addNewFieldsAfterRefresh && (entity != null) && (!inTargetPerEntityHierarchy || entity.IsHierarchyRoot);
+			var namesInUse = addNewFields ? new HashSet<string>(entity.GetAllFieldsInElement(true).Select(f => f.Name)) : null;
+			foreach(var newTargetField in newTargetFields)
+			{
+				var addedField = (addNewFields && (!inTargetPerEntityHierarchy || !newTargetField.IsNullable))
+									? entity.CreateAndMapField(newTargetField, _currentProject, namesInUse, _typeShortcutsPerType, mapping, true) : null;
+				if(addedField == null)
+				{
+					parentLogNode.Nodes.Add(Guid.NewGuid(), new LogNode(string.Format("The new target field '{0}' isn't mapped.", newTargetField.FullName), LogNodeType.ChangeDescription));
+					continue;
+				}
+				parentLogNode.Nodes.Add(Guid.NewGuid(), new LogNode(string.Format("The field '{0}' has been added, mapped onto the new target field '{1}'.", addedField.Name, newTargetField.FullName),
+																	LogNodeType.ChangeDescription));
+			}
+		}
+
+
+
+		/// <summary>
 		/// Migrates the sequences to use in the mappings. Has to be called AFTER the mappings have been re-populated with fields from the new target!
 		/// </summary>
 		/// <param name="mapping">The mapping.</param>
@@ -923,7 +990,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.MetaData
 						}
 					}
 					break;
-				case ProjectElementMapTargetElementType.StoredProcedureCall:
+				case ProjectElementMapTargetElementType.StoredProcedure:
 					newTarget = FindNewSPCallTarget(logNodeToUse, mapping.MappedTarget, newSchema, true);
 					break;
 				case ProjectElementMapTargetElementType.StoredProcedureResultset:

@@ -251,7 +251,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.MetaData
 		/// <returns>true if the name specified was valid , false otherwise</returns>
 		public bool ValidateCatalogName(DBDriverBase driverToUse, DBCatalog containingCatalog, string nameToValidate, bool checkForDuplicates, out string errorText)
 		{
-			return this.ValidateName(new CatalogNameValidator(containingCatalog, this), nameToValidate, checkForDuplicates, out errorText);
+			return ValidateName(new CatalogNameValidator(containingCatalog, this), nameToValidate, checkForDuplicates, out errorText);
 		}
 
 
@@ -297,7 +297,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.MetaData
 		public bool ValidateTableName(string catalogName, string schemaName, DBTable containingTable, string nameToValidate, bool checkForDuplicates, out string errorText)
 		{
 			TableNameValidator nameValidator = new TableNameValidator(catalogName, schemaName, containingTable, this);
-			return this.ValidateName(nameValidator, nameToValidate, checkForDuplicates, out errorText);
+			return ValidateName(nameValidator, nameToValidate, checkForDuplicates, out errorText);
 		}
 
 
@@ -314,7 +314,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.MetaData
 		public bool ValidateSequenceName(string catalogName, string schemaName, DBSequence containingSequence, string nameToValidate, bool checkForDuplicates, out string errorText)
 		{
 			SequenceNameValidator nameValidator = new SequenceNameValidator(catalogName, schemaName, containingSequence, this);
-			return this.ValidateName(nameValidator, nameToValidate, checkForDuplicates, out errorText);
+			return ValidateName(nameValidator, nameToValidate, checkForDuplicates, out errorText);
 		}
 
 
@@ -330,7 +330,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.MetaData
 		public bool ValidateTableFieldName(DBTable containingTable, DBTableField containingField, string nameToValidate, bool checkForDuplicates, out string errorText)
 		{
 			TableFieldNameValidator nameValidator = new TableFieldNameValidator(containingTable, containingField, this);
-			return this.ValidateName(nameValidator, nameToValidate, checkForDuplicates, out errorText);
+			return ValidateName(nameValidator, nameToValidate, checkForDuplicates, out errorText);
 		}
 
 
@@ -524,7 +524,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.MetaData
 			DBSequence toCreateAndUseIfNeeded = this.SystemSequences.FirstOrDefault();
 			DBSequence retValue = toCreateAndUseIfNeeded;
 			
-			if(driver.RdbmsFunctionalityAspects.Contains(RdbmsFunctionalityAspect.SequenceObjects))
+			if(driver.RdbmsFunctionalityAspects.Contains(RdbmsFunctionalityAspect.Sequences))
 			{
 				// driver supports sequences, create a relationship value or identity value
 				if((!preferSystemSequencesOverSchemaSequences) || 
@@ -1355,9 +1355,9 @@ namespace SD.EldeRia.Pro.ApplicationCore.MetaData
 				return;
 			}
 
-			bool mustRenamePk = properties.DoConstraintsRequireRenameAfterTableRename(DBElementType.DBPrimaryKeyConstraint);
-			bool mustRenameFk = properties.DoConstraintsRequireRenameAfterTableRename(DBElementType.DBForeignKeyConstraint);
-			bool mustRenameUC = properties.DoConstraintsRequireRenameAfterTableRename(DBElementType.DBUniqueConstraint);
+			bool mustRenamePk = properties.DoConstraintsRequireRenameAfterTableRename(DBElementType.PrimaryKeyConstraint);
+			bool mustRenameFk = properties.DoConstraintsRequireRenameAfterTableRename(DBElementType.ForeignKeyConstraint);
+			bool mustRenameUC = properties.DoConstraintsRequireRenameAfterTableRename(DBElementType.UniqueConstraint);
 
 			if(!(mustRenamePk || mustRenameFk || mustRenameUC))
 			{
@@ -1432,9 +1432,9 @@ namespace SD.EldeRia.Pro.ApplicationCore.MetaData
 				return;
 			}
 
-			bool mustRenamePk = properties.DoConstraintsRequireRenameAfterTableFieldRename(DBElementType.DBPrimaryKeyConstraint) && renamedTableField.IsPrimaryKey;
-			bool mustRenameFk = properties.DoConstraintsRequireRenameAfterTableFieldRename(DBElementType.DBForeignKeyConstraint) && renamedTableField.IsForeignKey;
-			bool mustRenameUC = properties.DoConstraintsRequireRenameAfterTableFieldRename(DBElementType.DBUniqueConstraint);
+			bool mustRenamePk = properties.DoConstraintsRequireRenameAfterTableFieldRename(DBElementType.PrimaryKeyConstraint) && renamedTableField.IsPrimaryKey;
+			bool mustRenameFk = properties.DoConstraintsRequireRenameAfterTableFieldRename(DBElementType.ForeignKeyConstraint) && renamedTableField.IsForeignKey;
+			bool mustRenameUC = properties.DoConstraintsRequireRenameAfterTableFieldRename(DBElementType.UniqueConstraint);
 
 			if(!(mustRenamePk || mustRenameFk || mustRenameUC))
 			{

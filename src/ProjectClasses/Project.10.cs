@@ -7,23 +7,12 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 
 using SD.EldeRia.Pro.Core;
-using SD.EldeRia.Pro.Core.CodeGeneration;
-using SD.EldeRia.Pro.Core.PrimitiveTypes;
 using SD.EldeRia.Pro.DBDriverCore;
 using SD.EldeRia.Pro.ApplicationCore;
-using SD.EldeRia.Pro.ApplicationCore.CustomProperties;
 using SD.EldeRia.Pro.ApplicationCore.EntityModel;
-using SD.EldeRia.Pro.ApplicationCore.HelperClasses;
-using SD.EldeRia.Pro.ApplicationCore.Inheritance;
 using SD.EldeRia.Pro.ApplicationCore.Mapping;
-using SD.EldeRia.Pro.ApplicationCore.ObjectTemplates;
 using SD.EldeRia.Pro.ApplicationCore.ProjectClasses;
 using DbType=System.Data.DbType;
-using ResourceUtils=SD.EldeRia.Pro.Core.ResourceUtils;
-using SP = SD.EldeRia.Pro.DBDriverCore.StoredProcedures;
-using SD.EldeRia.Pro.ApplicationCore.CrossCutTemplates;
-using SD.EldeRia.Pro.ApplicationCore.Templates;
-using SD.EldeRia.Pro.ApplicationCore.RelationshipTemplates;
 using SD.Tools.Algorithmia.GeneralDataStructures;
 
 #endregion
@@ -59,7 +48,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
                         foreach(var uc in ucs)
                         {
                             var mappedFields = entityMapping.GetAllMappedFieldsForGivenTargets(uc.Fields.Cast<IProjectElementFieldMapTargetElement>());
-                            var newUC = new UniqueConstraint(uc.ConstraintName.MakeCLSCompliantName(this.Properties.MakeElementNamePascalCasing, this.Properties.RemoveUnderscoresFromElementName));
+                            var newUC = new EntityModel.UniqueConstraint(uc.ConstraintName.MakeCLSCompliantName(this.Properties.MakeElementNamePascalCasing, this.Properties.RemoveUnderscoresFromElementName));
                             newUC.SetAsNewContents(mappedFields.Select(w => w.ReferredField).Cast<IFieldElementCore>());
                             if(newUC.Count > 0)
                             {

@@ -6,25 +6,20 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
     using System.Linq;
     using System.Runtime.Serialization.Formatters.Binary;
     using System.Xml.Serialization;
-    using Algorithmia.GeneralDataStructures;
-    using Algorithmia.Graphs;
-    using ApplicationCore.CodeGeneration;
+    using SD.Tools.Algorithmia.GeneralDataStructures;
+    using SD.Tools.Algorithmia.Graphs;
     using ApplicationCore.Configuration;
     using ApplicationCore.EntityModel;
     using ApplicationCore.GeneralDataStructures;
     using ApplicationCore.Licensing;
     using ApplicationCore.MessageReporting;
-    using ApplicationCore.TemplateEngine;
     using ApplicationCore.Validation;
-    using BCLExtensions;
-    using BCLExtensions.CollectionsRelated;
-    using BCLExtensions.Exceptions;
-    using BCLExtensions.SystemRelated;
+    using SD.Tools.BCLExtensions;
+    using SD.Tools.BCLExtensions.CollectionsRelated;
+    using SD.Tools.BCLExtensions.SystemRelated;
     using Core;
-    using CoreSupportCode;
     using DBDriverCore;
     using Interfaces;
-    using Templates;
 
     /// <summary>
     ///     Top-level project class. The users gets the instance through the Core singleton object.

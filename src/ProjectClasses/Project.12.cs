@@ -5,19 +5,13 @@ using SD.EldeRia.Pro.Core;
 using SD.EldeRia.Pro.ApplicationCore.Interfaces;
 using SD.EldeRia.Pro.ApplicationCore.EntityModel;
 using SD.EldeRia.Pro.ApplicationCore.Mapping;
-using SD.EldeRia.Pro.ApplicationCore.ProjectClasses.Transformations;
-using SD.EldeRia.Pro.ApplicationCore.NameAuthorityClasses;
 using SD.EldeRia.Pro.ApplicationCore.Configuration;
-using SD.EldeRia.Pro.ApplicationCore.WorkflowsEngineClasses.InstanceQueries;
-using SD.EldeRia.Pro.ApplicationCore.WorkflowsEngineClasses;
 using SD.EldeRia.Pro.Core.GeneralDataStructures;
 using SD.EldeRia.Pro.DBDriverCore;
 using SD.Tools.Algorithmia;
 using SD.Tools.Algorithmia.GeneralDataStructures;
 using SD.Tools.Algorithmia.Graphs;
-using SD.Tools.Algorithmia.Graphs.Attributes;
 using SD.Tools.BCLExtensions.CollectionsRelated;
-using ElementMapping = System.Collections.Generic.KeyValuePair<SD.EldeRia.Pro.ApplicationCore.EntityModel.ModelElement, SD.EldeRia.Pro.ApplicationCore.Mapping.IMapping>;
 namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
 {
 	/// <summary>
@@ -35,7 +29,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
 			IEnumerable<string> driverIDs = MappingData.GetAllDriverIDsWithMappingData();
 			foreach(string driverID in driverIDs)
 			{
-				var mappedTargets = new HashSet<IProjectElementMapTargetElement>(MappingData.GetAllEntityMappings(driverID).Where(m => m.MappedTarget != null && m.MappedTarget.ElementType == ProjectElementMapTargetElementType.Element).Select(m=>m.MappedTarget));
+				var mappedTargets = new HashSet<IProjectElementMapTargetElement>(MappingData.GetAllEntityMappings(driverID).Where(m => m.MappedTarget != null && m.MappedTarget.ElementType == ProjectElementMapTargetElementType.Table).Select(m=>m.MappedTarget));
 				if(mappedTargets.Count > 0)
 				{
 					this.MetaData.MarkInvalidFkAndUniqueConstraintsForDeletion(driverID, mappedTargets, modelBasedForeignKeyConstraints, modelBasedUniqueConstraints);
@@ -52,7 +46,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
 			IEnumerable<string> driverIDs = MappingData.GetAllDriverIDsWithMappingData();
 			foreach(string driverID in driverIDs)
 			{
-				var mappedEntities = MappingData.GetAllEntityMappings(driverID).Where(em => em.MappedTarget != null && em.MappedTarget.ElementType == ProjectElementMapTargetElementType.Element);
+				var mappedEntities = MappingData.GetAllEntityMappings(driverID).Where(em => em.MappedTarget != null && em.MappedTarget.ElementType == ProjectElementMapTargetElementType.Table);
 				foreach(var mappedEntity in mappedEntities)
 				{
 					if(mappedEntity.MappedEntity == null)
@@ -83,7 +77,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
 			HashSet<IFieldType> customTypeShortcuts = new HashSet<IFieldType>(TypeShortcuts.Where(tcs => !tcs.IsSystemTypeShortcut).Cast<IFieldType>());
 			foreach(string driverID in driverIDs)
 			{
-				var mappedEntities = MappingData.GetAllEntityMappings(driverID).Where(em => em.MappedTarget != null && em.MappedTarget.ElementType == ProjectElementMapTargetElementType.Element);
+				var mappedEntities = MappingData.GetAllEntityMappings(driverID).Where(em => em.MappedTarget != null && em.MappedTarget.ElementType == ProjectElementMapTargetElementType.Table);
 				foreach(var mappedEntity in mappedEntities)
 				{
 					if(mappedEntity.MappedEntity == null)
@@ -127,7 +121,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
 					continue;
 				}
 
-				var mappedEntities = MappingData.GetAllEntityMappings(driverID).Where(em => em.MappedTarget != null && em.MappedTarget.ElementType == ProjectElementMapTargetElementType.Element);
+				var mappedEntities = MappingData.GetAllEntityMappings(driverID).Where(em => em.MappedTarget != null && em.MappedTarget.ElementType == ProjectElementMapTargetElementType.Table);
 
 				// collect per target element the collection of target fields which have a link with a sequence.
 				MultiValueDictionary<IProjectElementMapTargetElement, IProjectElementFieldMapTargetElement> targetElementsWithFieldTargetsWithLinkedSequence = new MultiValueDictionary<IProjectElementMapTargetElement, IProjectElementFieldMapTargetElement>();
@@ -163,7 +157,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
 					var mapping = MappingData.GetGroupableModelElementMapping(entity, driverID);
 					if((mapping != null)
 					    && (mapping.MappedTarget != null)
-						&& mapping.MappedTarget.ElementType == ProjectElementMapTargetElementType.Element)
+						&& mapping.MappedTarget.ElementType == ProjectElementMapTargetElementType.Table)
 					{
 						foreach(var uniqueConstraintPair in entityUcCollectionPair.Value)
 						{
@@ -267,11 +261,11 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
 			{
 				return toReturn;
 			}
-			if(fkSideMapping.MappedTarget == null || (fkSideMapping.MappedTarget.ElementType != ProjectElementMapTargetElementType.Element))
+			if(fkSideMapping.MappedTarget == null || (fkSideMapping.MappedTarget.ElementType != ProjectElementMapTargetElementType.Table))
 			{
 				return toReturn;
 			}
-			if(pkSideMapping.MappedTarget == null || (pkSideMapping.MappedTarget.ElementType != ProjectElementMapTargetElementType.Element))
+			if(pkSideMapping.MappedTarget == null || (pkSideMapping.MappedTarget.ElementType != ProjectElementMapTargetElementType.Table))
 			{
 				return toReturn;
 			}

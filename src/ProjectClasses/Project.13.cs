@@ -7,30 +7,20 @@ using System.Windows.Forms;
 using SD.Tools.Algorithmia.GeneralDataStructures;
 using SD.Tools.Algorithmia.UtilityClasses;
 using SD.Tools.BCLExtensions.CollectionsRelated;
-using SD.Tools.BCLExtensions.StringRelated;
 using SD.EldeRia.Pro.ApplicationCore.CodeGenerationMetaData.Frameworks;
-using SD.EldeRia.Pro.ApplicationCore.CodeGenerationMetaData.Languages;
 using SD.EldeRia.Pro.ApplicationCore.Configuration;
-using SD.EldeRia.Pro.ApplicationCore.DataAccess;
 using SD.EldeRia.Pro.ApplicationCore.EntityModel;
 using SD.EldeRia.Pro.ApplicationCore.EntityModel.Validation;
 using SD.EldeRia.Pro.ApplicationCore.Extensibility;
-using SD.EldeRia.Pro.ApplicationCore.GeneratorGuiProviderSupportClasses;
 using SD.EldeRia.Pro.ApplicationCore.Interfaces;
 using SD.EldeRia.Pro.ApplicationCore.Mapping;
 using SD.EldeRia.Pro.ApplicationCore.MessageReporting;
-using SD.EldeRia.Pro.ApplicationCore.SerializationTypeConverters;
 using SD.EldeRia.Pro.ApplicationCore.StoredProcedureCalls;
-using SD.EldeRia.Pro.ApplicationCore.StoredProcedureCalls.Validation;
-using SD.EldeRia.Pro.ApplicationCore.TreeStructure;
 using SD.EldeRia.Pro.ApplicationCore.TvfCalls;
-using SD.EldeRia.Pro.ApplicationCore.TvfCalls.Validation;
 using SD.EldeRia.Pro.ApplicationCore.EntityModel.TypedLists;
 using SD.EldeRia.Pro.ApplicationCore.TypedViews;
-using SD.EldeRia.Pro.ApplicationCore.TypedViews.Validation;
 using SD.EldeRia.Pro.Core;
 using SD.EldeRia.Pro.Core.Exceptions;
-using SD.EldeRia.Pro.Core.LicensingRelated;
 using SD.EldeRia.Pro.DBDriverCore;
 
 namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
@@ -100,8 +90,8 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
 				// at least one of the mappings is null, meaning one of the entities isn't mapped, can't produce pairs.
 				return toReturn;
 			}
-			if(startEntityMapping.MappedTarget == null || startEntityMapping.MappedTarget.ElementType != ProjectElementMapTargetElementType.DBTable
-				|| endEntityMapping.MappedTarget == null || endEntityMapping.MappedTarget.ElementType != ProjectElementMapTargetElementType.DBTable)
+			if(startEntityMapping.MappedTarget == null || startEntityMapping.MappedTarget.ElementType != ProjectElementMapTargetElementType.Table
+				|| endEntityMapping.MappedTarget == null || endEntityMapping.MappedTarget.ElementType != ProjectElementMapTargetElementType.Table)
 			{
 				// inheritance edges within tables must have a table as the mapped target.					
 				return toReturn;
@@ -174,7 +164,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
         {
             // Create and fetch a new mapping object from the mapping data for this TypedView and the given target element. If the target element 
             // is a queryexpression target, a new mapping is created and set.
-            TypedViewMapping newMapping = (TypedViewMapping)this.GetOrCreateGroupableModelElementMapping(newTypedView, target, target != null && target.ElementType == ProjectElementMapTargetElementType.QueryExpressionTarget);
+            TypedViewMapping newMapping = (TypedViewMapping)this.GetOrCreateGroupableModelElementMapping(newTypedView, target, target != null && target.ElementType == ProjectElementMapTargetElementType.TableValuedFunctionResultset);
             newMapping.SuppressEvents = true;
             newTypedView.PopulateAndMap(newMapping, target, typeShortcutsPerType, true);
             newMapping.SuppressEvents = false;
@@ -274,7 +264,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
 				IProjectElementFieldMapTargetElement pkFieldTarget = pkEntityMapping.GetMappedTargetOfField(pkField);
 				DBForeignKeyConstraint fkConstraint = dbRelationship.FkConstraint;
 				IProjectElementFieldMapTargetElement fkFieldTarget = fkConstraint.GetFkFieldRelatedToPkField(pkFieldTarget);
-				var mappedFieldsForFk = fkEntityMapping.GetAllMappedFieldsForGivenTargets(fkFieldTarget);
+				var mappedFieldsForFk = fkEntityMapping.GetAllMappedFieldsForGivenTargets(new[] { fkFieldTarget });
 				FieldElement mappableField = (FieldElement)mappedFieldsForFk.Select(mf => mf.ReferredField).FirstOrDefault();
 				if(mappableField != null && pkFieldTarget != null)
 				{

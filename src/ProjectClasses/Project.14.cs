@@ -5,8 +5,6 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
 using SD.EldeRia.Pro.ApplicationCore.Configuration;
-using SD.EldeRia.Pro.ApplicationCore.Controls;
-using SD.EldeRia.Pro.ApplicationCore.Dialogs;
 using SD.EldeRia.Pro.ApplicationCore.EntityModel;
 using SD.EldeRia.Pro.ApplicationCore.Interfaces;
 using SD.Tools.Algorithmia.GeneralDataStructures;
@@ -15,15 +13,11 @@ using SD.Tools.BCLExtensions.CollectionsRelated;
 using SD.Tools.BCLExtensions.SystemRelated;
 using SD.Tools.Algorithmia.Graphs.Algorithms;
 using SD.EldeRia.Pro.ApplicationCore.CodeGenerationMetaData;
-using SD.EldeRia.Pro.ApplicationCore.Factories;
-using SD.EldeRia.Pro.ApplicationCore.Generation;
 using SD.EldeRia.Pro.ApplicationCore.Mapping;
-using SD.EldeRia.Pro.ApplicationCore.ModelViews;
 using SD.EldeRia.Pro.ApplicationCore.Xml;
 using SD.EldeRia.Pro.Core;
 using SD.EldeRia.Pro.Core.Exceptions;
 using SD.EldeRia.Pro.DBDriverCore;
-using SD.EldeRia.Pro.ApplicationCore.DbSchema;
 using SD.EldeRia.Pro.Core.Xml;
 
 namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
@@ -570,7 +564,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
 			{
 				return false;
 			}
-			if(startEntityMapping.MappedTarget.ElementType != ProjectElementMapTargetElementType.CatalogSchemaMapping)
+			if(startEntityMapping.MappedTarget.ElementType != ProjectElementMapTargetElementType.Table)
 			{
 				return false;
 			}
@@ -580,7 +574,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
 			{
 				return false;
 			}
-			if(endEntityMapping.MappedTarget.ElementType != ProjectElementMapTargetElementType.CatalogSchemaMapping)
+			if(endEntityMapping.MappedTarget.ElementType != ProjectElementMapTargetElementType.Table)
 			{
 				return false;
 			}

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using SD.EldeRia.Pro.ApplicationCore.Configuration;
-using SD.EldeRia.Pro.ApplicationCore.Configuration.FrameworkSettings;
 using SD.EldeRia.Pro.ApplicationCore.EntityModel;
 using SD.EldeRia.Pro.ApplicationCore.EntityModel.ModelViews;
 using SD.EldeRia.Pro.ApplicationCore.EntityModel.TypedLists;
@@ -208,7 +207,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
 					if (_isChanged != value)
 					{
 						this._isChanged = value;
-						bnu.RaiseEvent(this);
+						ProjectChanged.RaiseEvent(this);
 					}
 				}
 			}
@@ -225,9 +224,9 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
 			{
 				CommandQueueManagerSingleton.GetInstance().EnqueueAndRunCommand(
 					new Command<string>(
-						() => { this.Properties.ProjectName = value; this._isChanged = this.Properties.IsChanged; this.bnu.RaiseEvent(this); },
+						() => { this.Properties.ProjectName = value; this._isChanged = this.Properties.IsChanged; this.ProjectChanged.RaiseEvent(this); },
 						() => { return this.Properties.ProjectName; },
-						(s) => { this.Properties.ProjectName = s; this.bnu.RaiseEvent(this); },
+						(s) => { this.Properties.ProjectName = s; this.ProjectChanged.RaiseEvent(this); },
 						string.Format("Set Project name to '{0}'", value)));
 			}
 		}

@@ -424,7 +424,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
 				// now check if the file on disk is created with a previous version of EldeRia Pro. If so, ask user if s/he wants to proceed
 				// as it means the file will then not be openable anymore with previous versions, and only be openable in this version.
 				string usedEldeRiaProVersion;
-				bool isFileOnDiskCreatedWithSameVersion = this.CheckIfExistingFileIsSavedWithSameVersion(destinationFileName, out usedEldeRiaProVersion);
+				bool isFileOnDiskCreatedWithSameVersion = CheckIfExistingFileIsSavedWithSameVersion(destinationFileName, out usedEldeRiaProVersion);
 				if(!isFileOnDiskCreatedWithSameVersion)
 				{
 					// different version, warn user first

@@ -8,18 +8,13 @@ using SD.Tools.BCLExtensions.CollectionsRelated;
 using SD.Tools.BCLExtensions.SystemRelated;
 using SD.EldeRia.Pro.ApplicationCore.Configuration;
 using SD.EldeRia.Pro.ApplicationCore.EntityModel;
-using SD.EldeRia.Pro.ApplicationCore.EntityModel.Layout;
 using SD.EldeRia.Pro.ApplicationCore.EntityModel.Validation;
 using SD.EldeRia.Pro.ApplicationCore.Extensibility;
 using SD.EldeRia.Pro.ApplicationCore.Extensibility.DataImport;
-using SD.EldeRia.Pro.ApplicationCore.GeneralEnums;
 using SD.EldeRia.Pro.ApplicationCore.GeneralDataStructures;
 using SD.EldeRia.Pro.ApplicationCore.Mapping;
-using SD.EldeRia.Pro.ApplicationCore.Mapping.EqualityComparers;
 using SD.EldeRia.Pro.ApplicationCore.Interfaces;
 using SD.EldeRia.Pro.ApplicationCore.MetaData;
-using SD.EldeRia.Pro.ApplicationCore.Resources;
-using SD.EldeRia.Pro.ApplicationCore.TypeConverters;
 using SD.EldeRia.Pro.Core;
 using SD.EldeRia.Pro.DBDriverCore;
 
@@ -55,7 +50,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
 			if(changed)
 			{
 				this.IsChanged = true;
-				this.bnx.RaiseEvent(this);
+				this.DefaultsPerTargetElementTypeChanged.RaiseEvent(this);
 			}
 		}
 
@@ -100,7 +95,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
 		/// <param name="mapping">The mapping.</param>
 		public void AutoMapUnmappedFieldsInElementMapping(GroupableModelElementMapping mapping)
 		{
-			if(mapping == null || (mapping.MappedTarget == null) || (mapping.MappedTarget.ElementType != ProjectElementMapTargetElementType.DatabaseTableOrView) || (mapping.FieldMappings.Count <= 0))
+			if(mapping == null || (mapping.MappedTarget == null) || (mapping.MappedTarget.ElementType != ProjectElementMapTargetElementType.Table) || (mapping.FieldMappings.Count <= 0))
 			{
 				return;
 			}
@@ -125,7 +120,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
 				return false;
 			}
 			var parentMapping = mapping.ContainingMapping;
-			if((parentMapping == null) || (parentMapping.MappedTarget == null) || (parentMapping.MappedTarget.ElementType != ProjectElementMapTargetElementType.DatabaseTableOrView) || (parentMapping.FieldMappings.Count <= 0))
+			if((parentMapping == null) || (parentMapping.MappedTarget == null) || (parentMapping.MappedTarget.ElementType != ProjectElementMapTargetElementType.Table) || (parentMapping.FieldMappings.Count <= 0))
 			{
 				return false;
 			}

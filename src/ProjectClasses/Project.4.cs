@@ -5,16 +5,11 @@ using System.Linq;
 using System.Security.Cryptography;
 using System.Xml.Schema;
 using System.Xml.Serialization;
-using SD.EldeRia.Pro.ApplicationCore.ComparerData;
 using SD.EldeRia.Pro.ApplicationCore.EntityModel;
 using SD.EldeRia.Pro.ApplicationCore.GeneralDataStructures;
 using SD.EldeRia.Pro.ApplicationCore.Interfaces;
-using SD.EldeRia.Pro.ApplicationCore.Persistence;
-using SD.EldeRia.Pro.ApplicationCore.ProjectClasses.Enums;
 using SD.EldeRia.Pro.ApplicationCore.StoredProcedureCalls;
-using SD.EldeRia.Pro.ApplicationCore.StructureClasses;
 using SD.EldeRia.Pro.ApplicationCore.TypedViews;
-using SD.EldeRia.Pro.ApplicationCore.TypeEditors;
 using SD.EldeRia.Pro.ApplicationCore.TvfCalls;
 using SD.EldeRia.Pro.Core;
 using SD.EldeRia.Pro.DBDriverCore;
@@ -22,11 +17,8 @@ using SD.Tools.Algorithmia.Graphs;
 using RawEntityDefinition=SD.EldeRia.Pro.ApplicationCore.EntityModel.RawElementDefinition;
 using System.Windows.Forms;
 using SD.EldeRia.Pro.ApplicationCore.Configuration;
-using SD.Tools.Algorithmia.Algorithms;
-using SD.Tools.Algorithmia.Sorters;
 using SD.Tools.Algorithmia.GeneralDataStructures;
 using SD.Tools.BCLExtensions.CollectionsRelated;
-using IG=SD.EldeRia.Pro.ApplicationCore.GeneralDataStructures.IdentityGenerator;
 
 namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
 {

@@ -15,7 +15,6 @@ using System.Collections;
 using SD.EldeRia.Pro.Core;
 using SD.EldeRia.Pro.ApplicationCore.EntityModel;
 
-using SD.EldeRia.Pro.ApplicationCore.Constituents;
 
 
 
@@ -27,7 +26,6 @@ using SD.EldeRia.Pro.ApplicationCore.Interfaces;
 using SD.EldeRia.Pro.ApplicationCore.Extensibility;
 using SD.EldeRia.Pro.ApplicationCore.Configuration;
 using SD.EldeRia.Pro.DBDriverCore;
-using SD.EldeRia.Pro.ApplicationCore.TemplateBindings;
 
 using SD.Tools.Algorithmia.GeneralDataStructures;
 using SD.Tools.Algorithmia;
@@ -446,6 +444,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
             return this.TypeShortcuts.ToMultiValueDictionary(tc=>tc.RepresentedType);
         }
 
+#if RELATED_FIELDS_API // both overloads rest on an entity API (IsRelatedFieldsReadOnly, GetAllRelatedFieldElements) that no file has; nothing calls them
         /// <summary>
         /// Gets all related field elements for the entity specified. If the entity has subtypes, the related field elements of subtypes are returned as well.
         /// </summary>
@@ -510,6 +509,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
                 }
             }
         }
+#endif
 
         /// <summary>
         /// Gets all directly related entities of the entity specified.
@@ -532,7 +532,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
         public List<string> GetAllNamesInUseByOwnedElementsInCompleteHierarchy(GroupableModelElement element)
         {
             EntityDefinition asEntity = element as EntityDefinition;
-            if(asEntity == null || asEntity.InheritanceType == InheritanceType.None)
+            if(asEntity == null || asEntity.InheritanceType == InheritanceHierarchyType.None)
             {
                 // not related to an entity in an inheritance hierarchy, so return the names in use by the element itself.
                 return new List<string>(element.GetAllNamesInUseByOwnedElements());
@@ -540,7 +540,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
             // it's an entity in an inheritance hierarchy. So we have to retrieve all super types and all sub types for the entity, including the entity itself, 
             // and create one list with all names from all elements.
             List<EntityDefinition> allSuperTypes = this.GetAllSuperTypesForEntities(new[] { asEntity });        // gets all upwards the hierarchy
-            List<EntityDefinition> allSubTypes = this.GetAllSubtypesForEntity(asEntity);
+            List<EntityDefinition> allSubTypes = this.GetAllSubtypesForEntity(asEntity).ToList();
             List<string> toReturnNames = new List<string>();
 
             foreach(EntityDefinition e in allSuperTypes.Union(allSubTypes))

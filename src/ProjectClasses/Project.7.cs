@@ -24,7 +24,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
         /// </returns>
         public string CreateConnectionStringKeyNameForDatabase(string driverID)
         {
-            Configuration.DatabaseDriverConfiguration configuration = Configuration.CoreStateSingleton.GetInstance().GetDriverConfigurationFromCache(driverID);
+            DatabaseDriverConfiguration configuration = Configuration.CoreStateSingleton.GetInstance().GetDriverConfigurationFromCache(driverID);
             if(configuration == null)
             {
                 return driverID;

@@ -37,7 +37,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
 			foreach(var entityMapping in relevantEntityMappings)
 			{
 				var mapping = MappingData.GetGroupableModelElementMapping(entityMapping.Key, driverID);
-				if((mapping != null) && (mapping.MappedTarget != null) && (mapping.MappedTarget.ElementType == ProjectElementMapTargetElementType.DBTable))
+				if((mapping != null) && (mapping.MappedTarget != null) && (mapping.MappedTarget.ElementType == ProjectElementMapTargetElementType.Table))
 				{
 					// this model element is mapped onto a table, we can proceed with the field gathering: for every UC in the uc mapping
 					foreach(var ucMapping in entityMapping.Value)

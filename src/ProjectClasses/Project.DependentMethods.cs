@@ -19,8 +19,6 @@ using SD.EldeRia.Pro.Core;
 using SD.EldeRia.Pro.DBDriverCore;
 using SD.Tools.Algorithmia.GeneralDataStructures;
 using SD.Tools.BCLExtensions.CollectionsRelated;
-using SD.Tools.BCLExtensions.ReflectionRelated;
-using SD.Tools.BCLExtensions.StreamRelated;
 using SD.Tools.BCLExtensions.SystemRelated;
 
 
@@ -111,7 +109,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
 
 			// rename all mapped target DB elements for all driver ids.
 			var mappings = MappingData.GetGroupableModelElementMappingsPerDatabase(groupableModelElement);
-			foreach(var m in mappings.Values.Where(m => m.MappedTarget != null && m.MappedTarget.ElementType == ProjectElementMapTargetElementType.DBTable))
+			foreach(var m in mappings.Values.Where(m => m.MappedTarget != null && m.MappedTarget.ElementType == ProjectElementMapTargetElementType.Table))
 			{
 				var driverConfiguration = CoreStateSingleton.GetInstance().GetDriverConfigurationFromCache(m.DriverID);
 				// it makes no sense to adjust the name to the naming settings, since we're not creating a table but rename the one mapped. So the field mappings
@@ -240,10 +238,10 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
 			var newEntitiesNode = new LogNode("Entities", LogNodeType.GroupNode | LogNodeType.Entity);
 			newElementsAddedNode.Nodes.Add("Entities", newEntitiesNode);
 			// add new entities
-			var targetsNotMappedToEntity = projectElementTargets.Where(m => m.ElementType == ProjectElementMapTargetElementType.DBTable);
+			var targetsNotMappedToEntity = projectElementTargets.Where(m => m.ElementType == ProjectElementMapTargetElementType.Table);
 			if(addNewViewsAsEntitiesAfterRefresh)
 			{
-				targetsNotMappedToEntity = targetsNotMappedToEntity.Union(projectElementTargets.Where(m => m.ElementType == ProjectElementMapTargetElementType.DBView));
+				targetsNotMappedToEntity = targetsNotMappedToEntity.Union(projectElementTargets.Where(m => m.ElementType == ProjectElementMapTargetElementType.View));
 			}
 			var newEntityRDs = CreateRawElementDefinitionsFromTargets(targetsNotMappedToEntity.ToList(), true, ProjectElementType.Entity)
 								.Where(red => !red.TargetHasAlreadyElementMapped).ToList();
@@ -262,7 +260,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
 			// add new typedviews
 			var newTypedViewsNode = new LogNode("Typed views", LogNodeType.GroupNode | LogNodeType.TypedView);
 			newElementsAddedNode.Nodes.Add("Typed Views", newTypedViewsNode);
-			var newTypedViewRDs = CreateRawElementDefinitionsFromTargets(projectElementTargets.Where(m => m.ElementType == ProjectElementMapTargetElementType.DBView).ToList(), true, ProjectElementType.TypedView)
+			var newTypedViewRDs = CreateRawElementDefinitionsFromTargets(projectElementTargets.Where(m => m.ElementType == ProjectElementMapTargetElementType.View).ToList(), true, ProjectElementType.TypedView)
 								.Where(red => !red.TargetHasAlreadyElementMapped).ToList();
 			CreateNewTypedViewDefinitionsFromRawDefinitions(newTypedViewRDs);
 			foreach(var newTypedViewRD in newTypedViewRDs)
@@ -278,7 +276,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
 			// add new sp calls
 			var newSPCallsNode = new LogNode("Stored procedure calls", LogNodeType.GroupNode | LogNodeType.SPCall);
 			newElementsAddedNode.Nodes.Add("Action SP Calls", newSPCallsNode);
-			var newSPCallRDs = CreateRawElementDefinitionsFromTargets(projectElementTargets.Where(m => m.ElementType == ProjectElementMapTargetElementType.StoredProcedureReturningAnyDataset).ToList(), true, ProjectElementType.SPCall)
+			var newSPCallRDs = CreateRawElementDefinitionsFromTargets(projectElementTargets.Where(m => m.ElementType == ProjectElementMapTargetElementType.StoredProcedure).ToList(), true, ProjectElementType.SPCall)
 								.Where(red => !red.TargetHasAlreadyElementMapped).ToList();
 			CreateNewSPCallDefinitionsFromRawDefinitions(newSPCallRDs);
 			foreach(var newSPCallRD in newSPCallRDs)

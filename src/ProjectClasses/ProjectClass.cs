@@ -8,10 +8,7 @@ using SD.EldeRia.Pro.ApplicationCore.Configuration;
 using SD.EldeRia.Pro.ApplicationCore.EntityModel;
 using SD.EldeRia.Pro.ApplicationCore.Extensibility;
 using SD.EldeRia.Pro.ApplicationCore.Interfaces;
-using SD.EldeRia.Pro.ApplicationCore.Workers;
 using SD.EldeRia.Pro.Core;
-using SD.EldeRia.Pro.Core.DesignTimeLogging.Modal;
-using SD.EldeRia.Pro.Core.ModelElements;
 using SD.EldeRia.Pro.DBDriverCore;
 using SD.Tools.Algorithmia.Commands;
 using SD.Tools.Algorithmia.GeneralDataStructures;
@@ -70,7 +67,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
 				QueueWorkItemInWorkCollector(localTypeShortcut.GetChangePropagatorWorkItem());
             }
 
-            EventExtensionMethods.RaiseEvent(TypeshortcutsListChanged, this);
+            EventExtensionMethods.RaiseEvent(TypeShortcutsInvalidated, this);
         }
 
         /// <summary>
@@ -183,7 +180,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
 
 			if(doRaiseTargetFrameworkSetEvent)
 			{
-				EventExtensionMethods.RaiseEvent(FrameworkSet, this);
+				EventExtensionMethods.RaiseEvent(TargetFrameworkChanged, this);
 			}
 			this.IsChanged = true;
 		}

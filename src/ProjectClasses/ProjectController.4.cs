@@ -11,16 +11,16 @@ using SD.Tools.Algorithmia.UtilityClasses;
 using SD.EldeRia.Pro.ApplicationCore.EntityModel;
 using SD.Tools.Algorithmia.GeneralDataStructures.EventArguments;
 using SD.EldeRia.Pro.ApplicationCore.Mapping;
-using MappingDataChangeType = SD.EldeRia.Pro.ApplicationCore.Mapping.MappingDataChangeType;
-using GroupableModelElementMappingChangeType = SD.EldeRia.Pro.ApplicationCore.Mapping.GroupableModelElementMappingChangeType;
+using MappingDataChangeType = SD.EldeRia.Pro.ApplicationCore.MappingDataChangeType;
+using GroupableModelElementMappingChangeType = SD.EldeRia.Pro.ApplicationCore.GroupableModelElementMappingChangeType;
 using SD.EldeRia.Pro.ApplicationCore.TypedViews;
 using SD.EldeRia.Pro.ApplicationCore.StoredProcedureCalls;
 using SD.EldeRia.Pro.ApplicationCore.TvfCalls;
-using MetaDataChangeType = SD.EldeRia.Pro.ApplicationCore.MetaData.MetaDataChangeType;
+using MetaDataChangeType = SD.EldeRia.Pro.ApplicationCore.MetaDataChangeType;
 using SD.EldeRia.Pro.ApplicationCore.EntityModel.TypedLists;
 using SD.EldeRia.Pro.ApplicationCore.MetaData;
 using SD.EldeRia.Pro.Core.EventArguments;
-using TypedListChangeType = SD.EldeRia.Pro.ApplicationCore.EntityModel.TypedLists.TypedListChangeType;
+using TypedListChangeType = SD.EldeRia.Pro.ApplicationCore.TypedListChangeType;
 using SD.Tools.Algorithmia.GeneralDataStructures;
 
 
@@ -35,64 +35,12 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
 		/// <summary>
 		/// Fires when a ModelView was added.
 		/// </summary>
-		public event EventHandler<ProjectElementAddedRemovedEventArgs<ModelView>> ModelViewAdded
-		{
-			add
-			{
-				EventHandler<ProjectElementAddedRemovedEventArgs<ModelView>> current = cgq;
-				EventHandler<ProjectElementAddedRemovedEventArgs<ModelView>> previous;
-				do
-				{
-					previous = current;
-					var combined = (EventHandler<ProjectElementAddedRemovedEventArgs<ModelView>>)Delegate.Combine(previous, value);
-					current = Interlocked.CompareExchange(ref cgq, combined, previous);
-				}
-				while(current != previous);
-			}
-			remove
-			{
-				EventHandler<ProjectElementAddedRemovedEventArgs<ModelView>> current = cgq;
-				EventHandler<ProjectElementAddedRemovedEventArgs<ModelView>> previous;
-				do
-				{
-					previous = current;
-					var reduced = (EventHandler<ProjectElementAddedRemovedEventArgs<ModelView>>)Delegate.Remove(previous, value);
-					current = Interlocked.CompareExchange(ref cgq, reduced, previous);
-				}
-				while(current != previous);
-			}
-		}
+		public event EventHandler<ProjectElementAddedRemovedEventArgs<ModelView>> ModelViewAdded;
 
 		/// <summary>
 		/// Fires when a ModelView was removed.
 		/// </summary>
-		public event EventHandler<ProjectElementAddedRemovedEventArgs<ModelView>> ModelViewRemoved
-		{
-			add
-			{
-				EventHandler<ProjectElementAddedRemovedEventArgs<ModelView>> current = cgr;
-				EventHandler<ProjectElementAddedRemovedEventArgs<ModelView>> previous;
-				do
-				{
-					previous = current;
-					var combined = (EventHandler<ProjectElementAddedRemovedEventArgs<ModelView>>)Delegate.Combine(previous, value);
-					current = Interlocked.CompareExchange(ref cgr, combined, previous);
-				}
-				while(current != previous);
-			}
-			remove
-			{
-				EventHandler<ProjectElementAddedRemovedEventArgs<ModelView>> current = cgr;
-				EventHandler<ProjectElementAddedRemovedEventArgs<ModelView>> previous;
-				do
-				{
-					previous = current;
-					var reduced = (EventHandler<ProjectElementAddedRemovedEventArgs<ModelView>>)Delegate.Remove(previous, value);
-					current = Interlocked.CompareExchange(ref cgr, reduced, previous);
-				}
-				while(current != previous);
-			}
-		}
+		public event EventHandler<ProjectElementAddedRemovedEventArgs<ModelView>> ModelViewRemoved;
 		#endregion
 
 

@@ -21,7 +21,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses {
             this._controlledProject.ProjectChanged -= new System.EventHandler(this._controlledProject_ProjectChanged);
             this._controlledProject.DefaultsPerTargetElementTypeChanged -= new System.EventHandler(this._controlledProject_DefaultsPerTargetElementTypeChanged);
             this._controlledProject.TargetFrameworkChanged -= new System.EventHandler(this._controlledProject_TargetFrameworkChanged);
-            this._controlledProject.MetaData.MetaDataChanged -= new System.EventHandler<SD.Tools.Algorithmia.GeneralDataStructures.EventArguments.ElementChangedEventArgs<SD.EldeRia.Pro.ApplicationCore.MetaData.MetaDataChangeType, SD.EldeRia.Pro.ApplicationCore.MetaData.DatabaseMetaData>>(this.MetaData_MetaDataChanged);
+            this._controlledProject.MetaData.MetaDataChanged -= new System.EventHandler<SD.Tools.Algorithmia.GeneralDataStructures.EventArguments.ElementChangedEventArgs<SD.EldeRia.Pro.ApplicationCore.MetaDataChangeType, SD.EldeRia.Pro.ApplicationCore.MetaData.DatabaseMetaData>>(this.MetaData_MetaDataChanged);
             this._controlledProject.MetaData.ContainedElementChanged -= new System.EventHandler<SD.EldeRia.Pro.Core.EventArguments.ContainedElementActionEventArgs>(this.MetaData_ContainedElementChanged);
             this._controlledProject.MetaData.ContainedElementAdded -= new System.EventHandler<SD.EldeRia.Pro.Core.EventArguments.ContainedElementActionEventArgs>(this.MetaData_ContainedElementAdded);
             this._controlledProject.MetaData.ContainedElementRemoved -= new System.EventHandler<SD.EldeRia.Pro.Core.EventArguments.ContainedElementActionEventArgs>(this.MetaData_ContainedElementRemoved);
@@ -42,7 +42,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses {
             this._controlledProject.TvfCalls.ListChanged -= new System.ComponentModel.ListChangedEventHandler(this.TvfCalls_ListChanged);
             this._controlledProject.TvfCalls.ElementRemoved -= new System.EventHandler<SD.Tools.Algorithmia.GeneralDataStructures.EventArguments.CollectionElementRemovedEventArgs<SD.EldeRia.Pro.ApplicationCore.TvfCalls.TvfCallDefinition>>(this.TvfCalls_ElementRemoved);
             this._controlledProject.TvfCalls.ContainedElementDefinitionChanged -= new System.EventHandler<SD.Tools.Algorithmia.GeneralDataStructures.EventArguments.ElementChangedEventArgs<SD.EldeRia.Pro.ApplicationCore.GroupableModelElementChangeType, SD.EldeRia.Pro.ApplicationCore.EntityModel.GroupableModelElement>>(this.TvfCalls_TvfCallDefinitionChanged);
-            this._controlledProject.ModelViews.ModelViewChanged -= new System.EventHandler<SD.Tools.Algorithmia.GeneralDataStructures.EventArguments.ElementChangedEventArgs<SD.EldeRia.Pro.ApplicationCore.EntityModel.ModelViews.ModelViewChangeType, SD.EldeRia.Pro.ApplicationCore.EntityModel.ModelViews.ModelView>>(this.ModelViews_ModelViewChanged);
+            this._controlledProject.ModelViews.ModelViewChanged -= new System.EventHandler<SD.Tools.Algorithmia.GeneralDataStructures.EventArguments.ElementChangedEventArgs<SD.EldeRia.Pro.ApplicationCore.ModelViewChangeType, SD.EldeRia.Pro.ApplicationCore.EntityModel.ModelViews.ModelView>>(this.ModelViews_ModelViewChanged);
             this._controlledProject.ModelViews.ElementRemoved -= new System.EventHandler<SD.Tools.Algorithmia.GeneralDataStructures.EventArguments.CollectionElementRemovedEventArgs<SD.EldeRia.Pro.ApplicationCore.EntityModel.ModelViews.ModelView>>(this.ModelViews_ElementRemoved);
             this._controlledProject.ModelViews.ListChanged -= new System.ComponentModel.ListChangedEventHandler(this.ModelViews_ListChanged);
             EventRedispatcherSingleton.GetInstance().FieldMappingChanged -= new System.EventHandler<SD.Tools.Algorithmia.GeneralDataStructures.EventArguments.ElementChangedEventArgs<SD.EldeRia.Pro.ApplicationCore.FieldMappingChangeType, SD.EldeRia.Pro.ApplicationCore.Mapping.FieldMapping>>(this.ProjectController_FieldMappingChanged);
@@ -83,9 +83,9 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses {
             SD.Tools.BCLExtensions.SystemRelated.EventExtensionMethods.RaiseEvent<SD.EldeRia.Pro.ApplicationCore.EventArguments.ProjectElementAddedRemovedEventArgs<SD.EldeRia.Pro.ApplicationCore.EntityModel.ModelViews.ModelView>>(this.ModelViewRemoved, this, new SD.EldeRia.Pro.ApplicationCore.EventArguments.ProjectElementAddedRemovedEventArgs<SD.EldeRia.Pro.ApplicationCore.EntityModel.ModelViews.ModelView>(e.InvolvedElement, true));
         }
 
-        private void ModelViews_ModelViewChanged(object sender, SD.Tools.Algorithmia.GeneralDataStructures.EventArguments.ElementChangedEventArgs<SD.EldeRia.Pro.ApplicationCore.EntityModel.ModelViews.ModelViewChangeType, SD.EldeRia.Pro.ApplicationCore.EntityModel.ModelViews.ModelView> e) {
+        private void ModelViews_ModelViewChanged(object sender, SD.Tools.Algorithmia.GeneralDataStructures.EventArguments.ElementChangedEventArgs<SD.EldeRia.Pro.ApplicationCore.ModelViewChangeType, SD.EldeRia.Pro.ApplicationCore.EntityModel.ModelViews.ModelView> e) {
             this._controlledProject.IsChanged = true;
-            SD.Tools.BCLExtensions.SystemRelated.EventExtensionMethods.RaiseEvent<SD.Tools.Algorithmia.GeneralDataStructures.EventArguments.ElementChangedEventArgs<SD.EldeRia.Pro.ApplicationCore.EntityModel.ModelViews.ModelViewChangeType, SD.EldeRia.Pro.ApplicationCore.EntityModel.ModelViews.ModelView>>(this.ModelViewChanged, sender, e);
+            SD.Tools.BCLExtensions.SystemRelated.EventExtensionMethods.RaiseEvent<SD.Tools.Algorithmia.GeneralDataStructures.EventArguments.ElementChangedEventArgs<SD.EldeRia.Pro.ApplicationCore.ModelViewChangeType, SD.EldeRia.Pro.ApplicationCore.EntityModel.ModelViews.ModelView>>(this.ModelViewChanged, sender, e);
         }
 
         private void _controlledProject_DefaultsPerTargetElementTypeChanged(object sender, System.EventArgs e) {
@@ -107,7 +107,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses {
                                 string tableFieldName = fieldMap.MappedFieldNameForTargetFieldName;
                                 // take project settings regarding casing and overall lenght constraints into account. 
                                 if (fieldMap.ContainingMapping != null) {
-                                    SD.EldeRia.Pro.ApplicationCore.Configuration.DatabaseDriverConfiguration driverConfig = SD.EldeRia.Pro.ApplicationCore.Configuration.CoreStateSingleton.GetInstance().GetDriverConfigurationFromCache(fieldMap.ContainingMapping.DriverID);
+                                    SD.EldeRia.Pro.ApplicationCore.DatabaseDriverConfiguration driverConfig = SD.EldeRia.Pro.ApplicationCore.Configuration.CoreStateSingleton.GetInstance().GetDriverConfigurationFromCache(fieldMap.ContainingMapping.DriverID);
                                     tableFieldName = ApplicationUtils.CreateMetaDataElementName(fieldMap.MappedFieldName, this._controlledProject.Properties, driverConfig.CaseSensitiveElementNames, driverConfig.NameLengthLimit);
                                 }
 
@@ -121,7 +121,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses {
                             if (ApplicationUtils.DetermineRealValue(this._preferences.ReflectNullabilityOfElementFieldInTargetField, this._controlledProject.Properties.ReflectNullabilityOfElementFieldInTargetField)) {
                                 bool nullability = true;
                                 Mapping.EntityMapping entityMapping = fieldMap.ContainingMapping as Mapping.EntityMapping;
-                                if (entityMapping != null && (EntityModel.InheritanceHierarchyType.TargetPerEntityHierarchy == entityMapping.MappedEntity.InheritanceType && entityMapping.MappedEntity.IsSubType)) {
+                                if (entityMapping != null && (InheritanceHierarchyType.TargetPerEntityHierarchy == entityMapping.MappedEntity.InheritanceType && entityMapping.MappedEntity.IsSubType)) {
                                     nullability = false;
                                 }
                                 if (nullability) {
@@ -136,12 +136,12 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses {
 
         private void UpdateInheritanceInfoForEntityAndHierarchy(SD.EldeRia.Pro.ApplicationCore.EntityModel.EntityDefinition changedEntity) {
             switch (changedEntity.InheritanceType) {
-                case SD.EldeRia.Pro.ApplicationCore.EntityModel.InheritanceHierarchyType.None: {
+                case SD.EldeRia.Pro.ApplicationCore.InheritanceHierarchyType.None: {
                     if (this._controlledProject.InheritanceHierarchies.Contains(changedEntity)) {
                         this._controlledProject.InheritanceHierarchies.Remove(changedEntity);
                     }
                 } break;
-                case SD.EldeRia.Pro.ApplicationCore.EntityModel.InheritanceHierarchyType.TargetPerEntityHierarchy: {
+                case SD.EldeRia.Pro.ApplicationCore.InheritanceHierarchyType.TargetPerEntityHierarchy: {
                     this._controlledProject.InheritanceHierarchies.CorrectTargetPerEntityHierarchyInfo(changedEntity);
                 } break;
             }
@@ -165,7 +165,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses {
                         case SD.EldeRia.Pro.DBDriverCore.ProjectElementMapTargetElementType.View: {
                             map.ActionCombination = this._controlledProject.Properties.EntityActionCombinationDefaultForView;
                         } break;
-                        case SD.EldeRia.Pro.DBDriverCore.ProjectElementMapTargetElementType.Misc: {
+                        case SD.EldeRia.Pro.DBDriverCore.ProjectElementMapTargetElementType.StoredProcedureResultset: {
                             map.ActionCombination = ActionCombinationType.Retrieve;
                         } break;
                     }
@@ -188,21 +188,21 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses {
             RenameConstraintsIfNecessary(e);
 
             this._controlledProject.IsChanged = true;
-            SD.Tools.BCLExtensions.SystemRelated.EventExtensionMethods.RaiseEvent<SD.EldeRia.Pro.Core.EventArguments.ContainedElementActionEventArgs>(this.MetaDataContainedElementChanged, sender, e);
+            SD.Tools.BCLExtensions.SystemRelated.EventExtensionMethods.RaiseEvent<SD.EldeRia.Pro.Core.EventArguments.ContainedElementActionEventArgs>(this.MetaDataElementChanged, sender, e);
         }
 
         private void MetaData_ContainedElementAdded(object sender, SD.EldeRia.Pro.Core.EventArguments.ContainedElementActionEventArgs e) {
             this._controlledProject.IsChanged = true;
-            SD.Tools.BCLExtensions.SystemRelated.EventExtensionMethods.RaiseEvent<SD.EldeRia.Pro.Core.EventArguments.ContainedElementActionEventArgs>(this.MetaDataContainedElementAdded, sender, e);
+            SD.Tools.BCLExtensions.SystemRelated.EventExtensionMethods.RaiseEvent<SD.EldeRia.Pro.Core.EventArguments.ContainedElementActionEventArgs>(this.MetaDataElementAdded, sender, e);
             switch (e.TypeOfContainedElement) {
                 case SD.EldeRia.Pro.Core.ContainedElementType.Table:
                 case SD.EldeRia.Pro.Core.ContainedElementType.View:
                 case SD.EldeRia.Pro.Core.ContainedElementType.TableValuedFunction:
                 case SD.EldeRia.Pro.Core.ContainedElementType.Sequence: {
-                    SD.Tools.BCLExtensions.SystemRelated.EventExtensionMethods.RaiseEvent<SD.Tools.Algorithmia.GeneralDataStructures.EventArguments.ContainerEventArgs<string>>(this.DatabaseMetaDataChanged, this, new SD.Tools.Algorithmia.GeneralDataStructures.EventArguments.ContainerEventArgs<System.String>(e.DriverID));
+                    SD.Tools.BCLExtensions.SystemRelated.EventExtensionMethods.RaiseEvent<SD.Tools.Algorithmia.GeneralDataStructures.EventArguments.ContainerEventArgs<string>>(this.GroupableModelElementMappingTargetSetInvalidated, this, new SD.Tools.Algorithmia.GeneralDataStructures.EventArguments.ContainerEventArgs<System.String>(e.DriverID));
                 } break;
                 case SD.EldeRia.Pro.Core.ContainedElementType.ValueType: {
-                    SD.Tools.BCLExtensions.SystemRelated.EventExtensionMethods.RaiseEvent<SD.Tools.Algorithmia.GeneralDataStructures.EventArguments.ContainerEventArgs<string>>(this.ProcedureMetaDataChanged, this, new SD.Tools.Algorithmia.GeneralDataStructures.EventArguments.ContainerEventArgs<System.String>(e.DriverID));
+                    SD.Tools.BCLExtensions.SystemRelated.EventExtensionMethods.RaiseEvent<SD.Tools.Algorithmia.GeneralDataStructures.EventArguments.ContainerEventArgs<string>>(this.GroupableModelElementMappingTargetSetInvalidated, this, new SD.Tools.Algorithmia.GeneralDataStructures.EventArguments.ContainerEventArgs<System.String>(e.DriverID));
                 } break;
                 default: break;
             }
@@ -210,24 +210,24 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses {
 
         private void MetaData_ContainedElementRemoved(object sender, SD.EldeRia.Pro.Core.EventArguments.ContainedElementActionEventArgs e) {
             this._controlledProject.IsChanged = true;
-            SD.Tools.BCLExtensions.SystemRelated.EventExtensionMethods.RaiseEvent<SD.EldeRia.Pro.Core.EventArguments.ContainedElementActionEventArgs>(this.MetaDataContainedElementRemoved, sender, e);
+            SD.Tools.BCLExtensions.SystemRelated.EventExtensionMethods.RaiseEvent<SD.EldeRia.Pro.Core.EventArguments.ContainedElementActionEventArgs>(this.MetaDataElementRemoved, sender, e);
             switch (e.TypeOfContainedElement) {
                 case SD.EldeRia.Pro.Core.ContainedElementType.Catalog:
                 case SD.EldeRia.Pro.Core.ContainedElementType.Schema:
                 case SD.EldeRia.Pro.Core.ContainedElementType.Table:
                 case SD.EldeRia.Pro.Core.ContainedElementType.View: {
-                    SD.Tools.BCLExtensions.SystemRelated.EventExtensionMethods.RaiseEvent<SD.Tools.Algorithmia.GeneralDataStructures.EventArguments.ContainerEventArgs<string>>(this.DatabaseMetaDataChanged, this, new SD.Tools.Algorithmia.GeneralDataStructures.EventArguments.ContainerEventArgs<System.String>(e.DriverID));
+                    SD.Tools.BCLExtensions.SystemRelated.EventExtensionMethods.RaiseEvent<SD.Tools.Algorithmia.GeneralDataStructures.EventArguments.ContainerEventArgs<string>>(this.GroupableModelElementMappingTargetSetInvalidated, this, new SD.Tools.Algorithmia.GeneralDataStructures.EventArguments.ContainerEventArgs<System.String>(e.DriverID));
                 } break;
                 case SD.EldeRia.Pro.Core.ContainedElementType.ValueType: {
-                    SD.Tools.BCLExtensions.SystemRelated.EventExtensionMethods.RaiseEvent<SD.Tools.Algorithmia.GeneralDataStructures.EventArguments.ContainerEventArgs<string>>(this.ProcedureMetaDataChanged, this, new SD.Tools.Algorithmia.GeneralDataStructures.EventArguments.ContainerEventArgs<System.String>(e.DriverID));
+                    SD.Tools.BCLExtensions.SystemRelated.EventExtensionMethods.RaiseEvent<SD.Tools.Algorithmia.GeneralDataStructures.EventArguments.ContainerEventArgs<string>>(this.GroupableModelElementMappingTargetSetInvalidated, this, new SD.Tools.Algorithmia.GeneralDataStructures.EventArguments.ContainerEventArgs<System.String>(e.DriverID));
                 } break;
                 default: break;
             }
         }
 
-        private void MetaData_MetaDataChanged(object sender, SD.Tools.Algorithmia.GeneralDataStructures.EventArguments.ElementChangedEventArgs<SD.EldeRia.Pro.ApplicationCore.MetaData.MetaDataChangeType, SD.EldeRia.Pro.ApplicationCore.MetaData.DatabaseMetaData> e) {
+        private void MetaData_MetaDataChanged(object sender, SD.Tools.Algorithmia.GeneralDataStructures.EventArguments.ElementChangedEventArgs<SD.EldeRia.Pro.ApplicationCore.MetaDataChangeType, SD.EldeRia.Pro.ApplicationCore.MetaData.DatabaseMetaData> e) {
             this._controlledProject.IsChanged = true;
-            SD.Tools.BCLExtensions.SystemRelated.EventExtensionMethods.RaiseEvent<SD.Tools.Algorithmia.GeneralDataStructures.EventArguments.ElementChangedEventArgs<SD.EldeRia.Pro.ApplicationCore.MetaData.MetaDataChangeType, SD.EldeRia.Pro.ApplicationCore.MetaData.DatabaseMetaData>>(this.MetaDataChanged, sender, e);
+            SD.Tools.BCLExtensions.SystemRelated.EventExtensionMethods.RaiseEvent<SD.Tools.Algorithmia.GeneralDataStructures.EventArguments.ElementChangedEventArgs<SD.EldeRia.Pro.ApplicationCore.MetaDataChangeType, SD.EldeRia.Pro.ApplicationCore.MetaData.DatabaseMetaData>>(this.MetaDataChanged, sender, e);
 
             ContextSensitiveActions.AvailableActionsManagerSingleton.GetInstance().SetCurrentContextSensitiveState(ContextSensitiveState.MetaDataChanged, true);
         }

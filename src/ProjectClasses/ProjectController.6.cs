@@ -2,35 +2,18 @@ using System;
 using System.Linq;
 using System.Windows.Forms;
 using System.ComponentModel;
-using SD.EldeRia.Pro.ApplicationCore.EntityModel.Inheritance;
 using SD.EldeRia.Pro.ApplicationCore.EntityModel.TypedLists;
 using SD.EldeRia.Pro.ApplicationCore.EventArguments;
-using SD.EldeRia.Pro.ApplicationCore.FillIns;
 using SD.EldeRia.Pro.ApplicationCore.Mapping;
-using SD.EldeRia.Pro.ApplicationCore.Preferences;
-using SD.EldeRia.Pro.ApplicationCore.Tools;
-using SD.EldeRia.Pro.ApplicationCore.Preferences.PreferenceCategories;
 using SD.EldeRia.Pro.DBDriverCore;
-using SD.EldeRia.Pro.DBDriverCore.SchemaLoading;
-using SD.EldeRia.Pro.ApplicationCore.ProjectClasses.ControlledProject;
 using System.Data.SqlClient;
 using SD.Tools.BCLExtensions;
-using SD.Tools.BCLExtensions.CollectionRelated;
-using SD.Tools.BCLExtensions.GraphRelated;
-using SD.Tools.BCLExtensions.ObjectRelated;
+using SD.Tools.BCLExtensions.CollectionsRelated;
 using SD.Tools.BCLExtensions.SystemRelated;
 using SD.Tools.Algorithmia;
 using SD.Tools.Algorithmia.GeneralDataStructures.EventArguments;
 using SD.Tools.Algorithmia.Graphs;
-using SD.EldeRia.Pro.ApplicationCore.DBSchemaMerge;
-using SD.EldeRia.Pro.ApplicationCore.FrameworkSupport;
-using SD.EldeRia.Pro.ApplicationCore.Tools.XmlManipulators;
-using SD.EldeRia.Pro.ApplicationCore.Enums;
 using SD.EldeRia.Pro.ApplicationCore.EntityModel;
-using SD.EldeRia.Pro.ApplicationCore.FrameworkSupport.Shared;
-using SD.EldeRia.Pro.ApplicationCore.FrameworkSupport.Shared.Validators;
-using SD.EldeRia.Pro.ApplicationCore.ORMSupportClasses;
-using SD.EldeRia.Pro.ApplicationCore.SourceCodeGeneratorConnector;
 using SD.EldeRia.Pro.ApplicationCore.StoredProcedureCalls;
 using SD.EldeRia.Pro.ApplicationCore.TvfCalls;
 using SD.EldeRia.Pro.ApplicationCore.TypedViews;
@@ -84,11 +67,11 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses {
 			this.RelationshipRemoved.RaiseEvent(this, new ProjectElementAddedRemovedEventArgs<RelationshipEdge>(e.InvolvedElement, false));
 			if(!e.InvolvedElement.StartVertex.SuppressEvents)
 			{
-				this.GroupableModelElementPropertyChanged.RaiseEvent(e.InvolvedElement.StartVertex, new ElementChangedEventArgs<GroupableModelElementChangeType, GroupableModelElement>(GroupableModelElementChangeType.Relationships, (GroupableModelElement)e.InvolvedElement.StartVertex));
+				this.EntityDefinitionChanged.RaiseEvent(e.InvolvedElement.StartVertex, new ElementChangedEventArgs<GroupableModelElementChangeType, GroupableModelElement>(GroupableModelElementChangeType.Relationships, (GroupableModelElement)e.InvolvedElement.StartVertex));
 			}
 			if(!e.InvolvedElement.EndVertex.SuppressEvents)
 			{
-				this.GroupableModelElementPropertyChanged.RaiseEvent(e.InvolvedElement.EndVertex, new ElementChangedEventArgs<GroupableModelElementChangeType, GroupableModelElement>(GroupableModelElementChangeType.Relationships, (GroupableModelElement)e.InvolvedElement.EndVertex));
+				this.EntityDefinitionChanged.RaiseEvent(e.InvolvedElement.EndVertex, new ElementChangedEventArgs<GroupableModelElementChangeType, GroupableModelElement>(GroupableModelElementChangeType.Relationships, (GroupableModelElement)e.InvolvedElement.EndVertex));
 			}
 		}
 
@@ -104,11 +87,11 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses {
 			this.RelationshipAdded.RaiseEvent(this, new ProjectElementAddedRemovedEventArgs<RelationshipEdge>(e.InvolvedElement, true));
 			if(!e.InvolvedElement.StartVertex.SuppressEvents)
 			{
-				this.GroupableModelElementPropertyChanged.RaiseEvent(e.InvolvedElement.StartVertex, new ElementChangedEventArgs<GroupableModelElementChangeType, GroupableModelElement>(GroupableModelElementChangeType.Relationships, (GroupableModelElement)e.InvolvedElement.StartVertex));
+				this.EntityDefinitionChanged.RaiseEvent(e.InvolvedElement.StartVertex, new ElementChangedEventArgs<GroupableModelElementChangeType, GroupableModelElement>(GroupableModelElementChangeType.Relationships, (GroupableModelElement)e.InvolvedElement.StartVertex));
 			}
 			if(!e.InvolvedElement.EndVertex.SuppressEvents)
 			{
-				this.GroupableModelElementPropertyChanged.RaiseEvent(e.InvolvedElement.EndVertex, new ElementChangedEventArgs<GroupableModelElementChangeType, GroupableModelElement>(GroupableModelElementChangeType.Relationships, (GroupableModelElement)e.InvolvedElement.EndVertex));
+				this.EntityDefinitionChanged.RaiseEvent(e.InvolvedElement.EndVertex, new ElementChangedEventArgs<GroupableModelElementChangeType, GroupableModelElement>(GroupableModelElementChangeType.Relationships, (GroupableModelElement)e.InvolvedElement.EndVertex));
 			}
 		}
 
@@ -121,7 +104,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses {
 		private void EntityModel_RelationshipChanged(object sender, ElementChangedEventArgs<RelationshipEdgeChangeType, RelationshipEdge> e)
 		{
 			this._controlledProject.IsChanged=true;
-			this.RelationShipPropertyChanged.RaiseEvent(this, e);
+			this.RelationshipChanged.RaiseEvent(this, e);
 
 			NormalRelationshipEdge edge = e.InvolvedElement as NormalRelationshipEdge;
 			// this is done to prevent the FK fields to be changed during serialization.		
@@ -146,8 +129,8 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses {
 				}
 			}
 
-			this.GroupableModelElementPropertyChanged.RaiseEvent(e.InvolvedElement.StartVertex, new ElementChangedEventArgs<GroupableModelElementChangeType, GroupableModelElement>(GroupableModelElementChangeType.Relationships, (GroupableModelElement)e.InvolvedElement.StartVertex));
-			this.GroupableModelElementPropertyChanged.RaiseEvent(e.InvolvedElement.EndVertex, new ElementChangedEventArgs<GroupableModelElementChangeType, GroupableModelElement>(GroupableModelElementChangeType.Relationships, (GroupableModelElement)e.InvolvedElement.EndVertex));
+			this.EntityDefinitionChanged.RaiseEvent(e.InvolvedElement.StartVertex, new ElementChangedEventArgs<GroupableModelElementChangeType, GroupableModelElement>(GroupableModelElementChangeType.Relationships, (GroupableModelElement)e.InvolvedElement.StartVertex));
+			this.EntityDefinitionChanged.RaiseEvent(e.InvolvedElement.EndVertex, new ElementChangedEventArgs<GroupableModelElementChangeType, GroupableModelElement>(GroupableModelElementChangeType.Relationships, (GroupableModelElement)e.InvolvedElement.EndVertex));
 		}
 
 
@@ -183,7 +166,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses {
 		private void InheritanceHierarchies_VertexRemoved(object sender, GraphChangeEventArgs<EntityDefinition> e)
 		{
 			this._controlledProject.IsChanged=true;
-			this.GroupableModelElementPropertyChanged.RaiseEvent(e.InvolvedElement, new ElementChangedEventArgs<GroupableModelElementChangeType, GroupableModelElement>(GroupableModelElementChangeType.InheritanceHierarchy, (GroupableModelElement)e.InvolvedElement));
+			this.EntityDefinitionChanged.RaiseEvent(e.InvolvedElement, new ElementChangedEventArgs<GroupableModelElementChangeType, GroupableModelElement>(GroupableModelElementChangeType.InheritanceHierarchy, (GroupableModelElement)e.InvolvedElement));
 		}
 
 
@@ -195,7 +178,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses {
 		private void InheritanceHierarchies_VertexAdded(object sender, GraphChangeEventArgs<EntityDefinition> e)
 		{
 			this._controlledProject.IsChanged=true;
-			this.GroupableModelElementPropertyChanged.RaiseEvent(e.InvolvedElement, new ElementChangedEventArgs<GroupableModelElementChangeType, GroupableModelElement>(GroupableModelElementChangeType.InheritanceHierarchy, (GroupableModelElement)e.InvolvedElement));
+			this.EntityDefinitionChanged.RaiseEvent(e.InvolvedElement, new ElementChangedEventArgs<GroupableModelElementChangeType, GroupableModelElement>(GroupableModelElementChangeType.InheritanceHierarchy, (GroupableModelElement)e.InvolvedElement));
 		}
 
 
@@ -235,7 +218,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses {
 			if(e.TypeOfChange == GroupableModelElementChangeType.GroupName)
 			{
 				// if a vertex moves from 1 group to another, the group is added. Notify observers that the groups changed.
-				this.ElementGroupsChanged.RaiseEvent(this);
+				this.GroupNamesInvalidated.RaiseEvent(this);
 			}
 		}
 
@@ -248,8 +231,8 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses {
 		private void ValueTypes_ElementRemoved(object sender, CollectionElementRemovedEventArgs<ValueTypeDefinition> e)
 		{
 			this._controlledProject.IsChanged=true;
-			this.ValueTypeRemoved.RaiseEvent(this, new ProjectElementAddedRemovedEventArgs<ValueTypeDefinition>(e.InvolvedElement, false));
-			this.ElementGroupsChanged.RaiseEvent(this);
+			this.ValueTypeDefinitionRemoved.RaiseEvent(this, new ProjectElementAddedRemovedEventArgs<ValueTypeDefinition>(e.InvolvedElement, false));
+			this.GroupNamesInvalidated.RaiseEvent(this);
 			// go through the entities and remove all fields which use the valuetype.
 			this._controlledProject.RemoveFieldElementsBasedOnFieldType(e.InvolvedElement);
 
@@ -267,10 +250,10 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses {
 			switch(e.ListChangedType)
 			{
 				case ListChangedType.ItemAdded:
-					this.ValueTypeAdded.RaiseEvent(this, new ProjectElementAddedRemovedEventArgs<ValueTypeDefinition>(this._controlledProject.ValueTypes[e.NewIndex], true));
+					this.ValueTypeDefinitionAdded.RaiseEvent(this, new ProjectElementAddedRemovedEventArgs<ValueTypeDefinition>(this._controlledProject.ValueTypes[e.NewIndex], true));
 					break;
 			}
-			this.ElementGroupsChanged.RaiseEvent(this);
+			this.GroupNamesInvalidated.RaiseEvent(this);
 		}
 
 
@@ -289,7 +272,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses {
 			{
 				case GroupableModelElementChangeType.GroupName:
 					// if a vertex moves from 1 group to another, the group is added. Notify observers that the groups changed.
-					this.ElementGroupsChanged.RaiseEvent(this);
+					this.GroupNamesInvalidated.RaiseEvent(this);
 					break;
 				case GroupableModelElementChangeType.Name:
 					this._controlledProject.PerformPostGroupableModelElementRenameAction(e.InvolvedElement, this._preferences);
@@ -306,8 +289,8 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses {
 		private void TypedViews_ElementRemoved(object sender, CollectionElementRemovedEventArgs<TypedViewDefinition> e)
 		{
 			this._controlledProject.IsChanged=true;
-			this.TypedViewRemoved.RaiseEvent(this, new ProjectElementAddedRemovedEventArgs<TypedViewDefinition>(e.InvolvedElement, false));
-			this.ElementGroupsChanged.RaiseEvent(this);
+			this.TypedViewDefinitionRemoved.RaiseEvent(this, new ProjectElementAddedRemovedEventArgs<TypedViewDefinition>(e.InvolvedElement, false));
+			this.GroupNamesInvalidated.RaiseEvent(this);
 		}
 
 
@@ -322,10 +305,10 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses {
 			switch(e.ListChangedType)
 			{
 				case ListChangedType.ItemAdded:
-					this.TypedViewAdded.RaiseEvent(this, new ProjectElementAddedRemovedEventArgs<TypedViewDefinition>(this._controlledProject.TypedViews[e.NewIndex], true));
+					this.TypedViewDefinitionAdded.RaiseEvent(this, new ProjectElementAddedRemovedEventArgs<TypedViewDefinition>(this._controlledProject.TypedViews[e.NewIndex], true));
 					break;
 			}
-			this.ElementGroupsChanged.RaiseEvent(this);
+			this.GroupNamesInvalidated.RaiseEvent(this);
 		}
 
 
@@ -343,7 +326,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses {
 			if(e.TypeOfChange == GroupableModelElementChangeType.GroupName)
 			{
 				// if a vertex moves from 1 group to another, the group is added. Notify observers that the groups changed.
-				this.ElementGroupsChanged.RaiseEvent(this);
+				this.GroupNamesInvalidated.RaiseEvent(this);
 			}
 		}
 
@@ -356,8 +339,8 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses {
 		private void SPCalls_ElementRemoved(object sender, CollectionElementRemovedEventArgs<SPCallDefinition> e)
 		{
 			this._controlledProject.IsChanged=true;
-			this.SPCallRemoved.RaiseEvent(this, new ProjectElementAddedRemovedEventArgs<SPCallDefinition>(e.InvolvedElement, false));
-			this.ElementGroupsChanged.RaiseEvent(this);
+			this.SPCallDefinitionRemoved.RaiseEvent(this, new ProjectElementAddedRemovedEventArgs<SPCallDefinition>(e.InvolvedElement, false));
+			this.GroupNamesInvalidated.RaiseEvent(this);
 		}
 
 
@@ -372,10 +355,10 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses {
 			switch(e.ListChangedType)
 			{
 				case ListChangedType.ItemAdded:
-					this.SPCallAdded.RaiseEvent(this, new ProjectElementAddedRemovedEventArgs<SPCallDefinition>(this._controlledProject.SPCalls[e.NewIndex], true));
+					this.SPCallDefinitionAdded.RaiseEvent(this, new ProjectElementAddedRemovedEventArgs<SPCallDefinition>(this._controlledProject.SPCalls[e.NewIndex], true));
 					break;
 			}
-			this.ElementGroupsChanged.RaiseEvent(this);
+			this.GroupNamesInvalidated.RaiseEvent(this);
 		}
 
 
@@ -391,10 +374,10 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses {
 			{
 				case ListChangedType.ItemAdded:
 					// raise the event.
-					this.TvfCallAdded.RaiseEvent(this, new ProjectElementAddedRemovedEventArgs<TvfCallDefinition>(this._controlledProject.TvfCalls[e.NewIndex], true));
+					this.TvfCallDefinitionAdded.RaiseEvent(this, new ProjectElementAddedRemovedEventArgs<TvfCallDefinition>(this._controlledProject.TvfCalls[e.NewIndex], true));
 					break;
 			}
-			this.ElementGroupsChanged.RaiseEvent(this);
+			this.GroupNamesInvalidated.RaiseEvent(this);
 		}
 
 
@@ -411,7 +394,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses {
 			{
 				case GroupableModelElementChangeType.GroupName:
 					// if a vertex moves from 1 group to another, the group is added. Notify observers that the groups changed.
-					this.ElementGroupsChanged.RaiseEvent(this);
+					this.GroupNamesInvalidated.RaiseEvent(this);
 					break;
 				case GroupableModelElementChangeType.ReturnElement:
 					break;
@@ -427,8 +410,8 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses {
 		private void TvfCalls_ElementRemoved(object sender, CollectionElementRemovedEventArgs<TvfCallDefinition> e)
 		{
 			this._controlledProject.IsChanged=true;
-			this.TvfCallRemoved.RaiseEvent(this, new ProjectElementAddedRemovedEventArgs<TvfCallDefinition>(e.InvolvedElement, false));
-			this.ElementGroupsChanged.RaiseEvent(this);
+			this.TvfCallDefinitionRemoved.RaiseEvent(this, new ProjectElementAddedRemovedEventArgs<TvfCallDefinition>(e.InvolvedElement, false));
+			this.GroupNamesInvalidated.RaiseEvent(this);
 		}
 
 
@@ -441,8 +424,8 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses {
 		private void TypedLists_ElementRemoved(object sender, CollectionElementRemovedEventArgs<TypedListDefinition> e)
 		{
 			this._controlledProject.IsChanged=true;
-			this.TypedListRemoved.RaiseEvent(this, new ProjectElementAddedRemovedEventArgs<TypedListDefinition>(e.InvolvedElement, false));
-			this.ElementGroupsChanged.RaiseEvent(this);
+			this.TypedListDefinitionRemoved.RaiseEvent(this, new ProjectElementAddedRemovedEventArgs<TypedListDefinition>(e.InvolvedElement, false));
+			this.GroupNamesInvalidated.RaiseEvent(this);
 		}
 
 
@@ -458,10 +441,10 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses {
 			{
 				case ListChangedType.ItemAdded:
 					// raise the event.
-					this.TypedListAdded.RaiseEvent(this, new ProjectElementAddedRemovedEventArgs<TypedListDefinition>(this._controlledProject.TypedLists[e.NewIndex], true));
+					this.TypedListDefinitionAdded.RaiseEvent(this, new ProjectElementAddedRemovedEventArgs<TypedListDefinition>(this._controlledProject.TypedLists[e.NewIndex], true));
 					break;
 			}
-			this.ElementGroupsChanged.RaiseEvent(this);
+			this.GroupNamesInvalidated.RaiseEvent(this);
 		}
 
 
@@ -477,7 +460,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses {
 			if(e.TypeOfChange == TypedListChangeType.GroupName)
 			{
 				// if a vertex moves from 1 group to another, the group is added. Notify observers that the groups changed.
-				this.ElementGroupsChanged.RaiseEvent(this);
+				this.GroupNamesInvalidated.RaiseEvent(this);
 			}
 		}
 	}

@@ -6,13 +6,12 @@ using SD.EldeRia.Pro.ApplicationCore.Configuration;
 using SD.EldeRia.Pro.ApplicationCore.EntityModel;
 using SD.EldeRia.Pro.ApplicationCore.EventArguments;
 using SD.EldeRia.Pro.Core;
-using SD.EldeRia.Pro.Core.CustomExceptions;
 using SD.EldeRia.Pro.Core.EventArguments;
 using SD.EldeRia.Pro.DBDriverCore;
 using SD.Tools.Algorithmia.GeneralDataStructures.EventArguments;
 using SD.Tools.BCLExtensions.SystemRelated;
 using SD.Tools.Algorithmia.Graphs;
-using SD.Tools.BCLExtensions.CollectionRelated;
+using SD.Tools.BCLExtensions.CollectionsRelated;
 
 namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
 {
@@ -31,8 +30,8 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
 		private void EntityModel_VertexAdded(object sender, GraphChangeEventArgs<EntityDefinition> e)
 		{
 			_controlledProject.IsChanged = true;
-			cfj.RaiseEvent(this, new ProjectElementAddedRemovedEventArgs<EntityDefinition>(e.InvolvedElement, true));
-			cfw.RaiseEvent(this);
+			EntityDefinitionAdded.RaiseEvent(this, new ProjectElementAddedRemovedEventArgs<EntityDefinition>(e.InvolvedElement, true));
+			GroupNamesInvalidated.RaiseEvent(this);
 		}
 
 
@@ -46,8 +45,8 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
 		private void EntityModel_VertexRemoved(object sender, GraphChangeEventArgs<EntityDefinition> e)
 		{
 			_controlledProject.IsChanged = true;
-			cfk.RaiseEvent(this, new ProjectElementAddedRemovedEventArgs<EntityDefinition>(e.InvolvedElement, false));
-			cfw.RaiseEvent(this);
+			EntityDefinitionRemoved.RaiseEvent(this, new ProjectElementAddedRemovedEventArgs<EntityDefinition>(e.InvolvedElement, false));
+			GroupNamesInvalidated.RaiseEvent(this);
 		}
 
 
@@ -60,12 +59,12 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
 		{
 			_controlledProject.IsChanged = true;
 			EntityDefinition involvedEntity = (EntityDefinition)e.InvolvedElement;
-			cfu.RaiseEvent(sender, e);
+			EntityDefinitionChanged.RaiseEvent(sender, e);
 			switch(e.TypeOfChange)
 			{
 				case GroupableModelElementChangeType.GroupName:
 					//this can influence the tree structure
-					cfw.RaiseEvent(this);
+					GroupNamesInvalidated.RaiseEvent(this);
 					break;
 				case GroupableModelElementChangeType.InheritanceType:
 					//this influences the inheritance hierarchy of the entity and its hierarchy. Mark all entities in the hierarchy as
@@ -103,7 +102,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
 
 			switch(e.TypeOfContainedElement)
 			{
-				case ContainedElementType.DBTable:
+				case ContainedElementType.Table:
 					ElementChangedEventArgs<DBTableChangeType, DBTable> tableArgs = e.RelatedEventArgs as ElementChangedEventArgs<DBTableChangeType, DBTable>;
 					if(tableArgs != null)
 					{
@@ -115,7 +114,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
 						}
 					}
 					break;
-				case ContainedElementType.DBTableField:
+				case ContainedElementType.TableField:
 					ElementChangedEventArgs<DBTableFieldChangeType, DBTableField> fieldArgs = e.RelatedEventArgs as ElementChangedEventArgs<DBTableFieldChangeType, DBTableField>;
 					if(fieldArgs != null)
 					{

@@ -191,7 +191,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
 		/// <returns>IEnumerable of Groupings, which are IEnumerables of RelationshipEdge.</returns>
 		public IEnumerable<IGrouping<EntityDefinition, RelationshipEdge>> GetAllInheritedRelationshipsForEntityGroupedBySuperType(EntityDefinition entity)
 		{
-			return GetAllEntitiesOnPathToHierarchyRoot(entity).Reverse().SelectMany(superType => EntityModel.GetEdgesFromStartVertex(superType), (superType, relationship) =>
+			return GetAllEntitiesOnPathToHierarchyRoot(entity).AsEnumerable().Reverse().SelectMany(superType => EntityModel.GetEdgesFromStartVertex(superType), (superType, relationship) =>
 				new { superType, relationship }).GroupBy(a => a.superType, a => a.relationship);
 		}
 

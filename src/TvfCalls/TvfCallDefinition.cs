@@ -6,12 +6,12 @@ using SD.EldeRia.Pro.ApplicationCore.MessageReporting;
 using SD.EldeRia.Pro.ApplicationCore.MessageReporting.SourceLocationDataClasses;
 using SD.EldeRia.Pro.ApplicationCore.ProjectClasses;
 using SD.EldeRia.Pro.ApplicationCore.TypedViews;
-using SD.EldeRia.Pro.ApplicationCore.XmlSerializationHelpers;
 using SD.EldeRia.Pro.Core;
 using SD.EldeRia.Pro.Core.Attributes;
 using SD.EldeRia.Pro.Core.Xml;
 using SD.EldeRia.Pro.DBDriverCore;
 using SD.Tools.Algorithmia.GeneralDataStructures;
+using SD.Tools.BCLExtensions.CollectionsRelated;
 
 namespace SD.EldeRia.Pro.ApplicationCore.TvfCalls
 {

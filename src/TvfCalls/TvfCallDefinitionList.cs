@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using SD.EldeRia.Pro.ApplicationCore.EntityModel;
 using SD.EldeRia.Pro.ApplicationCore.ProjectClasses;
-using SD.EldeRia.Pro.ApplicationCore.XmlSerializationHelpers;
 using SD.EldeRia.Pro.Core;
 
 namespace SD.EldeRia.Pro.ApplicationCore.TvfCalls

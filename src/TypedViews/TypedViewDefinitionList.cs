@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 
 using SD.EldeRia.Pro.ApplicationCore.EntityModel;
-using SD.EldeRia.Pro.ApplicationCore.XmlSerializationHelpers;
 using SD.EldeRia.Pro.Core;
 using SD.EldeRia.Pro.Core.Attributes;
-using SD.EldeRia.Pro.Core.CodeEditor;
 using SD.EldeRia.Pro.ApplicationCore.ProjectClasses;
 using SD.EldeRia.Pro.ApplicationCore.MessageReporting;
 using SD.EldeRia.Pro.ApplicationCore.MessageReporting.SourceLocationDataClasses;

@@ -10,6 +10,7 @@ using SD.EldeRia.Pro.ApplicationCore.TypedViews;
 using System.Linq;
 using SD.EldeRia.Pro.Core;
 using SD.Tools.BCLExtensions.CollectionsRelated;
+using SD.Tools.BCLExtensions.SystemRelated;
 
 namespace SD.EldeRia.Pro.ApplicationCore.WorkBroker
 {

@@ -102,12 +102,12 @@ namespace SD.EldeRia.Pro.ApplicationCore.WorkBroker
 		/// <param name="callBacks">The call backs.</param>
 		public void SetCallBacks(Dictionary<ProgressCallBack, object> callBacks)
 		{
-			this.TaskProgressInitHandler = (Action<int>)callBacks.GetValue(ProgressCallBack.TaskProgressInitHandler);
-			this.TaskProgressTaskStartHandler = (Action<string>)callBacks.GetValue(ProgressCallBack.TaskProgressTaskStartHandler);
-			this.TaskProgressTaskCompletedHandler = (Action)callBacks.GetValue(ProgressCallBack.TaskProgressTaskCompletedHandler);
-			this.SubTaskProgressInitHandler = (Action<int>)callBacks.GetValue(ProgressCallBack.SubTaskProgressInitHandler);
-			this.SubTaskProgressTaskStartHandler = (Action<string>)callBacks.GetValue(ProgressCallBack.SubTaskProgressTaskStartHandler);
-			this.SubTaskProgressTaskCompletedHandler = (Action)callBacks.GetValue(ProgressCallBack.SubTaskProgressTaskCompletedHandler);
+			this.TaskProgressInitHandler = (Action<int>)callBacks.GetValue(ProgressCallBack.TaskInit);
+			this.TaskProgressTaskStartHandler = (Action<string>)callBacks.GetValue(ProgressCallBack.TaskStart);
+			this.TaskProgressTaskCompletedHandler = (Action)callBacks.GetValue(ProgressCallBack.TaskComplete);
+			this.SubTaskProgressInitHandler = (Action<int>)callBacks.GetValue(ProgressCallBack.SubTaskInit);
+			this.SubTaskProgressTaskStartHandler = (Action<string>)callBacks.GetValue(ProgressCallBack.SubTaskStart);
+			this.SubTaskProgressTaskCompletedHandler = (Action)callBacks.GetValue(ProgressCallBack.SubTaskComplete);
 		}
 		
 		#region Class Property Declarations

@@ -226,7 +226,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.CodeGenerationMetaData.Tasks
 		/// <param name="source">The source of the message.</param>
 		/// <param name="isVerboseMessage">a verbose message, will be ignored when EldeRia Pro is used as a library.</param>
 		/// <param name="appendNewLine">If set to <c>true</c> will ensure the line is appended with an EOL</param>
-		protected void LogLine(string lineToLog, string source, bool isVerboseMessage, bool appendNewLine)
+		protected void LogLine(string lineToLog, string source, bool isVerboseMessage = false, bool appendNewLine = true)
 		{
 			if(LogLineHandler != null)
 			{

@@ -568,7 +568,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.EntityModel.ModelViews
 		/// <summary>
 		/// Binds the event handlers to their listeners
 		/// </summary>
-		private void BindEventHandlers()
+		internal void BindEventHandlers()
 		{
 			if(!_eventsBound)
 			{
@@ -589,7 +589,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.EntityModel.ModelViews
 		/// <summary>
 		/// Unbinds all event handlers from their listeners
 		/// </summary>
-		private void UnbindEventHandlers()
+		internal void UnbindEventHandlers()
 		{
 			if(_eventsBound)
 			{

@@ -132,7 +132,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.EntityModel.ModelViews
 		protected override void OnAddingItem(ModelView item)
 		{
 			item.ModelViewChanged += modelView_ModelViewChanged;
-			item.BindEvents();
+			item.BindEventHandlers();
 			base.OnAddingItem(item);
 		}
 
@@ -146,7 +146,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.EntityModel.ModelViews
 			foreach(ModelView mv in this)
 			{
 				mv.ModelViewChanged -= modelView_ModelViewChanged;
-				mv.UnbindEvents();
+				mv.UnbindEventHandlers();
 			}
 			base.OnClearing();
 		}
@@ -160,7 +160,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.EntityModel.ModelViews
 		{
 			base.OnRemovingItem(item);
 			item.ModelViewChanged -= modelView_ModelViewChanged;
-			item.UnbindEvents();
+			item.UnbindEventHandlers();
 		}
 		#endregion
 

@@ -584,7 +584,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.EntityModel.TypedLists
 				// it from the project.
 				MessageManagerSingleton.GetInstance().DispatchMessage(
 					new ErrorMessage(this.FullName, true, "The typed list '{0}' contains no entities.", this.FullName).AddCorrection(
-						string.Format("Open '{0}' in its editor and manually add 1 or more entities.", this.FullName), 1, ()=>MessageManagerSingleton.GetInstance().RaiseGoLocationRequested(new SourceLocationDataClasses.TypedListDefinitionSourceLocationData(this))).AddCorrection(
+						string.Format("Open '{0}' in its editor and manually add 1 or more entities.", this.FullName), 1, ()=>MessageManagerSingleton.GetInstance().RaiseGoLocationRequested(new MessageReporting.SourceLocationDataClasses.TypedListDefinitionSourceLocationData(this))).AddCorrection(
 						string.Format("Remove '{0}' from the project", this.FullName), 2, ()=>_containingProject.TypedLists.Remove(this)));
 			}
 
@@ -594,7 +594,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.EntityModel.TypedLists
 				toReturn = false;
 				MessageManagerSingleton.GetInstance().DispatchMessage(
 					new ErrorMessage(this.FullName, true, "The typed list '{0}' isn't a connected graph.", this.FullName).AddCorrection(
-						string.Format("Open '{0}' in its editor and manually correct the problem by making sure that all entities are connected as a single graph.", this.FullName), 1, () => MessageManagerSingleton.GetInstance().RaiseGoLocationRequested(new SourceLocationDataClasses.TypedListDefinitionSourceLocationData(this))).AddCorrection(
+						string.Format("Open '{0}' in its editor and manually correct the problem by making sure that all entities are connected as a single graph.", this.FullName), 1, () => MessageManagerSingleton.GetInstance().RaiseGoLocationRequested(new MessageReporting.SourceLocationDataClasses.TypedListDefinitionSourceLocationData(this))).AddCorrection(
 						string.Format("Remove '{0}' from the project", this.FullName), 2, () => _containingProject.TypedLists.Remove(this)));
 			}
 			if(_fields.Count <= 0)
@@ -603,7 +603,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.EntityModel.TypedLists
 				toReturn = false;
 				MessageManagerSingleton.GetInstance().DispatchMessage(
 					new ErrorMessage(this.FullName, true, "The typed list '{0}' contains no fields.", this.FullName).AddCorrection(
-						string.Format("Open '{0}' in its editor and manually select and add 1 or more fields to the typed list from the list of combined fields from the entities in the typed list.", this.FullName), 1, ()=>MessageManagerSingleton.GetInstance().RaiseGoLocationRequested(new SourceLocationDataClasses.TypedListDefinitionSourceLocationData(this))).AddCorrection(
+						string.Format("Open '{0}' in its editor and manually select and add 1 or more fields to the typed list from the list of combined fields from the entities in the typed list.", this.FullName), 1, ()=>MessageManagerSingleton.GetInstance().RaiseGoLocationRequested(new MessageReporting.SourceLocationDataClasses.TypedListDefinitionSourceLocationData(this))).AddCorrection(
 						string.Format("Remove '{0}' from the project", this.FullName), 2, ()=>_containingProject.TypedLists.Remove(this)));
 			}
 
@@ -618,7 +618,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.EntityModel.TypedLists
 					toReturn = false;
 					MessageManagerSingleton.GetInstance().DispatchMessage(
 						new ErrorMessage(this.FullName, true, "The typed list '{0}' contains more than one entity with the textual representation '{1}'. Textual representation is either the alias or if none given, the entity definition name.", this.FullName, entityAliasInTypedList.TextualRepresentation).AddCorrection(
-							string.Format("Open '{0}' in its editor and manually correct the entity aliases so any entity definition which is present multiple times in the typed list has a unique alias.", this.FullName), 1, () => MessageManagerSingleton.GetInstance().RaiseGoLocationRequested(new SourceLocationDataClasses.TypedListDefinitionSourceLocationData(this))));
+							string.Format("Open '{0}' in its editor and manually correct the entity aliases so any entity definition which is present multiple times in the typed list has a unique alias.", this.FullName), 1, () => MessageManagerSingleton.GetInstance().RaiseGoLocationRequested(new MessageReporting.SourceLocationDataClasses.TypedListDefinitionSourceLocationData(this))));
 				}
 				aliassesPresent.Add(entityAliasInTypedList.TextualRepresentation);
 			}
@@ -628,7 +628,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.EntityModel.TypedLists
 				bool oldValue = toReturn;
 				// The non-short-circuit & makes every field run its own validation and report its
 				// own messages, even after an earlier failure.
-				toReturn = oldValue & field.Validate(()=>MessageManagerSingleton.GetInstance().RaiseGoLocationRequested(new SourceLocationDataClasses.TypedListDefinitionSourceLocationData(this)), this);
+				toReturn = oldValue & field.Validate(()=>MessageManagerSingleton.GetInstance().RaiseGoLocationRequested(new MessageReporting.SourceLocationDataClasses.TypedListDefinitionSourceLocationData(this)), this);
 			}
 
 			// check the group name, if the project is in separate mode, the entities should all be in the same group as this typedlist instance.
@@ -646,7 +646,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.EntityModel.TypedLists
 						toReturn = false;
 						MessageManagerSingleton.GetInstance().DispatchMessage(
 							new ErrorMessage(this.FullName, true, "The typed list '{0}' contains one or more entities which are located in other groups than the typed list itself, which isn't allowed as the GroupUsage setting in project is set to 'AsSeparateProjects'.", this.FullName)
-							.AddCorrection(string.Format("Open '{0}' in its editor and manually remove the entities which are not in the same group as the typed list.", this.FullName), 1, () => MessageManagerSingleton.GetInstance().RaiseGoLocationRequested(new SourceLocationDataClasses.TypedListDefinitionSourceLocationData(this))));
+							.AddCorrection(string.Format("Open '{0}' in its editor and manually remove the entities which are not in the same group as the typed list.", this.FullName), 1, () => MessageManagerSingleton.GetInstance().RaiseGoLocationRequested(new MessageReporting.SourceLocationDataClasses.TypedListDefinitionSourceLocationData(this))));
 					}
 					break;
 			}

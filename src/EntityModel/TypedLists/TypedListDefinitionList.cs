@@ -146,7 +146,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.EntityModel.TypedLists
             // Grouping is by Name, not FullName, and uses default case-sensitive string
             // comparison. 'Sales.Orders' and 'Archive.Orders' form one group of two, while
             // 'Orders' and 'orders' are not grouped together.
-            if (containingProject.Properties.GroupUsage == TypedListGroupUsage.AsVisualGroupingMechanism)
+            if (containingProject.Properties.GroupUsage == GroupUsageType.AsVisualGroupingMechanism)
             {
                 // ensure all typed lists have different names. This is because the overall group is ignored and thus not
                 // visible in the emitted code. 

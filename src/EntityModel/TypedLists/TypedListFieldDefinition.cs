@@ -23,10 +23,8 @@ using SD.EldeRia.Pro.ApplicationCore.Interfaces;
 using SD.EldeRia.Pro.ApplicationCore.Mapping;
 using SD.EldeRia.Pro.ApplicationCore.MessageReporting;
 using SD.EldeRia.Pro.ApplicationCore.ProjectClasses;
-using SD.EldeRia.Pro.ApplicationCore.UIBase;
 using SD.EldeRia.Pro.Core;
 using SD.EldeRia.Pro.Core.Attributes;
-using SD.EldeRia.Pro.Core.Caching;
 using SD.EldeRia.Pro.Core.GeneralDataStructures;
 using SD.EldeRia.Pro.Core.Xml;
 using SD.Tools.Algorithmia.GeneralDataStructures;
@@ -379,10 +377,10 @@ namespace SD.EldeRia.Pro.ApplicationCore.EntityModel.TypedLists
 				// The first correction runs goLocationFunc so the user can open the containing
 				// element in its editor.
 				var toReport = new ErrorMessage(containingEntityName, true, "The typed list field '{0}' has the following errors:\n{1}", containingEntityName, _loggedErrors.ConvertToNewLineDelimitedList(true))
-										.AddCorrection(string.Format("Open containing element '{0}' in its editor and manually correct the errors.", containingElement.FullName), CorrectionIndex.GoToRelatedItem, goLocationFunc);
+										.AddCorrection(string.Format("Open containing element '{0}' in its editor and manually correct the errors.", containingElement.FullName), 1, goLocationFunc);
 				// The second correction, when chosen, removes this field from the containing
 				// element's Fields collection.
-				messageManager.DispatchMessage(toReport.AddCorrection("Remove field '{0}' from containing element '{1}'.".AsFormatted(FieldAlias, containingElement.FullName), CorrectionIndex.Correction1, () => containingElement.Fields.Remove(this)));
+				messageManager.DispatchMessage(toReport.AddCorrection("Remove field '{0}' from containing element '{1}'.".AsFormatted(FieldAlias, containingElement.FullName), 2, () => containingElement.Fields.Remove(this)));
 			}
 			return validationSucceeded;
 		}
@@ -609,7 +607,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.EntityModel.TypedLists
 			}
 			// FieldAlias is passed in two positions, so both of those name macros resolve to the
 			// alias.
-			toReturn = toReturn.ConvertNameMacrosToRealValues(FieldAlias, typedListGroupName, FieldAlias, typedListName);
+			toReturn = ApplicationUtils.ConvertNameMacrosToRealValues(toReturn, FieldAlias, typedListGroupName, FieldAlias, typedListName);
 
 			// resolve other macro's 
 			var maxLength = 0;
@@ -623,7 +621,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.EntityModel.TypedLists
 				precision = MappedFieldInstance.Precision;
 				scale = MappedFieldInstance.Scale;
 			}
-			return toReturn.ConvertLengthPrecisionScaleMacrosToRealValues(maxLength, precision, scale);
+			return ApplicationUtils.ConvertLengthPrecisionScaleMacrosToRealValues(toReturn, maxLength, precision, scale);
 		}
 
 
@@ -642,7 +640,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.EntityModel.TypedLists
 			var toReturn = OutputSettingValues.GetRealStringSettingValue(settingName, currentProject) ?? string.Empty;
 			// Name macros are filled from the typed list set through ContainingTypedList, with an
 			// empty string for the last value, so that property must be set before this is called.
-			return toReturn.ConvertNameMacrosToRealValuesForString(_containingTypedList.GroupName, _containingTypedList.Name, _containingTypedList.FullName, string.Empty);
+			return ApplicationUtils.ConvertNameMacrosToRealValuesForString(toReturn, _containingTypedList.GroupName, _containingTypedList.Name, _containingTypedList.FullName, string.Empty);
 		}
 
 

@@ -3,7 +3,7 @@ using System.Linq;
 using System.Collections.Generic;
 using SD.Tools.Algorithmia.GeneralDataStructures;
 using SD.Tools.Algorithmia.UtilityClasses;
-using SD.Tools.BCLExtensions.CollectionRelated;
+using SD.Tools.BCLExtensions.CollectionsRelated;
 using SD.Tools.BCLExtensions.SystemRelated;
 
 namespace SD.EldeRia.Pro.ApplicationCore.EntityModel.Validation

@@ -19,8 +19,8 @@ namespace SD.EldeRia.Pro.ApplicationCore.Extensibility.DataImport
 		public ImportableNormalRelationship()
 		{
 			this.FieldRelationships = new List<Pair<ImportableField,ImportableField>>();
-			this.UpdateRuleAction = ForeignKeyRuleAction.None;
-			this.DeleteRuleAction = ForeignKeyRuleAction.None;
+			this.UpdateRuleAction = ForeignKeyRuleAction.NoAction;
+			this.DeleteRuleAction = ForeignKeyRuleAction.NoAction;
 		}
 
 		/// <summary>

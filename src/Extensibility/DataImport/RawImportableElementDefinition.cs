@@ -15,7 +15,6 @@ using SD.EldeRia.Pro.ApplicationCore.Configuration;
 using SD.EldeRia.Pro.Core;
 using SD.Tools.BCLExtensions.SystemRelated;
 using SD.Tools.Algorithmia.UtilityClasses;
-using SD.EldeRia.Pro.ApplicationCore.Verifiers;
 using SD.EldeRia.Pro.Core.Exceptions;
 
 namespace SD.EldeRia.Pro.ApplicationCore.Extensibility.DataImport

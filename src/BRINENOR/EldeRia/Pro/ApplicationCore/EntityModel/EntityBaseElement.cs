@@ -14,7 +14,6 @@ using SD.EldeRia.Pro.ApplicationCore.ProjectClasses;
 using SD.EldeRia.Pro.ApplicationCore.Xml;
 using SD.EldeRia.Pro.Core;
 using SD.EldeRia.Pro.Core.Exceptions;
-using SD.EldeRia.Pro.Core.FilterableList;
 using SD.Tools.Algorithmia.Commands;
 using SD.Tools.BCLExtensions.SystemRelated;
 

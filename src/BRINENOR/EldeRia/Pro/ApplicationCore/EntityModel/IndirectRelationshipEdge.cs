@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
-using SD.EldeRia.Pro.ApplicationCore.Logging;
 using SD.EldeRia.Pro.ApplicationCore.ProjectClasses;
 using SD.EldeRia.Pro.Core;
 using SD.EldeRia.Pro.Core.Attributes;

@@ -17,7 +17,7 @@ using SD.EldeRia.Pro.Core;
 using SD.EldeRia.Pro.Core.GeneralDataStructures;
 using SD.EldeRia.Pro.Core.Xml;
 using SD.Tools.Algorithmia.GeneralDataStructures;
-using SD.Tools.Algorithmia.PublicEvents;
+using SD.Tools.Algorithmia.GeneralDataStructures.EventArguments;
 using SD.Tools.BCLExtensions.CollectionsRelated;
 using SD.EldeRia.Pro.ApplicationCore.WorkBroker;
 using System.Xml;

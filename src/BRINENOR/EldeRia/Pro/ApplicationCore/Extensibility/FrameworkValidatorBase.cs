@@ -362,7 +362,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.Extensibility
 		{
 			var toReturn = true;
 			foreach(var entityWithByteArrayPkField in toValidate.EntityModel.Vertices.Where(
-				e => e.IdentifyingFields.Any(f => ((f.FieldType.KindOfType == FieldTypeKind.LeafTypeDefinition) && (f.FieldType.RepresentedType == typeof(byte[]))))))
+				e => e.IdentifyingFields.Any(f => ((f.FieldType.KindOfType == FieldTypeKind.DotNetType) && (f.FieldType.RepresentedType == typeof(byte[]))))))
 			{
 				toReturn = false;
 				var entityForClosure = entityWithByteArrayPkField;

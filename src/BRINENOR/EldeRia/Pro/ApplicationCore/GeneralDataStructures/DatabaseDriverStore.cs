@@ -81,7 +81,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.GeneralDataStructures
 
 			foreach(string driverFolder in driverFolders)
 			{
-				string driverConfigFilename = driverFolder + "\\driver.config";
+				string driverConfigFilename = Path.Combine(driverFolder, "driver.config");
 				if(File.Exists(driverConfigFilename))
 				{
 					// found
@@ -95,7 +95,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.GeneralDataStructures
 					DatabaseDriverConfiguration newDriverConfiguration = new DatabaseDriverConfiguration();
 					newDriverConfiguration.DeserializeFromXml(databaseDriverDefinitionDocument);
 					newDriverConfiguration.FullDriverPath = driverFolder;
-					newDriverConfiguration.FullPathFilename = driverFolder + "\\" + newDriverConfiguration.AssemblyFilename;
+					newDriverConfiguration.FullPathFilename = Path.Combine(driverFolder, newDriverConfiguration.AssemblyFilename);
 					_databaseDriverDefinitions.Add(newDriverConfiguration.DriverID, newDriverConfiguration);
 				}
 			}

@@ -3,20 +3,12 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
 	using System;
 	using System.Data.Common;
 	using SD.EldeRia.Pro.ApplicationCore.EntityModel;
-	using SD.EldeRia.Pro.ApplicationCore.EntityModel.Algorithms;
 	using SD.EldeRia.Pro.ApplicationCore.EntityModel.TypedLists;
-	using SD.EldeRia.Pro.ApplicationCore.EntityModel.Visualization;
-	using SD.EldeRia.Pro.ApplicationCore.EntityModel.Visualization.Layout;
-	using SD.EldeRia.Pro.ApplicationCore.EntityModel.XmlSerializationStrategies;
 	using SD.EldeRia.Pro.ApplicationCore.EventArguments;
 	using SD.EldeRia.Pro.ApplicationCore.Licensing;
-	using SD.EldeRia.Pro.ApplicationCore.Presenters;
-	using SD.EldeRia.Pro.ApplicationCore.ProjectClasses.ExtensionHandling;
-	using SD.EldeRia.Pro.ApplicationCore.TemplateBindings;
 	using SD.EldeRia.Pro.DBDriverCore;
 	using SD.Tools.Algorithmia.GeneralDataStructures;
 	using SD.Tools.Algorithmia.GeneralDataStructures.EventArguments;
-	using SD.Tools.BCLExtensions.StringRelated;
 
 	/// <summary>
 	/// Controller class for the project. Manages a model and the visual representation of it. 

@@ -1,0 +1,40 @@
+using System;
+using System.Collections.Generic;
+
+namespace SD.EldeRia.Pro.Core.Xml
+{
+	/// <summary>
+	/// Definition of how the data of an element is set on the object being deserialized (see XmlReader.DeserializeXmlToData).
+	/// </summary>
+	public class DeserializationDefinition
+	{
+		#region Constructors
+		/// <summary>
+		/// CTor
+		/// </summary>
+		/// <param name="memberSetFunc">The setter receiving the element's Value attribute (target type ElementValue).</param>
+		/// <param name="targetType">How the element's data is set.</param>
+		public DeserializationDefinition(Action<string> memberSetFunc, SerializationDefinitionTargetType targetType)
+		{
+			this.MemberSetFunc = memberSetFunc;
+			this.TargetType = targetType;
+			this.MemberSetFuncPerNameValue = new Dictionary<string, Action<string>>();
+		}
+		#endregion
+
+		#region Class Property Declarations
+		/// <summary>
+		/// Gets the setter receiving the element's Value attribute (target type ElementValue).
+		/// </summary>
+		public Action<string> MemberSetFunc { get; private set; }
+		/// <summary>
+		/// Gets how the element's data is set.
+		/// </summary>
+		public SerializationDefinitionTargetType TargetType { get; private set; }
+		/// <summary>
+		/// Gets or sets the setters per value of the element's Name attribute, receiving its Value attribute (target type PropertyValue).
+		/// </summary>
+		public Dictionary<string, Action<string>> MemberSetFuncPerNameValue { get; set; }
+		#endregion
+	}
+}

@@ -1,0 +1,13 @@
+namespace SD.EldeRia.Pro.Core.Xml
+{
+	/// <summary>
+	/// How the data of a (de)serialized element is set.
+	/// </summary>
+	public enum SerializationDefinitionTargetType
+	{
+		/// <summary>The element's Value attribute is the value of one member.</summary>
+		ElementValue,
+		/// <summary>The element is a Name/Value pair; the name selects the member the value is set on.</summary>
+		PropertyValue
+	}
+}

@@ -1,0 +1,80 @@
+using System;
+using System.IO;
+using System.Linq;
+using SD.EldeRia.Pro.ApplicationCore.EntityModel;
+using SD.EldeRia.Pro.ApplicationCore.ProjectClasses;
+using Xunit;
+
+namespace SD.EldeRia.Pro.ApplicationCore.Tests
+{
+	/// <summary>
+	/// A new project saved with Project.Save and loaded again with Project.Load.
+	/// </summary>
+	public class ProjectSaveLoadTests
+	{
+		[Fact]
+		public void ALoadedProjectHoldsTheSavedEntitiesFieldsAndRelationship()
+		{
+			var coreState = TestHelper.StartCore();
+			var project = new Project();
+			project.Properties.ProjectName = "SaveLoad";
+			project.SetTargetFramework(coreState.LoadedCodeGenerationMetaDataStore.Frameworks.FindFirstByKey("Minimal"));
+			var customer = project.AddNewEntity(string.Empty, "Customer");
+			var customerId = AddField(project, customer, "Id", "int", true);
+			AddField(project, customer, "Name", "string", false);
+			var order = project.AddNewEntity(string.Empty, "Order");
+			AddField(project, order, "Id", "int", true);
+			var orderCustomerId = AddField(project, order, "CustomerId", "int", false);
+			var relationship = new NormalRelationshipEdge(customer, order, EntityRelationshipType.OneToMany, "Orders", "Customer", false);
+			project.AddRelationship(relationship);
+			relationship.AssignFkFieldToPkField(customerId, orderCustomerId);
+			var filename = Path.Combine(Path.GetTempPath(), "SaveLoad" + Guid.NewGuid().ToString("N") + ".xml");
+			project.Properties.ProjectLocationPathFilename = filename;
+
+			Assert.True(project.Save());
+			var loaded = Project.Load(filename);
+			File.Delete(filename);
+
+			Assert.Equal("Minimal", loaded.TargetFrameworkName);
+			Assert.Equal(new[] { "Customer", "Order" }, loaded.EntityModel.Vertices.Select(e => e.Name).OrderBy(n => n));
+			var loadedCustomer = loaded.EntityModel.Vertices.Single(e => e.Name == "Customer");
+			var loadedOrder = loaded.EntityModel.Vertices.Single(e => e.Name == "Order");
+			Assert.Equal(new[] { "Id:int:True", "Name:string:False" }, Describe(loadedCustomer));
+			Assert.Equal(new[] { "CustomerId:int:False", "Id:int:True" }, Describe(loadedOrder));
+			var loadedRelationship = Assert.Single(loaded.EntityModel.Edges.OfType<NormalRelationshipEdge>());
+			Assert.Same(loadedCustomer, loadedRelationship.StartVertex);
+			Assert.Same(loadedOrder, loadedRelationship.EndVertex);
+			Assert.Equal(EntityRelationshipType.OneToMany, loadedRelationship.RelationshipType);
+			Assert.Equal("Orders", loadedRelationship.StartEntityNavigator);
+			Assert.Equal("Customer", loadedRelationship.EndEntityNavigator);
+			var fieldRelationship = Assert.Single(loadedRelationship.FieldRelationships);
+			Assert.Same(loadedCustomer.Fields.Single(f => f.Name == "Id"), fieldRelationship.PkField);
+			Assert.Same(loadedOrder.Fields.Single(f => f.Name == "CustomerId"), fieldRelationship.FkField);
+		}
+
+
+		/// <summary>
+		/// Adds a field with the type shortcut specified to the entity, as the designer's field editor does.
+		/// </summary>
+		private static FieldElement AddField(Project project, EntityDefinition entity, string name, string typeShortcut, bool isPartOfIdentifyingFields)
+		{
+			var field = new FieldElement(entity, FrameworkSettingTargetElementType.NormalField)
+						{
+							Name = name,
+							FieldType = project.TypeShortcuts.Single(t => t.Shortcut == typeShortcut),
+							IsPartOfIdentifyingFields = isPartOfIdentifyingFields
+						};
+			entity.Fields.Add(field);
+			return field;
+		}
+
+
+		/// <summary>
+		/// Describes the fields of the entity as name:type:isPartOfIdentifyingFields, ordered by name.
+		/// </summary>
+		private static string[] Describe(EntityDefinition entity)
+		{
+			return entity.Fields.OrderBy(f => f.Name).Select(f => f.Name + ":" + f.FieldType.FieldTypeForXml + ":" + f.IsPartOfIdentifyingFields).ToArray();
+		}
+	}
+}
