@@ -1,0 +1,146 @@
+using System;
+using System.IO;
+using System.Linq;
+using SD.EldeRia.Pro.ApplicationCore.EntityModel;
+using SD.EldeRia.Pro.ApplicationCore.ProjectClasses;
+using Xunit;
+
+namespace SD.EldeRia.Pro.ApplicationCore.Tests
+{
+	/// <summary>
+	/// Inheritance hierarchies, typed lists and model views built on a project's entity model.
+	/// </summary>
+	public class EntityModelTests
+	{
+		[Fact]
+		public void ASubtypeInheritsTheFieldsOfItsSupertypeInATargetPerEntityHierarchy()
+		{
+			var project = CreateProject();
+			var employee = project.AddNewEntity(string.Empty, "Employee");
+			AddField(project, employee, "Id", "int", true);
+			AddField(project, employee, "Name", "string", false);
+			var manager = project.AddNewEntity(string.Empty, "Manager");
+			AddField(project, manager, "Id", "int", true);
+			AddField(project, manager, "Budget", "int", false);
+
+			project.SetSuperTypeForEntity(manager, employee, InheritanceHierarchyType.TargetPerEntityHierarchy);
+
+			Assert.Equal(new[] { manager }, project.GetAllSubtypesForEntity(employee));
+			Assert.Same(employee, manager.GetSuperType());
+			Assert.True(manager.IsSubType);
+			Assert.True(employee.IsHierarchyRoot);
+			Assert.Equal(InheritanceHierarchyType.TargetPerEntityHierarchy, manager.InheritanceType);
+			Assert.Same(employee, project.GetSubHierarchyRootForEntity(manager));
+			Assert.Equal(new[] { "Budget" }, manager.Fields.Select(f => f.Name));
+			Assert.Equal(new[] { "Id", "Name", "Budget" }, manager.GetAllFieldsInElement(true).Select(f => f.Name));
+		}
+
+
+		[Fact]
+		public void AOneToOneRelationshipOverThePrimaryKeyBecomesATargetPerEntityHierarchy()
+		{
+			var project = CreateProject();
+			var person = project.AddNewEntity(string.Empty, "Person");
+			var personId = AddField(project, person, "Id", "int", true);
+			var customer = project.AddNewEntity(string.Empty, "Customer");
+			var customerId = AddField(project, customer, "Id", "int", true);
+			var relationship = new NormalRelationshipEdge(customer, person, EntityRelationshipType.OneToOne, "Person", "Customer", false);
+			project.AddRelationship(relationship);
+			relationship.AssignFkFieldToPkField(personId, customerId);
+
+			project.ConstructTargetPerEntityHierarchiesForEntities(new[] { person, customer });
+
+			Assert.Same(person, customer.GetSuperType());
+			Assert.Equal(InheritanceHierarchyType.TargetPerEntity, customer.InheritanceType);
+			Assert.Equal(InheritanceHierarchyType.TargetPerEntity, person.InheritanceType);
+			Assert.Empty(project.EntityModel.Edges);
+		}
+
+
+		[Fact]
+		public void ASavedTypedListJoinsItsEntitiesAndKeepsItsFieldsWhenLoaded()
+		{
+			var project = CreateProject();
+			var customer = project.AddNewEntity(string.Empty, "Customer");
+			var customerId = AddField(project, customer, "Id", "int", true);
+			AddField(project, customer, "Name", "string", false);
+			var order = project.AddNewEntity(string.Empty, "Order");
+			AddField(project, order, "Id", "int", true);
+			var orderCustomerId = AddField(project, order, "CustomerId", "int", false);
+			var relationship = new NormalRelationshipEdge(customer, order, EntityRelationshipType.OneToMany, "Orders", "Customer", false);
+			project.AddRelationship(relationship);
+			relationship.AssignFkFieldToPkField(customerId, orderCustomerId);
+			var typedList = project.AddNewTypedList(string.Empty, "CustomerOrders");
+			typedList.AddEntity(customer, string.Empty);
+			typedList.AddEntity(order, string.Empty);
+			var potentialFields = typedList.GetAllPotentialTypedListFields().ToList();
+			typedList.AddField(potentialFields.Single(f => f.MappedFieldWithSourceEntityAliasAsString == "Customer.Name"));
+			typedList.AddField(potentialFields.Single(f => f.MappedFieldWithSourceEntityAliasAsString == "Order.Id"));
+			Assert.Same(relationship, Assert.Single(typedList.Edges).RepresentedRelationship);
+			var filename = Path.Combine(Path.GetTempPath(), "TypedList" + Guid.NewGuid().ToString("N") + ".xml");
+			project.Properties.ProjectLocationPathFilename = filename;
+
+			Assert.True(project.Save());
+			var loaded = Project.Load(filename);
+			File.Delete(filename);
+
+			var loadedList = Assert.Single(loaded.TypedLists);
+			Assert.Equal("CustomerOrders", loadedList.Name);
+			Assert.Equal(new[] { "Customer", "Order" }, loadedList.GetAllContainedEntityDefinitions().Select(e => e.Name).OrderBy(n => n));
+			var loadedEdge = Assert.Single(loadedList.Edges);
+			Assert.Same(Assert.Single(loaded.EntityModel.Edges), loadedEdge.RepresentedRelationship);
+			Assert.Equal(new[] { "Name:Customer.Name", "Id:Order.Id" }, loadedList.Fields.Select(f => f.FieldAlias + ":" + f.MappedFieldWithSourceEntityAliasAsString));
+		}
+
+
+		[Fact]
+		public void AModelViewLosesAnEntityAndItsRelationshipRemovedFromTheModel()
+		{
+			var project = CreateProject();
+			var customer = project.AddNewEntity(string.Empty, "Customer");
+			var customerId = AddField(project, customer, "Id", "int", true);
+			var order = project.AddNewEntity(string.Empty, "Order");
+			var orderCustomerId = AddField(project, order, "CustomerId", "int", true);
+			var relationship = new NormalRelationshipEdge(customer, order, EntityRelationshipType.OneToMany, "Orders", "Customer", false);
+			project.AddRelationship(relationship);
+			relationship.AssignFkFieldToPkField(customerId, orderCustomerId);
+			project.AddEntitiesToModelView("Sales", new[] { customer, order });
+			var view = Assert.Single(project.ModelViews);
+			Assert.Same(relationship, Assert.Single(view.Edges));
+
+			project.RemoveEntityDefinition(order);
+
+			Assert.Equal(new[] { customer }, view.Vertices);
+			Assert.Empty(view.Edges);
+		}
+
+
+		/// <summary>
+		/// Creates a new project on the started core with the Minimal framework as target.
+		/// </summary>
+		private static Project CreateProject()
+		{
+			var coreState = TestHelper.StartCore();
+			var project = new Project();
+			project.Properties.ProjectName = "EntityModel";
+			project.SetTargetFramework(coreState.LoadedCodeGenerationMetaDataStore.Frameworks.FindFirstByKey("Minimal"));
+			return project;
+		}
+
+
+		/// <summary>
+		/// Adds a field with the type shortcut specified to the entity, as the designer's field editor does.
+		/// </summary>
+		private static FieldElement AddField(Project project, EntityDefinition entity, string name, string typeShortcut, bool isPartOfIdentifyingFields)
+		{
+			var field = new FieldElement(entity, FrameworkSettingTargetElementType.NormalField)
+						{
+							Name = name,
+							FieldType = project.TypeShortcuts.Single(t => t.Shortcut == typeShortcut),
+							IsPartOfIdentifyingFields = isPartOfIdentifyingFields
+						};
+			entity.Fields.Add(field);
+			return field;
+		}
+	}
+}

@@ -1,0 +1,91 @@
+using System.CodeDom.Compiler;
+using System.Collections.Generic;
+using System.Linq;
+using SD.EldeRia.Pro.ApplicationCore.EntityModel;
+using SD.EldeRia.Pro.ApplicationCore.ProjectClasses;
+using SD.EldeRia.Pro.ApplicationCore.Search;
+using SD.EldeRia.Pro.DBDriverCore;
+using Xunit;
+
+namespace SD.EldeRia.Pro.ApplicationCore.Tests
+{
+	/// <summary>
+	/// Element search: a C# query body wrapped by the search handler's header and footer, compiled through CodeDom (Mono's C# compiler)
+	/// and run on a project.
+	/// </summary>
+	public class SearchTests
+	{
+		[Fact]
+		public void ACompiledEntityQueryReturnsTheMatchingEntitiesOfTheProject()
+		{
+			var project = CreateProject();
+			var handler = SearchHandlerBase.Create(SearchQueryLanguageType.CSharp);
+
+			var results = Compile(handler, project, SearchableElementType.Entity, "return p.EntityModel.Vertices.Where(e => e.Name.StartsWith(\"Cust\"));");
+			Assert.False(results.Errors.HasErrors, string.Join("\n", results.Errors.Cast<CompilerError>().Select(e => e.ToString())));
+			var found = ((IEnumerable<EntityDefinition>)handler.RunQuery(project, results.CompiledAssembly)).ToList();
+
+			Assert.Equal(new[] { "Customer", "CustomerType" }, found.Select(e => e.Name).OrderBy(n => n));
+			Assert.All(found, e => Assert.Contains(e, project.EntityModel.Vertices));
+		}
+
+
+		[Fact]
+		public void AQueryNamesTheDriverIDOfTheProjectsMetaDataByAConstantOfTheDriversShortName()
+		{
+			var coreState = TestHelper.StartCore();
+			var project = CreateProject();
+			var driver = coreState.LoadedDriverStore.Values.Single(d => d.DBDriverType == "PostgreSQL");
+			project.MetaData.AddMetaData(driver, new DBCatalog[0]).GetOrCreateCatalog("Shop");
+			var handler = SearchHandlerBase.Create(SearchQueryLanguageType.CSharp);
+
+			var results = Compile(handler, project, SearchableElementType.Catalog, "return p.MetaData.GetMetaDataForDriverID(PostgresqlDriverID).PopulatedCatalogs;");
+			Assert.False(results.Errors.HasErrors, string.Join("\n", results.Errors.Cast<CompilerError>().Select(e => e.ToString())));
+			var found = (IEnumerable<DBCatalog>)handler.RunQuery(project, results.CompiledAssembly);
+
+			Assert.Equal("Shop", Assert.Single(found).CatalogName);
+		}
+
+
+		[Fact]
+		public void AQueryThatDoesNotCompileReportsItsErrorsAndRunsNothing()
+		{
+			var project = CreateProject();
+			var handler = SearchHandlerBase.Create(SearchQueryLanguageType.CSharp);
+
+			var results = Compile(handler, project, SearchableElementType.Entity, "return p.NoSuchMember;");
+
+			var error = Assert.Single(results.Errors.Cast<CompilerError>().Where(e => !e.IsWarning));
+			Assert.Contains("NoSuchMember", error.ErrorText);
+			Assert.Null(handler.RunQuery(project, null));
+		}
+
+
+		/// <summary>
+		/// Wraps the query body in the handler's header and footer and compiles it against the product's assemblies, as the search dialog does.
+		/// </summary>
+		private static CompilerResults Compile(SearchHandlerBase handler, Project project, SearchableElementType elementType, string queryBody)
+		{
+			var namespaces = new HashSet<string> { "System", "System.Collections", "System.Collections.Generic", "System.Linq",
+												   typeof(Project).Namespace, typeof(EntityDefinition).Namespace, typeof(DBCatalog).Namespace };
+			var code = handler.ProduceHeaderCode(namespaces, elementType, project) + queryBody + handler.ProduceFooterCode();
+			var assemblies = new[] { typeof(Project), typeof(Core.CoreUtils), typeof(DBCatalog), typeof(SD.Tools.Algorithmia.Graphs.GraphBase<,>) }
+								.Select(t => t.Assembly.Location).Concat(new[] { "System.dll", "System.Core.dll" });
+			return handler.CompileQuery(code, assemblies);
+		}
+
+
+		/// <summary>
+		/// Creates a new project with the entities Customer, CustomerType and Order.
+		/// </summary>
+		private static Project CreateProject()
+		{
+			TestHelper.StartCore();
+			var project = new Project();
+			project.AddNewEntity(string.Empty, "Customer");
+			project.AddNewEntity(string.Empty, "CustomerType");
+			project.AddNewEntity(string.Empty, "Order");
+			return project;
+		}
+	}
+}
