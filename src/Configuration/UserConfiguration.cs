@@ -826,6 +826,9 @@ namespace SD.EldeRia.Pro.ApplicationCore.Configuration
 			serializer.Writer.WriteStartElement("hideForeignKeyFieldsInEditor");
 			serializer.Writer.WriteAttributeString("value", this.HideForeignKeyFieldsInEditor.ToString().ToLowerInvariant());
 			serializer.Writer.WriteEndElement();
+			serializer.Writer.WriteStartElement("autoAddManyToManyRelationships");
+			serializer.Writer.WriteAttributeString("value", this.AutoAddManyToManyRelationships.ToString().ToLowerInvariant());
+			serializer.Writer.WriteEndElement();
 			serializer.Writer.WriteStartElement("foreignKeyFieldPattern");
 			serializer.Writer.WriteAttributeString("value", this.ForeignKeyFieldPattern);
 			serializer.Writer.WriteEndElement();

@@ -513,7 +513,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.MetaData
 				if(newTarget != null)
 				{
 					newField = newTarget.FindFieldByName(oldField.FieldName);
-					if((newField == null) && (oldField.Parent != null) && (oldField.Parent.Fields.Count == newTarget.Fields.Count))
+					if((newField == null) && (oldField.Parent != null) && (oldField.Parent.Name != newTarget.Name) && CheckIfElementRepresentsSameTarget(oldField.Parent, newTarget))
 					{
 						// a renamed target with the same layout (see FindTargetForGroupableModelElement): the field at the same position
 						newField = (IProjectElementFieldMapTargetElement)newTarget.Fields[oldField.Parent.Fields.IndexOf(oldField)];
