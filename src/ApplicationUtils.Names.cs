@@ -69,7 +69,7 @@ namespace SD.EldeRia.Pro.ApplicationCore
 			}
 			var owningProcedure = resultset.OwningStoredProcedure;
 			string procFunctionName = owningProcedure == null ?
-										CoreUtils.StripName(resultset.Name, properties.TableValuedFunctionNameStripPattern) :
+										CoreUtils.StripName(resultset.OwningTableValuedFunction.Name, properties.TableValuedFunctionNameStripPattern) :
 										CoreUtils.StripName(owningProcedure.Name, properties.StoredProcNameStripPattern);
 			// the resultset name is only used if the procedure has more than one resultset
 			string resultsetName = ((owningProcedure != null) && (owningProcedure.Resultsets.Count > 1)) ? MakeElementNameClsCompliant(resultset.Name, properties) : string.Empty;
