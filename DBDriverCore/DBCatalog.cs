@@ -69,13 +69,7 @@ namespace SD.EldeRia.Pro.DBDriverCore
 		/// </summary>
 		public DBSchema GetOrCreateSchema(string schemaOwner)
 		{
-			DBSchema toReturn = this.FindSchemaByName(schemaOwner);
-			if(toReturn == null)
-			{
-				toReturn = new DBSchema(this, schemaOwner) { CreatedByDesigner = true };
-				this.Schemas.Add(toReturn);
-			}
-			return toReturn;
+			return DBSchema.GetOrCreate(this.Schemas, schemaOwner, () => new DBSchema(this, schemaOwner));
 		}
 
 
@@ -317,10 +311,7 @@ namespace SD.EldeRia.Pro.DBDriverCore
 		public void DeserializeFromReader(XmlReader reader, DBDriverBase driver)
 		{
 			_catalogName = reader.GetMandatoryAttribute("Name");
-			this.ReadStateAttributes(reader);
-			using(XmlReader subReader = reader.GetSubtreeReader())
-			{
-				while(subReader.ReadNext())
+			this.ReadStateAndChildElements(reader, subReader =>
 				{
 					switch(subReader.LocalName)
 					{
@@ -329,12 +320,8 @@ namespace SD.EldeRia.Pro.DBDriverCore
 							schema.DeserializeFromReader(subReader);
 							this.Schemas.Add(schema);
 							break;
-						case "CustomProperties":
-							this.CustomProperties.DeserializeFromReader(subReader);
-							break;
 					}
-				}
-			}
+				});
 			List<DBSequence> systemSequences = driver == null ? new List<DBSequence>() : driver.GetAllSystemSequences();
 			foreach(DBTable table in this.Schemas.SelectMany(s => s.Tables))
 			{

@@ -22,7 +22,7 @@ namespace SD.EldeRia.Pro.DBDriverCore
 	{
 		#region Class Member Declarations
 		private string _originalName;
-		private CustomProperties _customProperties;
+		private readonly CustomProperties _customProperties = new CustomProperties();
 		private readonly List<IEnumerable<DBElementBase>> _containedLists = new List<IEnumerable<DBElementBase>>();
 		#endregion
 
@@ -35,14 +35,6 @@ namespace SD.EldeRia.Pro.DBDriverCore
 		public event EventHandler<ContainedElementActionEventArgs> ContainedElementChanged;
 		/// <summary>Raised when an element somewhere below this element is removed.</summary>
 		public event EventHandler<ContainedElementActionEventArgs> ContainedElementRemoved;
-		#endregion
-
-		#region Constructors
-		/// <summary>CTor</summary>
-		protected DBElementBase()
-		{
-			_customProperties = new CustomProperties();
-		}
 		#endregion
 
 		#region Public methods
@@ -70,7 +62,7 @@ namespace SD.EldeRia.Pro.DBDriverCore
 
 		#region Protected methods
 		/// <summary>
-		/// Sets a name value. The first name an element not created by the designer had is kept as its original name.
+		/// Sets a name value and calls OnNameChanged if it changed. The first name an element not created by the designer had is kept as its original name.
 		/// </summary>
 		/// <returns>true if the name changed</returns>
 		protected bool SetName(ref string nameField, string newName)
@@ -84,6 +76,7 @@ namespace SD.EldeRia.Pro.DBDriverCore
 				_originalName = nameField;
 			}
 			nameField = newName;
+			this.OnNameChanged();
 			return true;
 		}
 
@@ -194,6 +187,29 @@ namespace SD.EldeRia.Pro.DBDriverCore
 
 
 		/// <summary>
+		/// Reads the state attributes and the custom properties of the element the reader is on; its other child elements are passed to the handler specified.
+		/// </summary>
+		protected void ReadStateAndChildElements(XmlReader reader, Action<XmlReader> childElementHandler)
+		{
+			this.ReadStateAttributes(reader);
+			using(XmlReader subReader = reader.GetSubtreeReader())
+			{
+				while(subReader.ReadNext())
+				{
+					if(subReader.LocalName == "CustomProperties")
+					{
+						this.CustomProperties.DeserializeFromReader(subReader);
+					}
+					else if(childElementHandler != null)
+					{
+						childElementHandler(subReader);
+					}
+				}
+			}
+		}
+
+
+		/// <summary>
 		/// Marks the current state as the state of the database: nothing is new, changed or renamed anymore.
 		/// </summary>
 		internal void AcceptState()
@@ -240,12 +256,6 @@ namespace SD.EldeRia.Pro.DBDriverCore
 		public bool IsRenamed
 		{
 			get { return !this.CreatedByDesigner && (_originalName != null) && (_originalName != this.ElementName); }
-		}
-
-		/// <summary>Gets the name this element has in the database.</summary>
-		public string OriginalName
-		{
-			get { return this.IsRenamed ? _originalName : this.ElementName; }
 		}
 
 		/// <summary>Gets the name of this element.</summary>

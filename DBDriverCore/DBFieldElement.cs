@@ -15,6 +15,7 @@ namespace SD.EldeRia.Pro.DBDriverCore
 		private DBTypeDefinition _typeDefinition;
 		private bool _isNullable, _isPrimaryKey, _isIdentity, _isComputed;
 		private DBSequence _defaultSequence;
+		private IProjectElementMapTargetElement _parent;
 		#endregion
 
 		#region Constructors
@@ -71,17 +72,7 @@ namespace SD.EldeRia.Pro.DBDriverCore
 			this.Direction = reader.GetOptionalAttribute("Direction", s => (ParameterDirection)System.Enum.Parse(typeof(ParameterDirection), s), ParameterDirection.Input);
 			this.DefaultSequenceName = reader.GetAttribute("DefaultSequence");
 			this.ReadAdditionalAttributes(reader);
-			this.ReadStateAttributes(reader);
-			using(XmlReader subReader = reader.GetSubtreeReader())
-			{
-				while(subReader.ReadNext())
-				{
-					if(subReader.LocalName == "CustomProperties")
-					{
-						this.CustomProperties.DeserializeFromReader(subReader);
-					}
-				}
-			}
+			this.ReadStateAndChildElements(reader, null);
 		}
 
 
@@ -110,6 +101,13 @@ namespace SD.EldeRia.Pro.DBDriverCore
 		}
 
 
+		/// <summary>Sets the element the field is in.</summary>
+		internal void SetParent(IProjectElementMapTargetElement parent)
+		{
+			_parent = parent;
+		}
+
+
 		/// <summary>Writes the attributes of the subclass.</summary>
 		internal virtual void WriteAdditionalAttributes(XmlWriter writer)
 		{
@@ -134,13 +132,7 @@ namespace SD.EldeRia.Pro.DBDriverCore
 		public string FieldName
 		{
 			get { return _fieldName; }
-			set
-			{
-				if(this.SetName(ref _fieldName, value))
-				{
-					this.OnNameChanged();
-				}
-			}
+			set { this.SetName(ref _fieldName, value); }
 		}
 
 		/// <summary>Gets or sets the type definition.</summary>
@@ -238,7 +230,10 @@ namespace SD.EldeRia.Pro.DBDriverCore
 		}
 
 		/// <summary>Gets the element the field is part of.</summary>
-		public abstract IProjectElementMapTargetElement Parent { get; }
+		public virtual IProjectElementMapTargetElement Parent
+		{
+			get { return _parent; }
+		}
 
 		/// <summary>Gets or sets the name of the default sequence read from XML, resolved after the catalog has been read.</summary>
 		internal string DefaultSequenceName { get; set; }

@@ -126,23 +126,14 @@ namespace SD.EldeRia.Pro.DBDriverCore
 			_pkTableName = reader.GetAttribute("PkTable");
 			_updateRuleAction = reader.GetOptionalAttribute("UpdateRule", s => (ForeignKeyRuleAction)System.Enum.Parse(typeof(ForeignKeyRuleAction), s));
 			_deleteRuleAction = reader.GetOptionalAttribute("DeleteRule", s => (ForeignKeyRuleAction)System.Enum.Parse(typeof(ForeignKeyRuleAction), s));
-			this.ReadStateAttributes(reader);
 			_fieldPairNames = new List<string[]>();
-			using(XmlReader subReader = reader.GetSubtreeReader())
-			{
-				while(subReader.ReadNext())
+			this.ReadStateAndChildElements(reader, subReader =>
 				{
-					switch(subReader.LocalName)
+					if(subReader.LocalName == "FieldPair")
 					{
-						case "FieldPair":
-							_fieldPairNames.Add(new[] { subReader.GetMandatoryAttribute("FkField"), subReader.GetMandatoryAttribute("PkField") });
-							break;
-						case "CustomProperties":
-							this.CustomProperties.DeserializeFromReader(subReader);
-							break;
+						_fieldPairNames.Add(new[] { subReader.GetMandatoryAttribute("FkField"), subReader.GetMandatoryAttribute("PkField") });
 					}
-				}
-			}
+				});
 		}
 
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
 using SD.EldeRia.Pro.Core;
-using SD.EldeRia.Pro.Core.Xml;
 using SD.Tools.Algorithmia.GeneralDataStructures;
 using SD.Tools.Algorithmia.GeneralDataStructures.EventArguments;
 
@@ -92,13 +91,7 @@ namespace SD.EldeRia.Pro.DBDriverCore
 		/// </summary>
 		public DBTable GetOrCreateTable(string name)
 		{
-			DBTable toReturn = this.FindTableByName(name);
-			if(toReturn == null)
-			{
-				toReturn = new DBTable(this, name) { CreatedByDesigner = true };
-				this.Tables.Add(toReturn);
-			}
-			return toReturn;
+			return GetOrCreate(this.Tables, name, () => new DBTable(this, name));
 		}
 
 
@@ -107,13 +100,7 @@ namespace SD.EldeRia.Pro.DBDriverCore
 		/// </summary>
 		public DBSequence GetOrCreateSequence(string name)
 		{
-			DBSequence toReturn = this.FindSequenceByName(name);
-			if(toReturn == null)
-			{
-				toReturn = new DBSequence(this) { Name = name, CreatedByDesigner = true };
-				this.Sequences.Add(toReturn);
-			}
-			return toReturn;
+			return GetOrCreate(this.Sequences, name, () => new DBSequence(this) { Name = name });
 		}
 		#endregion
 
@@ -126,6 +113,24 @@ namespace SD.EldeRia.Pro.DBDriverCore
 		{
 			StringComparison comparison = caseInsensitive ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal;
 			return elements.FirstOrDefault(e => string.Equals(e.ElementName, name, comparison));
+		}
+
+
+		/// <summary>
+		/// Gets the element with the name specified in the list specified. If there's none, a new element, created by the designer with the factory
+		/// specified, is added and returned.
+		/// </summary>
+		internal static T GetOrCreate<T>(CommandifiedList<T> elements, string name, Func<T> factory)
+			where T : DBElementBase
+		{
+			T toReturn = FindByName(elements, name, false);
+			if(toReturn == null)
+			{
+				toReturn = factory();
+				toReturn.CreatedByDesigner = true;
+				elements.Add(toReturn);
+			}
+			return toReturn;
 		}
 
 
@@ -188,10 +193,7 @@ namespace SD.EldeRia.Pro.DBDriverCore
 		/// </summary>
 		internal void DeserializeFromReader(XmlReader reader)
 		{
-			this.ReadStateAttributes(reader);
-			using(XmlReader subReader = reader.GetSubtreeReader())
-			{
-				while(subReader.ReadNext())
+			this.ReadStateAndChildElements(reader, subReader =>
 				{
 					string name = subReader.GetAttribute("Name");
 					switch(subReader.LocalName)
@@ -221,12 +223,8 @@ namespace SD.EldeRia.Pro.DBDriverCore
 							sequence.DeserializeFromReader(subReader);
 							this.Sequences.Add(sequence);
 							break;
-						case "CustomProperties":
-							this.CustomProperties.DeserializeFromReader(subReader);
-							break;
 					}
-				}
-			}
+				});
 		}
 		#endregion
 
@@ -243,13 +241,7 @@ namespace SD.EldeRia.Pro.DBDriverCore
 		public string SchemaOwner
 		{
 			get { return _schemaOwner; }
-			set
-			{
-				if(this.SetName(ref _schemaOwner, value))
-				{
-					this.OnNameChanged();
-				}
-			}
+			set { this.SetName(ref _schemaOwner, value); }
 		}
 
 		/// <summary>Gets the catalog the schema is in.</summary>

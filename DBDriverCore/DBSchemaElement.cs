@@ -32,13 +32,7 @@ namespace SD.EldeRia.Pro.DBDriverCore
 		public string Name
 		{
 			get { return _name; }
-			set
-			{
-				if(this.SetName(ref _name, value))
-				{
-					this.OnNameChanged();
-				}
-			}
+			set { this.SetName(ref _name, value); }
 		}
 
 		/// <summary>Gets the schema the element is in.</summary>

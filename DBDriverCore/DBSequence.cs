@@ -54,17 +54,7 @@ namespace SD.EldeRia.Pro.DBDriverCore
 		public void DeserializeFromReader(XmlReader reader)
 		{
 			this.Name = reader.GetMandatoryAttribute("Name");
-			this.ReadStateAttributes(reader);
-			using(XmlReader subReader = reader.GetSubtreeReader())
-			{
-				while(subReader.ReadNext())
-				{
-					if(subReader.LocalName == "CustomProperties")
-					{
-						this.CustomProperties.DeserializeFromReader(subReader);
-					}
-				}
-			}
+			this.ReadStateAndChildElements(reader, null);
 		}
 
 

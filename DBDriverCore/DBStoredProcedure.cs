@@ -72,10 +72,7 @@ namespace SD.EldeRia.Pro.DBDriverCore
 		internal void DeserializeFromReader(XmlReader reader)
 		{
 			this.NumberOfResultsets = reader.GetOptionalAttribute("NumberOfResultsets", XmlConvert.ToInt32);
-			this.ReadStateAttributes(reader);
-			using(XmlReader subReader = reader.GetSubtreeReader())
-			{
-				while(subReader.ReadNext())
+			this.ReadStateAndChildElements(reader, subReader =>
 				{
 					switch(subReader.LocalName)
 					{
@@ -85,12 +82,8 @@ namespace SD.EldeRia.Pro.DBDriverCore
 						case "Resultset":
 							this.Resultsets.Add(DBStoredProcedureResultset.Create(subReader));
 							break;
-						case "CustomProperties":
-							this.CustomProperties.DeserializeFromReader(subReader);
-							break;
 					}
-				}
-			}
+				});
 		}
 		#endregion
 

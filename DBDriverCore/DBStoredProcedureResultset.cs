@@ -55,22 +55,15 @@ namespace SD.EldeRia.Pro.DBDriverCore
 		internal static DBStoredProcedureResultset Create(XmlReader reader)
 		{
 			var toReturn = new DBStoredProcedureResultset(reader.GetMandatoryAttribute("Name"));
-			toReturn.ReadStateAttributes(reader);
-			using(XmlReader subReader = reader.GetSubtreeReader())
-			{
-				while(subReader.ReadNext())
+			toReturn.ReadStateAndChildElements(reader, subReader =>
 				{
 					switch(subReader.LocalName)
 					{
 						case "Field":
 							toReturn.Fields.Add(DBFieldElement.Create(subReader, (n, t) => new DBViewField(n, t, null)));
 							break;
-						case "CustomProperties":
-							toReturn.CustomProperties.DeserializeFromReader(subReader);
-							break;
 					}
-				}
-			}
+				});
 			return toReturn;
 		}
 		#endregion

@@ -60,10 +60,7 @@ namespace SD.EldeRia.Pro.DBDriverCore
 		internal void DeserializeFromReader(XmlReader reader, DBTable appliesToTable)
 		{
 			this.AppliesToTable = appliesToTable;
-			this.ReadStateAttributes(reader);
-			using(XmlReader subReader = reader.GetSubtreeReader())
-			{
-				while(subReader.ReadNext())
+			this.ReadStateAndChildElements(reader, subReader =>
 				{
 					switch(subReader.LocalName)
 					{
@@ -74,12 +71,8 @@ namespace SD.EldeRia.Pro.DBDriverCore
 								this.Fields.Add(field);
 							}
 							break;
-						case "CustomProperties":
-							this.CustomProperties.DeserializeFromReader(subReader);
-							break;
 					}
-				}
-			}
+				});
 		}
 		#endregion
 

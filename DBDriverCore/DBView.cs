@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
 using SD.EldeRia.Pro.Core;
-using SD.EldeRia.Pro.Core.Xml;
 using SD.Tools.Algorithmia.GeneralDataStructures;
 
 namespace SD.EldeRia.Pro.DBDriverCore
@@ -67,22 +66,15 @@ namespace SD.EldeRia.Pro.DBDriverCore
 		/// </summary>
 		internal void DeserializeFromReader(XmlReader reader)
 		{
-			this.ReadStateAttributes(reader);
-			using(XmlReader subReader = reader.GetSubtreeReader())
-			{
-				while(subReader.ReadNext())
+			this.ReadStateAndChildElements(reader, subReader =>
 				{
 					switch(subReader.LocalName)
 					{
 						case "Field":
 							this.Fields.Add(DBFieldElement.Create(subReader, (n, t) => new DBViewField(n, t, null)));
 							break;
-						case "CustomProperties":
-							this.CustomProperties.DeserializeFromReader(subReader);
-							break;
 					}
-				}
-			}
+				});
 		}
 		#endregion
 

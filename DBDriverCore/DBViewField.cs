@@ -8,10 +8,6 @@ namespace SD.EldeRia.Pro.DBDriverCore
 	/// </summary>
 	public class DBViewField : DBFieldElement
 	{
-		#region Class Member Declarations
-		private IProjectElementMapTargetElement _parent;
-		#endregion
-
 		#region Constructors
 		/// <summary>CTor</summary>
 		/// <param name="fieldName">Name of the field.</param>
@@ -36,24 +32,11 @@ namespace SD.EldeRia.Pro.DBDriverCore
 		{
 			this.IsTimeStamp = reader.GetOptionalAttribute("IsTimeStamp", XmlConvert.ToBoolean);
 		}
-
-
-		/// <summary>Sets the element the field is in.</summary>
-		internal void SetParent(IProjectElementMapTargetElement parent)
-		{
-			_parent = parent;
-		}
 		#endregion
 
 		#region Class Property Declarations
 		/// <summary>Gets or sets a value indicating whether the field is a timestamp (row version) field.</summary>
 		public bool IsTimeStamp { get; set; }
-
-		/// <summary>Gets the view or resultset the field is in.</summary>
-		public override IProjectElementMapTargetElement Parent
-		{
-			get { return _parent; }
-		}
 		#endregion
 	}
 }

@@ -5,9 +5,5 @@ namespace SD.EldeRia.Pro.DBDriverCore
 	/// </summary>
 	public interface IDBRenameableElement
 	{
-		/// <summary>Gets a value indicating whether the element was renamed.</summary>
-		bool IsRenamed { get; }
-		/// <summary>Gets the name the element has in the database.</summary>
-		string OriginalName { get; }
 	}
 }

@@ -15,8 +15,6 @@ namespace SD.EldeRia.Pro.Core.Attributes
 		/// <param name="order">The position of the property in the list of filterable properties.</param>
 		public AllowInFilterAttribute(int order)
 		{
-			this.Order = order;
-			this.PropertyType = FilterPropertyType.Default;
 		}
 
 
@@ -26,19 +24,7 @@ namespace SD.EldeRia.Pro.Core.Attributes
 		/// <param name="propertyType">The kind of value the property offers to a filter.</param>
 		public AllowInFilterAttribute(FilterPropertyType propertyType)
 		{
-			this.PropertyType = propertyType;
 		}
-		#endregion
-
-		#region Class Property Declarations
-		/// <summary>
-		/// Gets the position of the property in the list of filterable properties.
-		/// </summary>
-		public int Order { get; private set; }
-		/// <summary>
-		/// Gets the kind of value the property offers to a filter.
-		/// </summary>
-		public FilterPropertyType PropertyType { get; private set; }
 		#endregion
 	}
 }

@@ -15,15 +15,7 @@ namespace SD.EldeRia.Pro.Core.Attributes
 		/// <param name="description">The name of the property as shown in a rule.</param>
 		public AllowInSettingRuleAttribute(string description)
 		{
-			this.Description = description;
 		}
-		#endregion
-
-		#region Class Property Declarations
-		/// <summary>
-		/// Gets the name of the property as shown in a rule.
-		/// </summary>
-		public string Description { get; private set; }
 		#endregion
 	}
 }

@@ -16,15 +16,7 @@ namespace SD.EldeRia.Pro.Core.Exceptions
 		/// <param name="propertyName">The name of the property the invalid value was set on.</param>
 		public ValidationException(string message, string propertyName) : base(message)
 		{
-			this.PropertyName = propertyName;
 		}
-		#endregion
-
-		#region Class Property Declarations
-		/// <summary>
-		/// Gets the name of the property the invalid value was set on.
-		/// </summary>
-		public string PropertyName { get; private set; }
 		#endregion
 	}
 }

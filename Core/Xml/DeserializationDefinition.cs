@@ -12,25 +12,15 @@ namespace SD.EldeRia.Pro.Core.Xml
 		/// <summary>
 		/// CTor
 		/// </summary>
-		/// <param name="memberSetFunc">The setter receiving the element's Value attribute (target type ElementValue).</param>
-		/// <param name="targetType">How the element's data is set.</param>
+		/// <param name="memberSetFunc">Not used: the callers set values per name (target type PropertyValue).</param>
+		/// <param name="targetType">How the element's data is set: PropertyValue.</param>
 		public DeserializationDefinition(Action<string> memberSetFunc, SerializationDefinitionTargetType targetType)
 		{
-			this.MemberSetFunc = memberSetFunc;
-			this.TargetType = targetType;
 			this.MemberSetFuncPerNameValue = new Dictionary<string, Action<string>>();
 		}
 		#endregion
 
 		#region Class Property Declarations
-		/// <summary>
-		/// Gets the setter receiving the element's Value attribute (target type ElementValue).
-		/// </summary>
-		public Action<string> MemberSetFunc { get; private set; }
-		/// <summary>
-		/// Gets how the element's data is set.
-		/// </summary>
-		public SerializationDefinitionTargetType TargetType { get; private set; }
 		/// <summary>
 		/// Gets or sets the setters per value of the element's Name attribute, receiving its Value attribute (target type PropertyValue).
 		/// </summary>

@@ -5,8 +5,6 @@ namespace SD.EldeRia.Pro.Core.Xml
 	/// </summary>
 	public enum SerializationDefinitionTargetType
 	{
-		/// <summary>The element's Value attribute is the value of one member.</summary>
-		ElementValue,
 		/// <summary>The element is a Name/Value pair; the name selects the member the value is set on.</summary>
 		PropertyValue
 	}

@@ -167,18 +167,10 @@ namespace SD.EldeRia.Pro.Core.Xml
 					}
 					continue;
 				}
-				switch(definition.TargetType)
+				Action<string> setter;
+				if(definition.MemberSetFuncPerNameValue.TryGetValue(reader.GetMandatoryAttribute("Name"), out setter))
 				{
-					case SerializationDefinitionTargetType.PropertyValue:
-						Action<string> setter;
-						if(definition.MemberSetFuncPerNameValue.TryGetValue(reader.GetMandatoryAttribute("Name"), out setter))
-						{
-							setter(reader.GetAttribute("Value"));
-						}
-						break;
-					case SerializationDefinitionTargetType.ElementValue:
-						definition.MemberSetFunc(reader.GetAttribute("Value"));
-						break;
+					setter(reader.GetAttribute("Value"));
 				}
 			}
 		}

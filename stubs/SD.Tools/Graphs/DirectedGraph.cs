@@ -1,7 +1,6 @@
 // Replaces SD.Tools.Algorithmia (Graphs): stand-in written from its callers.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace SD.Tools.Algorithmia.Graphs
 {
@@ -74,7 +73,7 @@ namespace SD.Tools.Algorithmia.Graphs
 				while(toVisit.Count > 0)
 				{
 					var current = toVisit.Pop();
-					foreach(var edge in this.EdgesOf(current).Where(e => EqualityComparer<TVertex>.Default.Equals(e.StartVertex, current)))
+					foreach(var edge in this.GetEdgesFromStartVertex(current))
 					{
 						if(reachable.Add(edge.EndVertex))
 						{

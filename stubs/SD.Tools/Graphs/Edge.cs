@@ -13,12 +13,11 @@ namespace SD.Tools.Algorithmia.Graphs
 		/// </summary>
 		/// <param name="startVertex">The start vertex.</param>
 		/// <param name="endVertex">The end vertex.</param>
-		/// <param name="isDirected">If true, the edge runs from startVertex to endVertex; if false, it has no direction.</param>
+		/// <param name="isDirected">Whether the edge has a direction. Accepted for the callers: the graph holding the edge decides that.</param>
 		public Edge(TVertex startVertex, TVertex endVertex, bool isDirected)
 		{
 			this.StartVertex = startVertex;
 			this.EndVertex = endVertex;
-			this.IsDirected = isDirected;
 		}
 		#endregion
 
@@ -31,10 +30,6 @@ namespace SD.Tools.Algorithmia.Graphs
 		/// Gets the end vertex.
 		/// </summary>
 		public TVertex EndVertex { get; private set; }
-		/// <summary>
-		/// Gets whether this edge runs from StartVertex to EndVertex (true) or has no direction (false).
-		/// </summary>
-		public bool IsDirected { get; private set; }
 		#endregion
 	}
 }

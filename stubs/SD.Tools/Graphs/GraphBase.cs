@@ -164,15 +164,6 @@ namespace SD.Tools.Algorithmia.Graphs
 
 
 		/// <summary>
-		/// Determines whether the edge specified is in this graph.
-		/// </summary>
-		public bool Contains(TEdge edge)
-		{
-			return _edges.Contains(edge);
-		}
-
-
-		/// <summary>
 		/// Determines whether this graph has an edge from startVertex to endVertex (in a graph without direction: between the two).
 		/// </summary>
 		public bool ContainsEdge(TVertex startVertex, TVertex endVertex)

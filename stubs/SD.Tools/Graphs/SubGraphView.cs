@@ -12,15 +12,9 @@ namespace SD.Tools.Algorithmia.Graphs
 	public class SubGraphView<TVertex, TEdge> : GraphBase<TVertex, TEdge>, IDisposable
 		where TEdge : Edge<TVertex>
 	{
-		#region Class Member Declarations
-		private bool _eventsBound;
-		#endregion
-
 		#region Events
 		/// <summary>Raised when the removal of a vertex has left this view empty.</summary>
 		public event EventHandler IsEmpty;
-		/// <summary>Raised by MarkAsRemoved.</summary>
-		public event EventHandler HasBeenRemoved;
 		#endregion
 
 		#region Constructors
@@ -33,47 +27,18 @@ namespace SD.Tools.Algorithmia.Graphs
 		public SubGraphView(GraphBase<TVertex, TEdge> mainGraph, bool isCommandified = false) : base(mainGraph.IsDirected, true)
 		{
 			this.MainGraph = mainGraph;
-			this.BindEvents();
+			mainGraph.VertexRemoved += MainGraph_VertexRemoved;
+			mainGraph.EdgeAdded += MainGraph_EdgeAdded;
+			mainGraph.EdgeRemoved += MainGraph_EdgeRemoved;
 		}
 		#endregion
 
 		#region Public methods
 		/// <summary>
-		/// Lets this view follow the changes of the main graph, if it doesn't already. Called by the constructor.
-		/// </summary>
-		public void BindEvents()
-		{
-			if(!_eventsBound)
-			{
-				this.MainGraph.VertexRemoved += MainGraph_VertexRemoved;
-				this.MainGraph.EdgeAdded += MainGraph_EdgeAdded;
-				this.MainGraph.EdgeRemoved += MainGraph_EdgeRemoved;
-				_eventsBound = true;
-			}
-		}
-
-
-		/// <summary>
-		/// Stops following the changes of the main graph.
-		/// </summary>
-		public void UnbindEvents()
-		{
-			if(_eventsBound)
-			{
-				this.MainGraph.VertexRemoved -= MainGraph_VertexRemoved;
-				this.MainGraph.EdgeAdded -= MainGraph_EdgeAdded;
-				this.MainGraph.EdgeRemoved -= MainGraph_EdgeRemoved;
-				_eventsBound = false;
-			}
-		}
-
-
-		/// <summary>
-		/// Marks this view as removed: raises HasBeenRemoved.
+		/// Marks this view as removed. Nothing observes the removal of a view, so there's nothing to signal.
 		/// </summary>
 		public void MarkAsRemoved()
 		{
-			this.HasBeenRemoved?.Invoke(this, EventArgs.Empty);
 		}
 
 
@@ -92,7 +57,9 @@ namespace SD.Tools.Algorithmia.Graphs
 		/// </summary>
 		protected virtual void OnDisposing()
 		{
-			this.UnbindEvents();
+			this.MainGraph.VertexRemoved -= MainGraph_VertexRemoved;
+			this.MainGraph.EdgeAdded -= MainGraph_EdgeAdded;
+			this.MainGraph.EdgeRemoved -= MainGraph_EdgeRemoved;
 		}
 
 

@@ -8,7 +8,6 @@ namespace SD.Tools.Algorithmia.Commands
 	{
 		#region Class Member Declarations
 		private static readonly CommandQueueManagerSingleton _instance = new CommandQueueManagerSingleton();
-		private int _nonUndoablePeriodCounter;
 		#endregion
 
 		#region Constructors
@@ -46,23 +45,18 @@ namespace SD.Tools.Algorithmia.Commands
 
 
 		/// <summary>
-		/// Starts a period in which commands run aren't undoable. Periods nest: each call has to be matched by a call to EndNonUndoablePeriod.
+		/// Starts a period in which commands run aren't undoable. As no command is undoable here, there's nothing to change.
 		/// </summary>
 		public void BeginNonUndoablePeriod()
 		{
-			_nonUndoablePeriodCounter++;
 		}
 
 
 		/// <summary>
-		/// Ends a period started with BeginNonUndoablePeriod.
+		/// Ends a period started with BeginNonUndoablePeriod. As no command is undoable here, there's nothing to change.
 		/// </summary>
 		public void EndNonUndoablePeriod()
 		{
-			if(_nonUndoablePeriodCounter > 0)
-			{
-				_nonUndoablePeriodCounter--;
-			}
 		}
 		#endregion
 

@@ -56,16 +56,6 @@ namespace SD.Tools.Algorithmia.GeneralDataStructures
 
 
 		/// <summary>
-		/// Gets the set of values of the key passed in, or null if the key (or null) isn't present.
-		/// </summary>
-		/// <param name="key">The key.</param>
-		public HashSet<TValue> GetValue(TKey key)
-		{
-			return key == null ? null : this.GetValues(key, false);
-		}
-
-
-		/// <summary>
 		/// Determines whether the value passed in is in the set of the key passed in.
 		/// </summary>
 		/// <param name="key">The key.</param>

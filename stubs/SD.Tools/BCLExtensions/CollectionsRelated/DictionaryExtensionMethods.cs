@@ -25,26 +25,6 @@ namespace SD.Tools.BCLExtensions.CollectionsRelated
 			}
 			return toReturn;
 		}
-
-
-		/// <summary>
-		/// Adds the key-value pairs passed in to the dictionary. A value of a key which is already present is overwritten.
-		/// </summary>
-		/// <typeparam name="TKey">The type of the key.</typeparam>
-		/// <typeparam name="TValue">The type of the value.</typeparam>
-		/// <param name="destination">The dictionary to add to.</param>
-		/// <param name="toAdd">The pairs to add.</param>
-		public static void AddRange<TKey, TValue>(this Dictionary<TKey, TValue> destination, IEnumerable<KeyValuePair<TKey, TValue>> toAdd)
-		{
-			if((destination == null) || (toAdd == null))
-			{
-				return;
-			}
-			foreach(var pair in toAdd)
-			{
-				destination[pair.Key] = pair.Value;
-			}
-		}
 		#endregion
 	}
 }

@@ -1,7 +1,6 @@
 // Replaces SD.Tools.Algorithmia (Graphs.Algorithms): stand-in written from its callers.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace SD.Tools.Algorithmia.Graphs.Algorithms
 {
@@ -63,7 +62,7 @@ namespace SD.Tools.Algorithmia.Graphs.Algorithms
 		private void Visit(TVertex vertex)
 		{
 			_isDonePerVisitedVertex.Add(vertex, false);
-			foreach(var edge in _graph.EdgesOf(vertex).Where(e => EqualityComparer<TVertex>.Default.Equals(e.StartVertex, vertex)).ToList())
+			foreach(var edge in _graph.GetEdgesFromStartVertex(vertex))
 			{
 				bool isDone;
 				if(!_isDonePerVisitedVertex.TryGetValue(edge.EndVertex, out isDone))

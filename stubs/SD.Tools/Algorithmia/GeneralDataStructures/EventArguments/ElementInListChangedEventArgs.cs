@@ -1,6 +1,4 @@
 // Replaces SD.Tools.Algorithmia (EventArguments): stand-in written from its callers.
-using System;
-
 namespace SD.Tools.Algorithmia.GeneralDataStructures.EventArguments
 {
 	/// <summary>
@@ -8,7 +6,7 @@ namespace SD.Tools.Algorithmia.GeneralDataStructures.EventArguments
 	/// </summary>
 	/// <typeparam name="TChangeType">The type of the change type.</typeparam>
 	/// <typeparam name="TElement">The type of the element.</typeparam>
-	public class ElementInListChangedEventArgs<TChangeType, TElement> : EventArgs
+	public class ElementInListChangedEventArgs<TChangeType, TElement> : ElementChangedEventArgs<TChangeType, TElement>
 	{
 		#region Constructors
 		/// <summary>
@@ -17,21 +15,9 @@ namespace SD.Tools.Algorithmia.GeneralDataStructures.EventArguments
 		/// <param name="typeOfChange">The type of change.</param>
 		/// <param name="involvedElement">The element which changed.</param>
 		public ElementInListChangedEventArgs(TChangeType typeOfChange, TElement involvedElement)
+			: base(typeOfChange, involvedElement)
 		{
-			this.TypeOfChange = typeOfChange;
-			this.InvolvedElement = involvedElement;
 		}
-		#endregion
-
-		#region Class Property Declarations
-		/// <summary>
-		/// Gets the type of change.
-		/// </summary>
-		public TChangeType TypeOfChange { get; private set; }
-		/// <summary>
-		/// Gets the element which changed.
-		/// </summary>
-		public TElement InvolvedElement { get; private set; }
 		#endregion
 	}
 }
