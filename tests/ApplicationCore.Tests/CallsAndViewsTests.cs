@@ -117,11 +117,8 @@ namespace SD.EldeRia.Pro.ApplicationCore.Tests
 		/// <summary>Creates a project with the meta-data of an empty catalog of the PostgreSQL driver loaded by the core.</summary>
 		private static Project CreateProjectWithMetaData(out DBDriverBase driver, out DBSchema schema)
 		{
-			var coreState = TestHelper.StartCore();
-			var project = new Project();
-			project.Properties.ProjectName = "CallsAndViews";
-			project.SetTargetFramework(coreState.LoadedCodeGenerationMetaDataStore.Frameworks.FindFirstByKey("Minimal"));
-			driver = coreState.LoadedDriverStore.Values.Single(d => d.DBDriverType == "PostgreSQL");
+			var project = TestHelper.CreateProject("CallsAndViews");
+			driver = TestHelper.PostgreSqlDriver();
 			var catalog = driver.GetDefaultEmptyCatalog();
 			schema = catalog.Schemas[0];
 			project.AddMetaData(driver, new[] { catalog });

@@ -17,7 +17,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.Tests
 		[Fact]
 		public void AfterARefreshTheEntityIsMappedOntoTheNewTableARemovedFieldIsUnmappedAndANewFieldAdded()
 		{
-			var driver = TestHelper.StartCore().LoadedDriverStore.Values.Single(d => d.DBDriverType == "PostgreSQL");
+			var driver = TestHelper.PostgreSqlDriver();
 			var project = CreateProjectWithEntityMappedOnto(driver, "customer", "id", "name", "fax");
 			var entity = project.EntityModel.Vertices.Single();
 			var newCatalog = CreateCatalog(driver, "customer", "id", "name", "email");
@@ -35,7 +35,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.Tests
 		[Fact]
 		public void AnEntityOfARenamedTableOfTheSameLayoutIsMappedOntoItFieldByPosition()
 		{
-			var driver = TestHelper.StartCore().LoadedDriverStore.Values.Single(d => d.DBDriverType == "PostgreSQL");
+			var driver = TestHelper.PostgreSqlDriver();
 			var project = CreateProjectWithEntityMappedOnto(driver, "customer", "id", "name");
 			var entity = project.EntityModel.Vertices.Single();
 			var newCatalog = CreateCatalog(driver, "client", "id", "full_name");

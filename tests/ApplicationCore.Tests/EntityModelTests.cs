@@ -15,13 +15,13 @@ namespace SD.EldeRia.Pro.ApplicationCore.Tests
 		[Fact]
 		public void ASubtypeInheritsTheFieldsOfItsSupertypeInATargetPerEntityHierarchy()
 		{
-			var project = CreateProject();
+			var project = TestHelper.CreateProject("EntityModel");
 			var employee = project.AddNewEntity(string.Empty, "Employee");
-			AddField(project, employee, "Id", "int", true);
-			AddField(project, employee, "Name", "string", false);
+			TestHelper.AddField(project, employee, "Id", "int", true);
+			TestHelper.AddField(project, employee, "Name", "string", false);
 			var manager = project.AddNewEntity(string.Empty, "Manager");
-			AddField(project, manager, "Id", "int", true);
-			AddField(project, manager, "Budget", "int", false);
+			TestHelper.AddField(project, manager, "Id", "int", true);
+			TestHelper.AddField(project, manager, "Budget", "int", false);
 
 			project.SetSuperTypeForEntity(manager, employee, InheritanceHierarchyType.TargetPerEntityHierarchy);
 
@@ -39,11 +39,11 @@ namespace SD.EldeRia.Pro.ApplicationCore.Tests
 		[Fact]
 		public void AOneToOneRelationshipOverThePrimaryKeyBecomesATargetPerEntityHierarchy()
 		{
-			var project = CreateProject();
+			var project = TestHelper.CreateProject("EntityModel");
 			var person = project.AddNewEntity(string.Empty, "Person");
-			var personId = AddField(project, person, "Id", "int", true);
+			var personId = TestHelper.AddField(project, person, "Id", "int", true);
 			var customer = project.AddNewEntity(string.Empty, "Customer");
-			var customerId = AddField(project, customer, "Id", "int", true);
+			var customerId = TestHelper.AddField(project, customer, "Id", "int", true);
 			var relationship = new NormalRelationshipEdge(customer, person, EntityRelationshipType.OneToOne, "Person", "Customer", false);
 			project.AddRelationship(relationship);
 			relationship.AssignFkFieldToPkField(personId, customerId);
@@ -60,13 +60,13 @@ namespace SD.EldeRia.Pro.ApplicationCore.Tests
 		[Fact]
 		public void ASavedTypedListJoinsItsEntitiesAndKeepsItsFieldsWhenLoaded()
 		{
-			var project = CreateProject();
+			var project = TestHelper.CreateProject("EntityModel");
 			var customer = project.AddNewEntity(string.Empty, "Customer");
-			var customerId = AddField(project, customer, "Id", "int", true);
-			AddField(project, customer, "Name", "string", false);
+			var customerId = TestHelper.AddField(project, customer, "Id", "int", true);
+			TestHelper.AddField(project, customer, "Name", "string", false);
 			var order = project.AddNewEntity(string.Empty, "Order");
-			AddField(project, order, "Id", "int", true);
-			var orderCustomerId = AddField(project, order, "CustomerId", "int", false);
+			TestHelper.AddField(project, order, "Id", "int", true);
+			var orderCustomerId = TestHelper.AddField(project, order, "CustomerId", "int", false);
 			var relationship = new NormalRelationshipEdge(customer, order, EntityRelationshipType.OneToMany, "Orders", "Customer", false);
 			project.AddRelationship(relationship);
 			relationship.AssignFkFieldToPkField(customerId, orderCustomerId);
@@ -96,11 +96,11 @@ namespace SD.EldeRia.Pro.ApplicationCore.Tests
 		[Fact]
 		public void AModelViewLosesAnEntityAndItsRelationshipRemovedFromTheModel()
 		{
-			var project = CreateProject();
+			var project = TestHelper.CreateProject("EntityModel");
 			var customer = project.AddNewEntity(string.Empty, "Customer");
-			var customerId = AddField(project, customer, "Id", "int", true);
+			var customerId = TestHelper.AddField(project, customer, "Id", "int", true);
 			var order = project.AddNewEntity(string.Empty, "Order");
-			var orderCustomerId = AddField(project, order, "CustomerId", "int", true);
+			var orderCustomerId = TestHelper.AddField(project, order, "CustomerId", "int", true);
 			var relationship = new NormalRelationshipEdge(customer, order, EntityRelationshipType.OneToMany, "Orders", "Customer", false);
 			project.AddRelationship(relationship);
 			relationship.AssignFkFieldToPkField(customerId, orderCustomerId);
@@ -112,35 +112,6 @@ namespace SD.EldeRia.Pro.ApplicationCore.Tests
 
 			Assert.Equal(new[] { customer }, view.Vertices);
 			Assert.Empty(view.Edges);
-		}
-
-
-		/// <summary>
-		/// Creates a new project on the started core with the Minimal framework as target.
-		/// </summary>
-		private static Project CreateProject()
-		{
-			var coreState = TestHelper.StartCore();
-			var project = new Project();
-			project.Properties.ProjectName = "EntityModel";
-			project.SetTargetFramework(coreState.LoadedCodeGenerationMetaDataStore.Frameworks.FindFirstByKey("Minimal"));
-			return project;
-		}
-
-
-		/// <summary>
-		/// Adds a field with the type shortcut specified to the entity, as the designer's field editor does.
-		/// </summary>
-		private static FieldElement AddField(Project project, EntityDefinition entity, string name, string typeShortcut, bool isPartOfIdentifyingFields)
-		{
-			var field = new FieldElement(entity, FrameworkSettingTargetElementType.NormalField)
-						{
-							Name = name,
-							FieldType = project.TypeShortcuts.Single(t => t.Shortcut == typeShortcut),
-							IsPartOfIdentifyingFields = isPartOfIdentifyingFields
-						};
-			entity.Fields.Add(field);
-			return field;
 		}
 	}
 }

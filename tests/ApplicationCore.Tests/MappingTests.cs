@@ -16,8 +16,8 @@ namespace SD.EldeRia.Pro.ApplicationCore.Tests
 		[Fact]
 		public void TablesWithAnFkAreReverseEngineeredIntoMappedEntitiesAndARelationship()
 		{
-			var project = CreateProject();
-			var driver = LoadedPostgreSqlDriver();
+			var project = TestHelper.CreateProject("Mapping");
+			var driver = TestHelper.PostgreSqlDriver();
 			var targets = AddCatalogWithTwoTablesAndAnFk(project, driver);
 			var customer = (DBTable)targets.Single(t => t.Name == "customer");
 			var rawDefinitions = project.CreateRawElementDefinitionsFromTargets(targets, true, ProjectElementType.Entity);
@@ -45,8 +45,8 @@ namespace SD.EldeRia.Pro.ApplicationCore.Tests
 		[Fact]
 		public void TargetsMappedByEntitiesAreFlaggedAndGetNewNamesWhenReverseEngineeredAgain()
 		{
-			var project = CreateProject();
-			var driver = LoadedPostgreSqlDriver();
+			var project = TestHelper.CreateProject("Mapping");
+			var driver = TestHelper.PostgreSqlDriver();
 			var targets = AddCatalogWithTwoTablesAndAnFk(project, driver);
 			project.CreateNewEntityDefinitionsFromRawDefinitions(project.CreateRawElementDefinitionsFromTargets(targets.Take(1).ToList(), true, ProjectElementType.Entity));
 
@@ -59,14 +59,14 @@ namespace SD.EldeRia.Pro.ApplicationCore.Tests
 		[Fact]
 		public void EntitiesWithARelationshipAreMappedOntoNewTablesWithPkAndFkConstraints()
 		{
-			var project = CreateProject();
-			var driver = LoadedPostgreSqlDriver();
+			var project = TestHelper.CreateProject("Mapping");
+			var driver = TestHelper.PostgreSqlDriver();
 			var customer = project.AddNewEntity(string.Empty, "Customer");
-			var customerId = AddField(project, customer, "Id", "int", true);
-			AddField(project, customer, "Name", "string", false);
+			var customerId = TestHelper.AddField(project, customer, "Id", "int", true);
+			TestHelper.AddField(project, customer, "Name", "string", false);
 			var order = project.AddNewEntity(string.Empty, "Order");
-			AddField(project, order, "Id", "int", true);
-			var orderCustomerId = AddField(project, order, "CustomerId", "int", false);
+			TestHelper.AddField(project, order, "Id", "int", true);
+			var orderCustomerId = TestHelper.AddField(project, order, "CustomerId", "int", false);
 			var relationship = new NormalRelationshipEdge(customer, order, EntityRelationshipType.OneToMany, "Orders", "Customer", false);
 			project.AddRelationship(relationship);
 			relationship.AssignFkFieldToPkField(customerId, orderCustomerId);
@@ -106,35 +106,6 @@ namespace SD.EldeRia.Pro.ApplicationCore.Tests
 
 			project.AddMetaData(driver, new[] { catalog });
 			return project.MetaData.GetMetaDataForDriverID(driver.DBDriverID).GetAllMappableTargets().ToList();
-		}
-
-
-		private static Project CreateProject()
-		{
-			var coreState = TestHelper.StartCore();
-			var project = new Project();
-			project.Properties.ProjectName = "Mapping";
-			project.SetTargetFramework(coreState.LoadedCodeGenerationMetaDataStore.Frameworks.FindFirstByKey("Minimal"));
-			return project;
-		}
-
-
-		private static DBDriverBase LoadedPostgreSqlDriver()
-		{
-			return TestHelper.StartCore().LoadedDriverStore.Values.Single(d => d.DBDriverType == "PostgreSQL");
-		}
-
-
-		private static FieldElement AddField(Project project, EntityDefinition entity, string name, string typeShortcut, bool isPartOfIdentifyingFields)
-		{
-			var field = new FieldElement(entity, FrameworkSettingTargetElementType.NormalField)
-						{
-							Name = name,
-							FieldType = project.TypeShortcuts.Single(t => t.Shortcut == typeShortcut),
-							IsPartOfIdentifyingFields = isPartOfIdentifyingFields
-						};
-			entity.Fields.Add(field);
-			return field;
 		}
 	}
 }

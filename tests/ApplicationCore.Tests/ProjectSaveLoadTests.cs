@@ -15,16 +15,13 @@ namespace SD.EldeRia.Pro.ApplicationCore.Tests
 		[Fact]
 		public void ALoadedProjectHoldsTheSavedEntitiesFieldsAndRelationship()
 		{
-			var coreState = TestHelper.StartCore();
-			var project = new Project();
-			project.Properties.ProjectName = "SaveLoad";
-			project.SetTargetFramework(coreState.LoadedCodeGenerationMetaDataStore.Frameworks.FindFirstByKey("Minimal"));
+			var project = TestHelper.CreateProject("SaveLoad");
 			var customer = project.AddNewEntity(string.Empty, "Customer");
-			var customerId = AddField(project, customer, "Id", "int", true);
-			AddField(project, customer, "Name", "string", false);
+			var customerId = TestHelper.AddField(project, customer, "Id", "int", true);
+			TestHelper.AddField(project, customer, "Name", "string", false);
 			var order = project.AddNewEntity(string.Empty, "Order");
-			AddField(project, order, "Id", "int", true);
-			var orderCustomerId = AddField(project, order, "CustomerId", "int", false);
+			TestHelper.AddField(project, order, "Id", "int", true);
+			var orderCustomerId = TestHelper.AddField(project, order, "CustomerId", "int", false);
 			var relationship = new NormalRelationshipEdge(customer, order, EntityRelationshipType.OneToMany, "Orders", "Customer", false);
 			project.AddRelationship(relationship);
 			relationship.AssignFkFieldToPkField(customerId, orderCustomerId);
@@ -53,20 +50,6 @@ namespace SD.EldeRia.Pro.ApplicationCore.Tests
 		}
 
 
-		/// <summary>
-		/// Adds a field with the type shortcut specified to the entity, as the designer's field editor does.
-		/// </summary>
-		private static FieldElement AddField(Project project, EntityDefinition entity, string name, string typeShortcut, bool isPartOfIdentifyingFields)
-		{
-			var field = new FieldElement(entity, FrameworkSettingTargetElementType.NormalField)
-						{
-							Name = name,
-							FieldType = project.TypeShortcuts.Single(t => t.Shortcut == typeShortcut),
-							IsPartOfIdentifyingFields = isPartOfIdentifyingFields
-						};
-			entity.Fields.Add(field);
-			return field;
-		}
 
 
 		/// <summary>

@@ -33,9 +33,8 @@ namespace SD.EldeRia.Pro.ApplicationCore.Tests
 		[Fact]
 		public void AQueryNamesTheDriverIDOfTheProjectsMetaDataByAConstantOfTheDriversShortName()
 		{
-			var coreState = TestHelper.StartCore();
 			var project = CreateProject();
-			var driver = coreState.LoadedDriverStore.Values.Single(d => d.DBDriverType == "PostgreSQL");
+			var driver = TestHelper.PostgreSqlDriver();
 			project.MetaData.AddMetaData(driver, new DBCatalog[0]).GetOrCreateCatalog("Shop");
 			var handler = SearchHandlerBase.Create(SearchQueryLanguageType.CSharp);
 

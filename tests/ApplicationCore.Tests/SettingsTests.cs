@@ -21,7 +21,6 @@ namespace SD.EldeRia.Pro.ApplicationCore.Tests
 		[Fact]
 		public void SavedPreferencesAreReadBackAndNameTheEntitiesOfANewProject()
 		{
-			var coreState = TestHelper.StartCore();
 			var preferences = new UserConfiguration { EntityNameStripPattern = "{app_}{}", SingularizeElementNames = false, AutoAddManyToManyRelationships = true };
 			var filename = Path.Combine(Path.GetTempPath(), "Preferences" + Guid.NewGuid().ToString("N") + ".xml");
 			using(var writer = XmlUtils.CreateXmlWriter(filename, CoreUtils.EncodingTypeToTextEncoding(preferences.EncodingToUse)))
@@ -36,7 +35,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.Tests
 			File.Delete(filename);
 
 			var project = CreateProject(loaded);
-			var driver = coreState.LoadedDriverStore.Values.Single(d => d.DBDriverType == "PostgreSQL");
+			var driver = TestHelper.PostgreSqlDriver();
 			var catalog = driver.GetDefaultEmptyCatalog();
 			catalog.GetOrCreateSchema("public").GetOrCreateTable("app_order_lines").CreateNewField(driver, "id", typeof(int), 0, 0, 0, false, true);
 			project.AddMetaData(driver, new[] { catalog });

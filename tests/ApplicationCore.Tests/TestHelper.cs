@@ -2,10 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Configuration;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using SD.EldeRia.Pro.ApplicationCore.Configuration;
+using SD.EldeRia.Pro.ApplicationCore.EntityModel;
 using SD.EldeRia.Pro.ApplicationCore.Licensing;
 using SD.EldeRia.Pro.ApplicationCore.MessageReporting;
+using SD.EldeRia.Pro.ApplicationCore.ProjectClasses;
+using SD.EldeRia.Pro.DBDriverCore;
 using Xunit;
 
 // the tests share the static core state (CoreStateSingleton), so they don't run in parallel.
@@ -73,6 +77,43 @@ namespace SD.EldeRia.Pro.ApplicationCore.Tests
 			var licenseInfo = new LicenseInfo();
 			typeof(LicenseInfo).GetProperty("TypeOfLicense").SetValue(licenseInfo, typeOfLicense);
 			typeof(CoreState).GetField("_loadedLicenseInfo", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(toSetOn, licenseInfo);
+		}
+
+		/// <summary>
+		/// Creates a new project with the name specified and the Minimal target framework, on the started core.
+		/// </summary>
+		public static Project CreateProject(string name)
+		{
+			var coreState = StartCore();
+			var project = new Project();
+			project.Properties.ProjectName = name;
+			project.SetTargetFramework(coreState.LoadedCodeGenerationMetaDataStore.Frameworks.FindFirstByKey("Minimal"));
+			return project;
+		}
+
+
+		/// <summary>
+		/// Adds a field with the type shortcut specified to the entity, as the designer's field editor does.
+		/// </summary>
+		public static FieldElement AddField(Project project, EntityDefinition entity, string name, string typeShortcut, bool isPartOfIdentifyingFields)
+		{
+			var field = new FieldElement(entity, FrameworkSettingTargetElementType.NormalField)
+						{
+							Name = name,
+							FieldType = project.TypeShortcuts.Single(t => t.Shortcut == typeShortcut),
+							IsPartOfIdentifyingFields = isPartOfIdentifyingFields
+						};
+			entity.Fields.Add(field);
+			return field;
+		}
+
+
+		/// <summary>
+		/// Gets the PostgreSQL driver the started core loaded from the application folder.
+		/// </summary>
+		public static DBDriverBase PostgreSqlDriver()
+		{
+			return StartCore().LoadedDriverStore.Values.Single(d => d.DBDriverType == "PostgreSQL");
 		}
 		#endregion
 
