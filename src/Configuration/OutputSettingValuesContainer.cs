@@ -353,7 +353,13 @@ namespace SD.EldeRia.Pro.ApplicationCore.Configuration
 				specification.Attributes.Add(new System.ComponentModel.DisplayNameAttribute(string.Join(" ", CoreUtils.FragmentizeString(settingDefinition.Name, true, true).ToArray())));
 				toReturn.PropertySpecifications.Add(specification);
 			}
-			toReturn.ValueGetterFunc = s => GetSettingValue(s);
+			// a value of an enum-typed setting is loaded from the project file as its integer: give it back as the enum value
+			toReturn.ValueGetterFunc = s =>
+				{
+					object value = GetSettingValue(s);
+					Type settingType = allSettings.First(sd => sd.Name == s).GetSettingType();
+					return ((value is int) && (settingType != null) && settingType.IsEnum) ? Enum.ToObject(settingType, value) : value;
+				};
 			toReturn.ValueSetterFunc = (s, v) => SetSettingValue(s, v);
 			return toReturn;
 		}
@@ -936,6 +942,10 @@ namespace SD.EldeRia.Pro.ApplicationCore.Configuration
 				if(valueKVP.Value is bool)
 				{
 					valueString = XmlConvert.ToString((bool)valueKVP.Value);
+				}
+				if(valueKVP.Value is Enum)
+				{
+					valueString = XmlConvert.ToString((int)valueKVP.Value);
 				}
 				serializer.Writer.WriteStartElement("SettingValue");
 				serializer.Writer.WriteAttributeString("Name", valueKVP.Key);

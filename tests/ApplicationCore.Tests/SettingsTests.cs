@@ -54,8 +54,10 @@ namespace SD.EldeRia.Pro.ApplicationCore.Tests
 			var project = CreateProject(null);
 			Assert.Equal(new[] { ActionCombinationType.CreateRetrieveUpdateDelete, ActionCombinationType.Retrieve, ActionCombinationType.CreateRetrieve },
 						 project.GetSupportedActionCombinationsOfTargetFramework().ToArray());
-			// the framework's only setting is hidden: the designer's property bag has nothing to edit
-			Assert.Empty(project.OutputSettingValues.GetPropertyBagForEditing(project).PropertySpecifications);
+			// the framework's only visible setting is of an enum type: the designer's property grid sets it through the property bag
+			var bag = project.OutputSettingValues.GetPropertyBagForEditing(project);
+			Assert.Equal("WeekStart", Assert.Single(bag.PropertySpecifications).Name);
+			bag.GetProperties()["WeekStart"].SetValue(bag, DayOfWeek.Monday);
 
 			project.OutputSettingValues.SetSettingValue("SupportedActionCombinations", "1");
 			var filename = Path.Combine(Path.GetTempPath(), "Settings" + Guid.NewGuid().ToString("N") + ".xml");
@@ -65,6 +67,8 @@ namespace SD.EldeRia.Pro.ApplicationCore.Tests
 			File.Delete(filename);
 
 			Assert.Equal(new[] { ActionCombinationType.Retrieve }, loaded.GetSupportedActionCombinationsOfTargetFramework().ToArray());
+			var loadedBag = loaded.OutputSettingValues.GetPropertyBagForEditing(loaded);
+			Assert.Equal(DayOfWeek.Monday, loadedBag.GetProperties()["WeekStart"].GetValue(loadedBag));
 		}
 
 
