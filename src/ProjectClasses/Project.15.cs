@@ -74,7 +74,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
 		/// <summary>
 		/// Set/Get the work to use
 		/// </summary>
-		internal WorkCollector WorkCollectorToUse
+		public WorkCollector WorkCollectorToUse
 		{
 			set
 			{

@@ -136,7 +136,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.WorkBroker
 				return;
 			}
 
-			HashSet<string> existingNames = new HashSet<string>();
+			HashSet<string> existingNames = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 			int paddingCounter=0;
 			foreach(TypedListFieldDefinition tlf in toProcess.Fields)
 			{
@@ -160,7 +160,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.WorkBroker
 				return;
 			}
 
-			HashSet<string> existingNames = new HashSet<string>();
+			HashSet<string> existingNames = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 			int paddingCounter=0;
 			foreach(FieldElement field in toProcess.Fields)
 			{
@@ -245,6 +245,8 @@ namespace SD.EldeRia.Pro.ApplicationCore.WorkBroker
 						if(!processedFkFields.Contains(fieldRelationship.FkField))
 						{
 							// not yet processed, process. 
+							processedFkFields.Add(fieldRelationship.FkField);
+							existingNames.Remove(fieldRelationship.FkField.Name);
 							string newName = this.ForeignKeyPatternChanged ? ApplicationUtils.CreateForeignKeyFieldName(fieldRelationship.PkField, normalRelationship.NavigatorFkSide, currentProject.Properties) : fieldRelationship.FkField.Name;
 							newName = this.CreateNewFieldName(currentProject, existingNames, ref paddingCounter, newName);
 							existingNames.Add(newName);
@@ -374,7 +376,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.WorkBroker
 			{
 				directlyOwned = directlyOwned.Except(toProcess.GetAllNamesOfDirectlyOwnedObjects());
 			}
-			HashSet<string> toReturn = new HashSet<string>();
+			HashSet<string> toReturn = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 			foreach(var name in directlyOwned)
 			{
 				toReturn.Add(name.ToLowerInvariant());
@@ -397,7 +399,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.WorkBroker
 				return;
 			}
 
-			HashSet<string> existingNames = new HashSet<string>();
+			HashSet<string> existingNames = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 			int paddingCounter=0;
 			foreach(IGroupableElement el in currentProject.GetAllGroupableElements())
 			{

@@ -1,0 +1,40 @@
+using System.Linq;
+using SD.EldeRia.Pro.ApplicationCore.EntityModel;
+using SD.EldeRia.Pro.ApplicationCore.WorkBroker;
+using Xunit;
+
+namespace SD.EldeRia.Pro.ApplicationCore.Tests
+{
+	/// <summary>
+	/// Names rebuilt by the work a project collects when its name construction settings change.
+	/// </summary>
+	public class NameConstructionTests
+	{
+		[Fact]
+		public void ChangedNamingSettingsRebuildTheNamesThroughTheWorkCollectorHandedToTheProject()
+		{
+			var project = TestHelper.CreateProject("Names");
+			project.Properties.MakeElementNamePascalCasing = false;
+			project.Properties.RemoveUnderscoresFromElementName = false;
+			var customer = project.AddNewEntity(string.Empty, "Customer");
+			var customerId = TestHelper.AddField(project, customer, "Id", "int", true);
+			TestHelper.AddField(project, customer, "CreditLimit", "int", false);
+			TestHelper.AddField(project, customer, "Credit_limit", "int", false);
+			var order = project.AddNewEntity(string.Empty, "Order");
+			TestHelper.AddField(project, order, "Id", "int", true);
+			var orderCustomerId = TestHelper.AddField(project, order, "CustomerId", "int", false);
+			var relationship = new NormalRelationshipEdge(customer, order, EntityRelationshipType.OneToMany, "Orders", "Customer", false);
+			project.AddRelationship(relationship);
+			relationship.AssignFkFieldToPkField(customerId, orderCustomerId);
+			var collector = new WorkCollector { TaskProgressInitHandler = n => { }, TaskProgressTaskStartHandler = s => { }, TaskProgressTaskCompletedHandler = () => { } };
+			project.WorkCollectorToUse = collector;
+
+			project.Properties.ForeignKeyFieldPattern = "{$RelatedEntityName}{$RelatedFieldName}";
+			project.Properties.RemoveUnderscoresFromElementName = true;
+			collector.PerformWork(project);
+
+			Assert.Equal(new[] { "Id", "CreditLimit", "Creditlimit1" }, customer.Fields.Select(f => f.Name));
+			Assert.Equal(new[] { "Id", "CustomerId" }, order.Fields.Select(f => f.Name));
+		}
+	}
+}
