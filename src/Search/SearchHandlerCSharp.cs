@@ -234,7 +234,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.Search
 			// name, and the body then returns null instead of dereferencing it.
 			return @"// Example:
 // var entity = p.EntityModel.Vertices.FirstOrDefault(e=>e.Name==""Order"");
-// return entity==null ? null : entity.ForeignKeyFields;";
+// return entity==null ? null : entity.Fields.Where(f=>f.IsForeignKeyField);";
 		}
 
 

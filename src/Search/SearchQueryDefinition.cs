@@ -46,9 +46,9 @@ namespace SD.EldeRia.Pro.ApplicationCore.Search
 		private enum SearchQueryChangeType
 		{
 			Name,
-			Language,
+			LanguageType,
 			QueryText,
-			SearchElementType,
+			ElementType,
 		}
 
 
@@ -96,7 +96,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.Search
 			eventMulticaster.RaiseEvent(this, typeOfChange.ToString());
 			switch(typeOfChange)
 			{
-				case SearchQueryChangeType.Language:
+				case SearchQueryChangeType.LanguageType:
 					// The text is cleared through the field, not through the QueryText setter, so
 					// no QueryText change is raised for it.
 					_queryText = string.Empty;
@@ -109,7 +109,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.Search
 				case SearchQueryChangeType.QueryText:
 					_requiresCompilation = true;
 					break;
-				case SearchQueryChangeType.SearchElementType:
+				case SearchQueryChangeType.ElementType:
 					// Text written for one element kind was compiled against that kind's return
 					// type, so it is discarded; Description includes the element kind, hence the
 					// extra notification.
@@ -196,7 +196,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.Search
 				if(_languageType != value)
 				{
 					_languageType = value;
-					MarkElementAsChanged(SearchQueryChangeType.Language);
+					MarkElementAsChanged(SearchQueryChangeType.LanguageType);
 				}
 			}
 		}
@@ -233,7 +233,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.Search
 				if(_elementType != value)
 				{
 					_elementType = value;
-					MarkElementAsChanged(SearchQueryChangeType.SearchElementType);
+					MarkElementAsChanged(SearchQueryChangeType.ElementType);
 				}
 			}
 		}

@@ -27,6 +27,27 @@ namespace SD.EldeRia.Pro.ApplicationCore.Tests
 
 			Assert.Equal(new[] { "Customer", "CustomerType" }, found.Select(e => e.Name).OrderBy(n => n));
 			Assert.All(found, e => Assert.Contains(e, project.EntityModel.Vertices));
+
+			// the foreign key field example, uncommented
+			var example = handler.GetInitialCodeSnippetForSearchableElement(SearchableElementType.ForeignKeyField).Split('\n').Skip(1).Select(l => l.Substring(3));
+			results = Compile(handler, project, SearchableElementType.ForeignKeyField, string.Join("\n", example));
+			Assert.False(results.Errors.HasErrors, string.Join("\n", results.Errors.Cast<CompilerError>().Select(e => e.ToString())));
+			var fkFields = (IEnumerable<FieldElement>)handler.RunQuery(project, results.CompiledAssembly);
+			Assert.Equal("CustomerId", Assert.Single(fkFields).Name);
+		}
+
+
+		[Fact]
+		public void ACompiledVisualBasicEntityQueryReturnsTheMatchingEntitiesOfTheProject()
+		{
+			var project = CreateProject();
+			var handler = SearchHandlerBase.Create(SearchQueryLanguageType.VBNet);
+
+			var results = Compile(handler, project, SearchableElementType.Entity, "\nReturn p.EntityModel.Vertices.Where(Function(e) e.Name.StartsWith(\"Cust\"))\n");
+			Assert.False(results.Errors.HasErrors, string.Join("\n", results.Errors.Cast<CompilerError>().Select(e => e.ToString())));
+			var found = (IEnumerable<EntityDefinition>)handler.RunQuery(project, results.CompiledAssembly);
+
+			Assert.Equal(new[] { "Customer", "CustomerType" }, found.Select(e => e.Name).OrderBy(n => n));
 		}
 
 
@@ -60,6 +81,20 @@ namespace SD.EldeRia.Pro.ApplicationCore.Tests
 		}
 
 
+		[Fact]
+		public void ASavedQueryAnnouncesAChangedLanguageAndElementTypeUnderThePropertiesNames()
+		{
+			var query = new SearchQueryDefinition("Orders");
+			var announced = new List<string>();
+			query.PropertyChanged += (s, e) => announced.Add(e.PropertyName);
+
+			query.LanguageType = SearchQueryLanguageType.VBNet;
+			query.ElementType = SearchableElementType.Entity;
+
+			Assert.Equal(new[] { "LanguageType", "ElementType", "Description" }, announced);
+		}
+
+
 		/// <summary>
 		/// Wraps the query body in the handler's header and footer and compiles it against the product's assemblies, as the search dialog does.
 		/// </summary>
@@ -75,15 +110,21 @@ namespace SD.EldeRia.Pro.ApplicationCore.Tests
 
 
 		/// <summary>
-		/// Creates a new project with the entities Customer, CustomerType and Order.
+		/// Creates a new project with the entities Customer, CustomerType and Order, whose field CustomerId is the foreign key field of
+		/// the relationship Customer - Order.
 		/// </summary>
 		private static Project CreateProject()
 		{
-			TestHelper.StartCore();
-			var project = new Project();
-			project.AddNewEntity(string.Empty, "Customer");
+			var project = TestHelper.CreateProject("Search");
+			var customer = project.AddNewEntity(string.Empty, "Customer");
+			var customerId = TestHelper.AddField(project, customer, "Id", "int", true);
 			project.AddNewEntity(string.Empty, "CustomerType");
-			project.AddNewEntity(string.Empty, "Order");
+			var order = project.AddNewEntity(string.Empty, "Order");
+			TestHelper.AddField(project, order, "Id", "int", true);
+			var orderCustomerId = TestHelper.AddField(project, order, "CustomerId", "int", false);
+			var relationship = new NormalRelationshipEdge(customer, order, EntityRelationshipType.OneToMany, "Orders", "Customer", false);
+			project.AddRelationship(relationship);
+			relationship.AssignFkFieldToPkField(customerId, orderCustomerId);
 			return project;
 		}
 	}

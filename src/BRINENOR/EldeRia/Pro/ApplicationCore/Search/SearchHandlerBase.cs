@@ -176,6 +176,8 @@ namespace SD.EldeRia.Pro.ApplicationCore.Search
 					return "FieldMappedOntoRelatedField";
 				case SearchableElementType.ForeignKeyConstraint:
 					return "DBForeignKeyConstraint";
+				case SearchableElementType.ForeignKeyField:
+					return "FieldElement";
 				case SearchableElementType.Navigator:
 					return "Navigator";
 				case SearchableElementType.NormalField:

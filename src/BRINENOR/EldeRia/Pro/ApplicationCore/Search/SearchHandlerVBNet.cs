@@ -205,7 +205,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.Search
 		{
 			return @"' Example:
 ' Dim entity = p.EntityModel.Vertices.FirstOrDefault(Function(e) e.Name=""Order"")
-' Return If(entity Is Nothing, Nothing, entity.ForeignKeyFields)";
+' Return If(entity Is Nothing, Nothing, entity.Fields.Where(Function(f) f.IsForeignKeyField))";
 		}
 
 
