@@ -99,10 +99,13 @@ namespace SD.EldeRia.Pro.ApplicationCore.Tests
 			var tasks = coreState.LoadedCodeGenerationMetaDataStore.LoadedTaskManager;
 			var queue = tasks.CreateRunQueueFromPreset(coreState.LoadedCodeGenerationMetaDataStore.LoadedPresetManager.KnownPresets["Minimal.Presets.Default"],
 													   ".NET 4.8", "Minimal", "Minimal");
+			var rule = ((Task)queue.Single()).ElementSelectionRuleToUse;
+			rule.IsEnabled = true;
+			rule.SettingName = "EntitySuffix";
+			rule.OperatorToUse = PerformRuleOperator.Equal;
+			rule.Operand = "Entity";
+			// no supported platforms, template groups or frameworks: the preset is for any of them
 			var userPreset = new Preset { Name = "User.Presets.Mine", CreatedBy = "T8", LastModifiedOn = DateTime.Now };
-			userPreset.SupportedPlatforms.Add(".NET 4.8");
-			userPreset.SupportedTemplateGroups.Add("Minimal");
-			userPreset.SupportedFrameworks.Add("Minimal");
 			userPreset.UpdateTaskPresets(queue, tasks);
 			var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "Tasks" + Guid.NewGuid().ToString("N"))).FullName;
 			userPreset.Save(Path.Combine(folder, "Mine.preset"), EncodingType.UTF8);
@@ -112,11 +115,14 @@ namespace SD.EldeRia.Pro.ApplicationCore.Tests
 
 				var presets = coreState.LoadedCodeGenerationMetaDataStore.LoadedPresetManager;
 				Assert.Equal(new[] { "Minimal.Presets.Default", "User.Presets.Mine" }, presets.KnownPresets.Keys.OrderBy(k => k));
+				Assert.Equal(new[] { "Minimal.Presets.Default", "User.Presets.Mine" }, presets.GetPresetsWithFilter(".NET 4.8", "Minimal", "Minimal").Select(p => p.Name));
 				var userQueue = coreState.LoadedCodeGenerationMetaDataStore.LoadedTaskManager.CreateRunQueueFromPreset(presets.KnownPresets["User.Presets.Mine"],
 																														 ".NET 4.8", "Minimal", "Minimal");
 				var task = Assert.IsType<Task>(Assert.Single(userQueue));
 				Assert.Equal("Minimal.Tasks.EntityClasses", task.Name);
 				Assert.Equal("Minimal_EntityClass", task.Parameters["templateID"].Value);
+				Assert.True(task.ElementSelectionRuleToUse.IsEnabled);
+				Assert.Equal("EntitySuffix", task.ElementSelectionRuleToUse.SettingName);
 			}
 			finally
 			{

@@ -63,7 +63,9 @@ namespace SD.EldeRia.Pro.ApplicationCore.CodeGenerationMetaData.Tasks
 		/// <returns>true if the preset supports the specified env filter, otherwise false</returns>
 		public bool MatchesFilter(string platform, string templateGroup, string framework)
 		{
-			return (_supportedPlatforms.Contains(platform) && _supportedTemplateGroups.Contains(templateGroup) && _supportedFrameworks.Contains(framework));
+			// an empty list means any name, as the preset manager indexes such a preset under every known name
+			return ((_supportedPlatforms.Count == 0 || _supportedPlatforms.Contains(platform)) && (_supportedTemplateGroups.Count == 0 || _supportedTemplateGroups.Contains(templateGroup)) &&
+					(_supportedFrameworks.Count == 0 || _supportedFrameworks.Contains(framework)));
 		}
 		
 		
@@ -410,7 +412,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.CodeGenerationMetaData.Tasks
 			if(tasks.KnownElements.ContainsKey(presetElement.Name))
 			{
 				toReturn = (Task)tasks.KnownElements[presetElement.Name].Clone();
-				toReturn.ApplyParametersOnTask(presetElement);
+				toReturn.SetElementValuesFromTaskPreset(presetElement);
 				toReturn.IsEnabled = presetElement.IsEnabled;
 				toReturn.IsChanged=false;
 			}
