@@ -137,6 +137,13 @@ namespace SD.EldeRia.Pro.ApplicationCore.Configuration
 					case DesignerEvent.SPCallAfterDelete:
 						deAspect.TargetTypes = PluginTargetType.SPCall;
 						break;
+					case DesignerEvent.TvfCallsAfterAdd:
+					case DesignerEvent.TvfCallBeforeAdd:
+					case DesignerEvent.TvfCallAfterAdd:
+					case DesignerEvent.TvfCallBeforeDelete:
+					case DesignerEvent.TvfCallAfterDelete:
+						deAspect.TargetTypes = PluginTargetType.TvfCall;
+						break;
 					case DesignerEvent.ValueTypeBeforeAdd:
 					case DesignerEvent.ValueTypeAfterAdd:
 					case DesignerEvent.ValueTypeBeforeDelete:

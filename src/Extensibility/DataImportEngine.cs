@@ -795,7 +795,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.Extensibility
 						// obviously we have to cache the real fields in the imported definition
 						this.CacheFields(realValueType, valueType);
 					}
-					_typeNameToValueTypeDefinition.Add(realValueType.FullNameForXml, realValueType);
+					_typeNameToValueTypeDefinition.Add(valueType.FullName, realValueType);
 				}
 			}
 			finally
@@ -1413,6 +1413,11 @@ namespace SD.EldeRia.Pro.ApplicationCore.Extensibility
 		{
 			if(dataToImport.TypeShortcuts.Count <= 0)
 			{
+				// nothing to import, but the imported fields still find their types among the destination's type shortcuts.
+				foreach(TypeShortcut existingShortcut in _importDestination.GetAllTypeShortcutsByType().Values.SelectMany(list => list))
+				{
+					_typeShortCutFromTo[existingShortcut.Shortcut] = existingShortcut;
+				}
 				return;
 			}
 			LogNode typeShortcutNode = new LogNode("Imported Type Shortcuts", LogNodeType.GroupNode);

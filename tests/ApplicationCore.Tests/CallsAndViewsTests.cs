@@ -115,7 +115,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.Tests
 
 
 		/// <summary>Creates a project with the meta-data of an empty catalog of the PostgreSQL driver loaded by the core.</summary>
-		private static Project CreateProjectWithMetaData(out DBDriverBase driver, out DBSchema schema)
+		internal static Project CreateProjectWithMetaData(out DBDriverBase driver, out DBSchema schema)
 		{
 			var project = TestHelper.CreateProject("CallsAndViews");
 			driver = TestHelper.PostgreSqlDriver();

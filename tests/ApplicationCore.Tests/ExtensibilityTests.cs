@@ -9,7 +9,10 @@ using SD.EldeRia.Pro.ApplicationCore.EntityModel;
 using SD.EldeRia.Pro.ApplicationCore.Extensibility;
 using SD.EldeRia.Pro.ApplicationCore.Extensibility.DataImport;
 using SD.EldeRia.Pro.ApplicationCore.ProjectClasses;
+using SD.EldeRia.Pro.ApplicationCore.TvfCalls;
 using SD.EldeRia.Pro.Core;
+using SD.EldeRia.Pro.DBDriverCore;
+using SD.Tools.Algorithmia.GeneralDataStructures;
 using Xunit;
 
 namespace SD.EldeRia.Pro.ApplicationCore.Tests
@@ -35,6 +38,15 @@ namespace SD.EldeRia.Pro.ApplicationCore.Tests
 				DesignerEventController.UnsubscribePluginFromEvent(plugin, DesignerEvent.EntityAfterAdd);
 				project.AddNewEntity(string.Empty, "Order");
 				Assert.Single(plugin.Received);
+
+				DesignerEventController.SubscribePluginToEvent(plugin, DesignerEvent.TvfCallAfterAdd);
+				var withMetaData = CallsAndViewsTests.CreateProjectWithMetaData(out var driver, out var schema);
+				var function = new DBTableValuedFunction(schema, "orders_of") { Resultset = new DBStoredProcedureResultset("Resultset") };
+				schema.TableValuedFunctions.Add(function);
+				var raw = withMetaData.CreateRawElementDefinitionsFromTargets(new List<IProjectElementMapTargetElement> { function }, true, ProjectElementType.TvfCall);
+				var tvfCall = Assert.Single(withMetaData.CreateNewTvfCallDefinitionsFromRawDefinitions(raw));
+				Assert.Same(tvfCall, Assert.Single(plugin.ReceivedTvfCalls));
+				Assert.Equal(PluginTargetType.TvfCall, state.ConfigurationSettings.DesignerEventAspects[DesignerEvent.TvfCallAfterAdd].TargetTypes);
 			}
 			finally
 			{
@@ -58,18 +70,21 @@ namespace SD.EldeRia.Pro.ApplicationCore.Tests
 				{ ProgressCallBack.TaskComplete, complete }, { ProgressCallBack.SubTaskInit, init }, { ProgressCallBack.SubTaskStart, start }, { ProgressCallBack.SubTaskComplete, complete } });
 			// as the designer's import wizard: offered elements, the user's choice, the chosen elements' data into the project
 			var offered = importer.GetFirstLevelInfo();
-			offered[0].ImportElement = true;
+			offered.Take(2).ToList().ForEach(e => e.ImportElement = true);
 			var dataToImport = importer.GetSecondLevelInfo(offered.Where(e => e.ImportElement).ToList());
 			importer.Reset();
 
 			var project = new Project();
+			project.AddNewValueType("Sales", "Address");
 			project.ImportData(dataToImport, coreState.CurrentPreferences);
 
-			var customer = Assert.Single(project.EntityModel.Vertices);
-			Assert.Equal("Sales.Customer", customer.FullName);
-			var field = Assert.Single(customer.Fields);
-			Assert.Equal("Name", field.Name);
-			Assert.Equal(typeof(string), ((TypeShortcut)field.FieldType).RepresentedType);
+			Assert.Equal(new[] { "Sales.Customer", "Sales.Order" }, project.EntityModel.Vertices.Select(e => e.FullName).OrderBy(n => n));
+			var customer = project.EntityModel.Vertices.Single(e => e.Name == "Customer");
+			// the imported Address clashes with the project's: it is imported as Address1, and the field typed Address in the data gets it
+			Assert.Equal(new[] { "Id:int", "Name:string", "HomeAddress:Sales:Address1" }, customer.Fields.Select(f => f.Name + ":" + f.FieldType?.FieldTypeForXml));
+			var relationship = Assert.IsType<NormalRelationshipEdge>(Assert.Single(project.EntityModel.Edges));
+			Assert.Same(customer, relationship.EntityPkSide);
+			Assert.Equal("CustomerId", relationship.GetFkFieldsAsStringFromFkSide(false));
 		}
 
 
@@ -90,11 +105,12 @@ namespace SD.EldeRia.Pro.ApplicationCore.Tests
 
 
 		/// <summary>
-		/// Plug-in which subscribes itself to EntityAfterAdd and keeps the entities it is run on.
+		/// Plug-in which subscribes itself to EntityAfterAdd and keeps the entities and TVF calls it is run on.
 		/// </summary>
 		private class EntityAddedPlugin : PluginBase
 		{
 			public readonly List<EntityDefinition> Received = new List<EntityDefinition>();
+			public readonly List<TvfCallDefinition> ReceivedTvfCalls = new List<TvfCallDefinition>();
 
 			public override PluginDescription Describe()
 			{
@@ -106,12 +122,13 @@ namespace SD.EldeRia.Pro.ApplicationCore.Tests
 			public override void Execute()
 			{
 				this.Received.AddRange(this.Entities);
+				this.ReceivedTvfCalls.AddRange(this.TvfCalls);
 			}
 		}
 
 
 		/// <summary>
-		/// Importer which offers two entities; its retriever runs in the importer's own app domain.
+		/// Importer which offers three entities; its retriever runs in the importer's own app domain.
 		/// </summary>
 		private class CustomerImporter : ImporterBase<CustomerRetriever>
 		{
@@ -129,19 +146,33 @@ namespace SD.EldeRia.Pro.ApplicationCore.Tests
 		{
 			public override List<RawImportableElementDefinition> GetFirstLevelInfo()
 			{
-				return new[] { "Customer", "Order" }.Select(n => new RawImportableElementDefinition(ImportableElementType.Entity, n, "Sales")).ToList();
+				return new[] { "Customer", "Order", "Product" }.Select(n => new RawImportableElementDefinition(ImportableElementType.Entity, n, "Sales")).ToList();
 			}
 
+			/// <remarks>The data brings no type shortcuts: its fields are typed with the destination's. Its Address value type and the relationship
+			/// Customer 1:n Order need Customer and Order chosen.</remarks>
 			public override ImportableData GetSecondLevelInfo(List<RawImportableElementDefinition> elementsToImport)
 			{
 				var toReturn = new ImportableData();
-				toReturn.TypeShortcuts.Add("string", new ImportableTypeShortcut(new TypeShortcut("string", typeof(string), true)));
+				var address = new ImportableValueType { Name = "Address", Group = "Sales", IsIncludedDirectly = true };
+				address.Fields.Add(new ImportableField { Name = "Street", FieldType = "string" });
+				toReturn.ValueTypes.Add(address);
 				foreach(var element in elementsToImport)
 				{
 					var entity = new ImportableEntity { Name = element.SourceName, Group = element.DestinationGroupName, IsIncludedDirectly = true };
-					entity.Fields.Add(new ImportableField { Name = "Name", FieldType = "string" });
+					entity.Fields.Add(new ImportableField { Name = "Id", FieldType = "int", IsPartOfIdentifyingFields = true });
 					toReturn.Entities.Add(entity);
 				}
+				var customer = toReturn.Entities.Single(e => e.Name == "Customer");
+				customer.Fields.Add(new ImportableField { Name = "Name", FieldType = "string" });
+				customer.Fields.Add(new ImportableField { Name = "HomeAddress", FieldType = address.FullName });
+				var order = toReturn.Entities.Single(e => e.Name == "Order");
+				var customerId = new ImportableField { Name = "CustomerId", FieldType = "int" };
+				order.Fields.Add(customerId);
+				var relationship = new ImportableNormalRelationship { StartEntity = customer, EndEntity = order, RelationshipType = EntityRelationshipType.OneToMany,
+					StartNavigator = "Orders", EndNavigator = "Customer", StartEntityIsPkSide = true };
+				relationship.FieldRelationships.Add(new Pair<ImportableField, ImportableField>(customer.Fields.Single(f => f.Name == "Id"), customerId));
+				toReturn.Relationships.Add(relationship);
 				return toReturn;
 			}
 		}

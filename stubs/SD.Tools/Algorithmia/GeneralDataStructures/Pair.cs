@@ -1,4 +1,6 @@
 // Replaces SD.Tools.Algorithmia (GeneralDataStructures): stand-in written from its callers.
+using System;
+
 namespace SD.Tools.Algorithmia.GeneralDataStructures
 {
 	/// <summary>
@@ -6,6 +8,7 @@ namespace SD.Tools.Algorithmia.GeneralDataStructures
 	/// </summary>
 	/// <typeparam name="T1">The type of the first value.</typeparam>
 	/// <typeparam name="T2">The type of the second value.</typeparam>
+	[Serializable]
 	public class Pair<T1, T2>
 	{
 		#region Constructors

@@ -711,6 +711,12 @@ namespace SD.EldeRia.Pro.ApplicationCore.Extensibility
 				case RunPluginEventArgumentType.SPCalls:
 					plugin.SPCalls.AddRange((IEnumerable<SPCallDefinition>)projectElementArgument);
 					break;
+				case RunPluginEventArgumentType.TvfCallDefinition:
+					plugin.TvfCalls.Add((TvfCallDefinition)projectElementArgument);
+					break;
+				case RunPluginEventArgumentType.TvfCalls:
+					plugin.TvfCalls.AddRange((IEnumerable<TvfCallDefinition>)projectElementArgument);
+					break;
 				case RunPluginEventArgumentType.Entities:
 					plugin.Entities.AddRange((IEnumerable<EntityDefinition>)projectElementArgument);
 					break;
