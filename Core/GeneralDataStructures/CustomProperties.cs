@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.Serialization;
 using System.Xml;
 using SD.EldeRia.Pro.Core.Xml;
 using SD.Tools.BCLExtensions.SystemRelated;
@@ -11,13 +12,32 @@ namespace SD.EldeRia.Pro.Core.GeneralDataStructures
 	/// Name/value pairs defined by the user or read from the database for an element. Raises ContentChanged when its content changes
 	/// through its indexer, MergeCustomProperties or DeserializeFromReader.
 	/// </summary>
+	[Serializable]
 	public class CustomProperties : Dictionary<string, string>
 	{
 		#region Events
 		/// <summary>
 		/// Raised when the content of this instance has changed.
 		/// </summary>
+		[field: NonSerialized]
 		public event EventHandler ContentChanged;
+		#endregion
+
+		#region Constructors
+		/// <summary>
+		/// Initializes a new instance of the <see cref="CustomProperties"/> class.
+		/// </summary>
+		public CustomProperties()
+		{
+		}
+
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="CustomProperties"/> class from its serialized form (importable data crosses app-domains).
+		/// </summary>
+		protected CustomProperties(SerializationInfo info, StreamingContext context) : base(info, context)
+		{
+		}
 		#endregion
 
 		#region Public methods

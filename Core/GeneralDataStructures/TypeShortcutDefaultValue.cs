@@ -1,8 +1,11 @@
+using System;
+
 namespace SD.EldeRia.Pro.Core.GeneralDataStructures
 {
 	/// <summary>
 	/// The default value a type shortcut gives the table fields of one database type it's mapped onto.
 	/// </summary>
+	[Serializable]
 	public class TypeShortcutDefaultValue
 	{
 		#region Public methods
