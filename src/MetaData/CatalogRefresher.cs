@@ -186,7 +186,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.MetaData
 				}
 			}
 
-			var tvfCallElementsToMigrate = allTvfCallsWithMappings.Select(kvp => new { kvp, tvfMapping = kvp.Value }).Where(a => (a.tvfMapping.Value1 != null)
+			var tvfCallElementsToMigrate = allTvfCallsWithMappings.Select(kvp => new { kvp, tvfMapping = kvp.Value }).Where(a => (a.tvfMapping.Value1 != null) && (a.tvfMapping.Value1.MappedTarget != null)
 																										&& (a.tvfMapping.Value1.MappedTarget.ContainingSchema != null)
 																										&& (a.tvfMapping.Value1.MappedTarget.ContainingSchema.ParentCatalog == _refreshedCatalog)).Select(a => a.kvp.Key).ToList();
 			bool hasNodes = tvfCallElementsToMigrate.Count > 0;
@@ -736,7 +736,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.MetaData
 			if(ApplicationUtils.DetermineRealValue(_preferences.UpdateCustomPropertiesAfterRefresh, _currentProject.Properties.UpdateCustomPropertiesAfterRefresh))
 			{
 				bool isChanged = UpdateCustomProperties(currentMappableField.ReferredField.FullName, currentMappableField.ReferredField.OutputSettingValues.CustomProperties, 
-						originalMappedFieldOnTarget.CustomProperties, parentLogNode);
+						newField.CustomProperties, parentLogNode);
 				mapping.MappedElement.IsChanged = mapping.MappedElement.IsChanged || isChanged;
 			}
 

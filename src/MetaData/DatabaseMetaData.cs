@@ -467,8 +467,12 @@ namespace SD.EldeRia.Pro.ApplicationCore.MetaData
 							// in that case we will never merge, as the catalog is always the same (as a new catalog implies a new db)
 							continue;
 						}
-						// no match found, so use the first catalog available.
-						catalogMatchWithCatalogName = this.PopulatedCatalogs[0];
+						// no match found, so use the first catalog available which has no namesake among the new catalogs (it's renamed). If there's none, the catalog is new.
+						catalogMatchWithCatalogName = this.PopulatedCatalogs.FirstOrDefault(c => populatedCatalogs.All(n => n.CatalogName != c.CatalogName));
+						if(catalogMatchWithCatalogName == null)
+						{
+							continue;
+						}
 					}
 					CatalogRefresher refresher = new CatalogRefresher(containingProject, catalogMatchWithCatalogName, catalog, preferences);
 					refresher.MigrateProjectToNewCatalog();
@@ -766,7 +770,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.MetaData
 						// fk's in the DBMS, so the FK constraint instances used are the one from the DBMS (like now, as the ForeigKeyConstraints methods return
 						// these instances). 
 						modelBasedForeignKeyConstraints.Add(this._driverID, constraint);
-						if(constraintAlreadyPresent || (!constraintAlreadyPresent && (!avoidRuleWriteOnExistingFk)))
+						if(!constraintAlreadyPresent || !avoidRuleWriteOnExistingFk)
 						{
 							// get the actions and apply them to the created constraint
 							if(driver.RdbmsFunctionalityAspects.Any(a => a == RdbmsFunctionalityAspect.DeleteRuleActionSupportOnFkConstraintCreate))

@@ -15,30 +15,50 @@ namespace SD.EldeRia.Pro.ApplicationCore.Tests
 	public class CatalogRefreshTests
 	{
 		[Fact]
-		public void AfterARefreshTheEntityIsMappedOntoTheNewTableARemovedFieldIsUnmappedAndANewFieldAdded()
+		public void AfterEachRefreshTheEntityIsMappedOntoTheNewTableOfItsCatalogWithTheNewFieldsAndCustomPropertiesAndADroppedFunctionsCallIsUnmapped()
 		{
 			var driver = TestHelper.PostgreSqlDriver();
 			var project = CreateProjectWithEntityMappedOnto(driver, "customer", "id", "name", "fax");
 			var entity = project.EntityModel.Vertices.Single();
+			var schema = project.MetaData.GetMetaDataForDriverID(driver.DBDriverID).PopulatedCatalogs[0].FindSchemaByName("public");
+			schema.FindTableByName("customer").FindFieldByName("name").CustomProperties["Caption"] = "Name";
+			var function = new DBTableValuedFunction(schema, "top_customers") { Resultset = new DBStoredProcedureResultset("Resultset") };
+			schema.TableValuedFunctions.Add(function);
+			project.CreateNewTvfCallDefinitionsFromRawDefinitions(
+					project.CreateRawElementDefinitionsFromTargets(new List<IProjectElementMapTargetElement> { function }, true, ProjectElementType.TvfCall));
 			var newCatalog = CreateCatalog(driver, "customer", "id", "name", "email");
+			newCatalog.FindSchemaByName("public").FindTableByName("customer").FindFieldByName("name").CustomProperties["Caption"] = "Full name";
+			var preferences = new UserConfiguration { UpdateCustomPropertiesAfterRefresh = true };
 
-			var log = project.RefreshMetaData(driver.DBDriverID, new List<DBCatalog> { newCatalog }, new UserConfiguration());
+			var log = project.RefreshMetaData(driver.DBDriverID, new List<DBCatalog> { newCatalog }, preferences);
 
 			var mapping = project.GetGroupableModelElementMapping(entity, driver.DBDriverID);
 			Assert.Same(newCatalog.FindSchemaByName("public").FindTableByName("customer"), mapping.MappedTarget);
 			Assert.Equal(new[] { "Email:email", "Fax:", "Id:id", "Name:name" }, Describe(mapping));
 			Assert.Contains(Descriptions(log), d => d.Contains("'Fax' has been unmapped"));
 			Assert.True(entity.Fields.Single(f => f.Name == "Id").IsPartOfIdentifyingFields);
+			Assert.Equal("Full name", entity.Fields.Single(f => f.Name == "Name").OutputSettingValues.CustomProperties.GetValue("Caption"));
+			Assert.Null(project.GetAllTvfCallsWithTheirMappingsForDatabase(driver.DBDriverID).Single().Value.Value1.MappedTarget);
+
+			// refreshed again with a catalog added before its namesake: the entity stays in its catalog
+			var reports = CreateCatalog(driver, "report", "id", "name", "email");
+			reports.CatalogName = "reports";
+			var newerCatalog = CreateCatalog(driver, "customer", "id", "name", "email");
+
+			project.RefreshMetaData(driver.DBDriverID, new List<DBCatalog> { reports, newerCatalog }, preferences);
+
+			Assert.Same(newerCatalog.FindSchemaByName("public").FindTableByName("customer"), project.GetGroupableModelElementMapping(entity, driver.DBDriverID).MappedTarget);
 		}
 
 
 		[Fact]
-		public void AnEntityOfARenamedTableOfTheSameLayoutIsMappedOntoItFieldByPosition()
+		public void AnEntityOfARenamedTableOfTheSameLayoutInARenamedCatalogIsMappedOntoItFieldByPosition()
 		{
 			var driver = TestHelper.PostgreSqlDriver();
 			var project = CreateProjectWithEntityMappedOnto(driver, "customer", "id", "name");
 			var entity = project.EntityModel.Vertices.Single();
 			var newCatalog = CreateCatalog(driver, "client", "id", "full_name");
+			newCatalog.CatalogName = "shop_v2";
 
 			project.RefreshMetaData(driver.DBDriverID, new List<DBCatalog> { newCatalog }, new UserConfiguration());
 

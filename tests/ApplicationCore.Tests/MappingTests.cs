@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using SD.EldeRia.Pro.ApplicationCore.EntityModel;
 using SD.EldeRia.Pro.ApplicationCore.ProjectClasses;
+using SD.EldeRia.Pro.Core;
 using SD.EldeRia.Pro.DBDriverCore;
 using FieldPair = SD.Tools.Algorithmia.GeneralDataStructures.Pair<SD.EldeRia.Pro.DBDriverCore.IProjectElementFieldMapTargetElement, SD.EldeRia.Pro.DBDriverCore.IProjectElementFieldMapTargetElement>;
 using Xunit;
@@ -70,6 +71,9 @@ namespace SD.EldeRia.Pro.ApplicationCore.Tests
 			var relationship = new NormalRelationshipEdge(customer, order, EntityRelationshipType.OneToMany, "Orders", "Customer", false);
 			project.AddRelationship(relationship);
 			relationship.AssignFkFieldToPkField(customerId, orderCustomerId);
+			var vip = project.AddNewEntity(string.Empty, "Vip");
+			project.SetSuperTypeForEntity(vip, customer, InheritanceHierarchyType.TargetPerEntity);
+			project.Properties.DefaultRelationshipUpdateRuleAction = ForeignKeyRuleAction.Cascade;
 
 			project.AddEmptyMetaAndMappingDataStore(driver);
 			project.AutoMapUnmappedEntitiesToTargets(null);
@@ -84,6 +88,12 @@ namespace SD.EldeRia.Pro.ApplicationCore.Tests
 			var fk = Assert.Single(orderTable.ForeignKeyConstraints);
 			Assert.Same(orderTable.FindFieldByName("CustomerId"), fk.ForeignKeyFields.Single());
 			Assert.Same(customerTable.FindFieldByName("Id"), fk.PrimaryKeyFields.Single());
+			// the inheritance fk gets the project's rule actions when it's created; set otherwise afterwards, they're kept
+			var vipFk = Assert.Single(((DBTable)project.GetGroupableModelElementMapping(vip, driver.DBDriverID).MappedTarget).ForeignKeyConstraints);
+			Assert.Equal("Cascade|Cascade", vipFk.UpdateRuleAction + "|" + vipFk.DeleteRuleAction);
+			vipFk.DeleteRuleAction = ForeignKeyRuleAction.SetDefault;
+			Assert.True(project.ValidateAndOptionallyAdjustMetaData(false));
+			Assert.Equal(ForeignKeyRuleAction.SetDefault, vipFk.DeleteRuleAction);
 		}
 
 
