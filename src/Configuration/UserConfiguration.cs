@@ -156,6 +156,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.Configuration
 			toReturn.ChangedElementForeColor			= this.ChangedElementForeColor;
 			toReturn.ChangedElementBackColor			= this.ChangedElementBackColor;
 			toReturn.CreateBackupBeforeRunningPlugin	= this.CreateBackupBeforeRunningPlugin;
+			toReturn.CreateBackupBeforeImport			= this.CreateBackupBeforeImport;
 			toReturn.AddNewViewsAsEntitiesAfterRefresh	= this.AddNewViewsAsEntitiesAfterRefresh;
 			toReturn.ShowReportAfterCodeGeneration		= this.ShowReportAfterCodeGeneration;
 			toReturn.CleanUpVsNetProjects				= this.CleanUpVsNetProjects;

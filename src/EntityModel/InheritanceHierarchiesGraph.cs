@@ -184,7 +184,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.EntityModel
 		public IEnumerable<EntityDefinition> GetDirectSubtypesForEntity(EntityDefinition entity)
 		{
 			ArgumentVerifier.CantBeNull(entity, "entity");
-			return this.GetEdgesToEndVertex(entity).OrderBy(r=>r.EndVertex.Name).Select(r=>r.StartVertex);
+			return this.GetEdgesToEndVertex(entity).OrderBy(r=>r.StartVertex.Name).Select(r=>r.StartVertex);
 		}
 
 

@@ -80,7 +80,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses {
 
         private void ModelViews_ElementRemoved(object sender, SD.Tools.Algorithmia.GeneralDataStructures.EventArguments.CollectionElementRemovedEventArgs<SD.EldeRia.Pro.ApplicationCore.EntityModel.ModelViews.ModelView> e) {
             this._controlledProject.IsChanged = true;
-            SD.Tools.BCLExtensions.SystemRelated.EventExtensionMethods.RaiseEvent<SD.EldeRia.Pro.ApplicationCore.EventArguments.ProjectElementAddedRemovedEventArgs<SD.EldeRia.Pro.ApplicationCore.EntityModel.ModelViews.ModelView>>(this.ModelViewRemoved, this, new SD.EldeRia.Pro.ApplicationCore.EventArguments.ProjectElementAddedRemovedEventArgs<SD.EldeRia.Pro.ApplicationCore.EntityModel.ModelViews.ModelView>(e.InvolvedElement, true));
+            SD.Tools.BCLExtensions.SystemRelated.EventExtensionMethods.RaiseEvent<SD.EldeRia.Pro.ApplicationCore.EventArguments.ProjectElementAddedRemovedEventArgs<SD.EldeRia.Pro.ApplicationCore.EntityModel.ModelViews.ModelView>>(this.ModelViewRemoved, this, new SD.EldeRia.Pro.ApplicationCore.EventArguments.ProjectElementAddedRemovedEventArgs<SD.EldeRia.Pro.ApplicationCore.EntityModel.ModelViews.ModelView>(e.InvolvedElement, false));
         }
 
         private void ModelViews_ModelViewChanged(object sender, SD.Tools.Algorithmia.GeneralDataStructures.EventArguments.ElementChangedEventArgs<SD.EldeRia.Pro.ApplicationCore.ModelViewChangeType, SD.EldeRia.Pro.ApplicationCore.EntityModel.ModelViews.ModelView> e) {
@@ -108,7 +108,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses {
                                 // take project settings regarding casing and overall lenght constraints into account. 
                                 if (fieldMap.ContainingMapping != null) {
                                     SD.EldeRia.Pro.ApplicationCore.DatabaseDriverConfiguration driverConfig = SD.EldeRia.Pro.ApplicationCore.Configuration.CoreStateSingleton.GetInstance().GetDriverConfigurationFromCache(fieldMap.ContainingMapping.DriverID);
-                                    tableFieldName = ApplicationUtils.CreateMetaDataElementName(fieldMap.MappedFieldName, this._controlledProject.Properties, driverConfig.CaseSensitiveElementNames, driverConfig.NameLengthLimit);
+                                    tableFieldName = ApplicationUtils.CreateMetaDataElementName(tableFieldName, this._controlledProject.Properties, driverConfig.CaseSensitiveElementNames, driverConfig.NameLengthLimit);
                                 }
 
                                 SD.EldeRia.Pro.DBDriverCore.DBTableField tableField = (SD.EldeRia.Pro.DBDriverCore.DBTableField)fieldMap.MappedTarget;

@@ -1,8 +1,13 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
+using SD.EldeRia.Pro.ApplicationCore.Configuration;
 using SD.EldeRia.Pro.ApplicationCore.EntityModel;
+using SD.EldeRia.Pro.ApplicationCore.EntityModel.TypedLists;
 using SD.EldeRia.Pro.ApplicationCore.ProjectClasses;
+using SD.Tools.Algorithmia.GeneralDataStructures;
 using Xunit;
 
 namespace SD.EldeRia.Pro.ApplicationCore.Tests
@@ -33,6 +38,11 @@ namespace SD.EldeRia.Pro.ApplicationCore.Tests
 			Assert.Same(employee, project.GetSubHierarchyRootForEntity(manager));
 			Assert.Equal(new[] { "Budget" }, manager.Fields.Select(f => f.Name));
 			Assert.Equal(new[] { "Id", "Name", "Budget" }, manager.GetAllFieldsInElement(true).Select(f => f.Name));
+			foreach(var name in new[] { "Zed", "BoardMember", "Alpha" })
+			{
+				project.SetSuperTypeForEntity(project.AddNewEntity(string.Empty, name), employee, InheritanceHierarchyType.TargetPerEntityHierarchy);
+			}
+			Assert.Equal(new[] { "Alpha", "BoardMember", "Manager", "Zed" }, project.GetSubtypesForEntity(employee).Select(e => e.Name));
 		}
 
 
@@ -70,12 +80,16 @@ namespace SD.EldeRia.Pro.ApplicationCore.Tests
 			var relationship = new NormalRelationshipEdge(customer, order, EntityRelationshipType.OneToMany, "Orders", "Customer", false);
 			project.AddRelationship(relationship);
 			relationship.AssignFkFieldToPkField(customerId, orderCustomerId);
-			var typedList = project.AddNewTypedList(string.Empty, "CustomerOrders");
+			var typedList = project.AddNewTypedList("Sales", "CustomerOrders");
 			typedList.AddEntity(customer, string.Empty);
 			typedList.AddEntity(order, string.Empty);
 			var potentialFields = typedList.GetAllPotentialTypedListFields().ToList();
 			typedList.AddField(potentialFields.Single(f => f.MappedFieldWithSourceEntityAliasAsString == "Customer.Name"));
 			typedList.AddField(potentialFields.Single(f => f.MappedFieldWithSourceEntityAliasAsString == "Order.Id"));
+			typedList.Fields[0].OutputSettingValues.SetAttributesWithRules(new List<Pair<string, SettingRule>>
+				{
+					new Pair<string, SettingRule>("Col(\"{$GroupName}/{$ContainingElementName}/{$Name}\")", null)
+				});
 			Assert.Same(relationship, Assert.Single(typedList.Edges).RepresentedRelationship);
 			var filename = Path.Combine(Path.GetTempPath(), "TypedList" + Guid.NewGuid().ToString("N") + ".xml");
 			project.Properties.ProjectLocationPathFilename = filename;
@@ -90,6 +104,18 @@ namespace SD.EldeRia.Pro.ApplicationCore.Tests
 			var loadedEdge = Assert.Single(loadedList.Edges);
 			Assert.Same(Assert.Single(loaded.EntityModel.Edges), loadedEdge.RepresentedRelationship);
 			Assert.Equal(new[] { "Name:Customer.Name", "Id:Order.Id" }, loadedList.Fields.Select(f => f.FieldAlias + ":" + f.MappedFieldWithSourceEntityAliasAsString));
+			Assert.Equal(new[] { "Col(\"Sales/CustomerOrders/Name\")" }, loadedList.Fields[0].GetAttributes(loaded));
+			// an alias already in use is made unique; the wait is bounded, as a wrong base name makes the search for a unique name endless
+			var adding = Task.Run(() => loadedList.AddEntityAlias(new EntityAlias(loaded.EntityModel.Vertices.Single(e => e.Name == "Customer"), "Customer")));
+			Assert.True(adding.Wait(TimeSpan.FromSeconds(30)));
+			Assert.Equal(new[] { "Customer", "Customer1", "Order" }, loadedList.Vertices.Select(a => a.TextualRepresentation).OrderBy(n => n));
+			// a bad group name is reported under GroupName, in a new and in a loaded list
+			foreach(var list in new[] { typedList, loadedList })
+			{
+				list.GroupName = "Bad Group";
+				Assert.NotEmpty(list["GroupName"]);
+				Assert.Empty(list["Name"]);
+			}
 		}
 
 

@@ -21,7 +21,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.Tests
 		[Fact]
 		public void SavedPreferencesAreReadBackAndNameTheEntitiesOfANewProject()
 		{
-			var preferences = new UserConfiguration { EntityNameStripPattern = "{app_}{}", SingularizeElementNames = false, AutoAddManyToManyRelationships = true };
+			var preferences = new UserConfiguration { EntityNameStripPattern = "{app_}{}", SingularizeElementNames = false, AutoAddManyToManyRelationships = true, CreateBackupBeforeImport = false };
 			var filename = Path.Combine(Path.GetTempPath(), "Preferences" + Guid.NewGuid().ToString("N") + ".xml");
 			using(var writer = XmlUtils.CreateXmlWriter(filename, CoreUtils.EncodingTypeToTextEncoding(preferences.EncodingToUse)))
 			{
@@ -45,6 +45,8 @@ namespace SD.EldeRia.Pro.ApplicationCore.Tests
 
 			Assert.Equal("OrderLines", rawDefinition.ElementName);
 			Assert.True(project.Properties.AutoAddManyToManyRelationships);
+			// the designer edits a clone of the preferences
+			Assert.False(loaded.Clone().CreateBackupBeforeImport);
 		}
 
 

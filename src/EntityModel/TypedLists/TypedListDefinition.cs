@@ -112,7 +112,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.EntityModel.TypedLists
 			ArgumentVerifier.CantBeNull(containingProject, "containingProject");
 			_loggedErrors = new ErrorContainer("This TypedList has some invalid properties");
 			_name = new ValidatableMember<string, TypedListChangeType>("Name", TypedListChangeType.Name, _loggedErrors, name);
-			_groupName = new ValidatableMember<string, TypedListChangeType>("Name", TypedListChangeType.GroupName, _loggedErrors, groupName);
+			_groupName = new ValidatableMember<string, TypedListChangeType>("GroupName", TypedListChangeType.GroupName, _loggedErrors, groupName);
 			_fields = new TypedListFieldList(this);
 			// Any change to the field list, including a reorder or removal, marks the typed list
 			// as changed.
@@ -227,7 +227,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.EntityModel.TypedLists
 						// ValueChanged event fires; their validators must be set again through
 						// CreateValidators.
 						_name = new ValidatableMember<string, TypedListChangeType>("Name", TypedListChangeType.Name, _loggedErrors, subReader.GetMandatoryAttribute("Name"));
-						_groupName = new ValidatableMember<string, TypedListChangeType>("Name", TypedListChangeType.GroupName, _loggedErrors, subReader.GetOptionalAttribute<string>("GroupName", s=>s, string.Empty));
+						_groupName = new ValidatableMember<string, TypedListChangeType>("GroupName", TypedListChangeType.GroupName, _loggedErrors, subReader.GetOptionalAttribute<string>("GroupName", s=>s, string.Empty));
 						// Child elements are dispatched by name and unknown elements are skipped,
 						// but Relationships must come after EntityAliases, because it resolves
 						// aliases from the vertices loaded so far.
@@ -391,7 +391,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.EntityModel.TypedLists
 			if(this.Vertices.Any(v => v.TextualRepresentation.ToLowerInvariant() == toAdd.TextualRepresentation.ToLowerInvariant()))
 			{
 				// duplicate
-				string defaultAlias = string.Empty;
+				string defaultAlias = toAdd.Alias;
 				// Only when no alias was given is the entity name used as the base for the unique
 				// name; the unique name comes from the alias validator created for this alias.
 				if(toAdd.Alias.Length <= 0)

@@ -594,10 +594,9 @@ namespace SD.EldeRia.Pro.ApplicationCore.EntityModel.TypedLists
 			// obtain the attributes from this field's settings. Then resolve the name macros
 			// to their actual value.
 			var toReturn = OutputSettingValues.GetRealAttributes(containingProject);
-			// Group and typed list name come from the containing list only when that list is
-			// itself a TypedListDefinition; otherwise both stay empty strings during macro
-			// resolution.
-			var typedList = _containingList as TypedListDefinition;
+			// Group and typed list name come from the typed list this field belongs to; without one both
+			// stay empty strings during macro resolution.
+			var typedList = _containingTypedList;
 			var typedListGroupName = string.Empty;
 			var typedListName = string.Empty;
 			if(typedList != null)

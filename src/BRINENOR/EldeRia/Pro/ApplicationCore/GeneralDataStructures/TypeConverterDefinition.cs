@@ -68,7 +68,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.GeneralDataStructures
 		/// <returns></returns>
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return (this.CoreType == null ? 0 : this.CoreType.GetHashCode()) ^ this.TypeFullName.GetHashCode() ^ this.AssemblyName.GetHashCode();
 		}
 		#endregion
 
