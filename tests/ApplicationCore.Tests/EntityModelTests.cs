@@ -71,15 +71,10 @@ namespace SD.EldeRia.Pro.ApplicationCore.Tests
 		public void ASavedTypedListJoinsItsEntitiesAndKeepsItsFieldsWhenLoaded()
 		{
 			var project = TestHelper.CreateProject("EntityModel");
-			var customer = project.AddNewEntity(string.Empty, "Customer");
-			var customerId = TestHelper.AddField(project, customer, "Id", "int", true);
+			var relationship = TestHelper.AddCustomerOrdersRelationship(project);
+			var customer = relationship.EntityPkSide;
+			var order = relationship.EntityFkSide;
 			TestHelper.AddField(project, customer, "Name", "string", false);
-			var order = project.AddNewEntity(string.Empty, "Order");
-			TestHelper.AddField(project, order, "Id", "int", true);
-			var orderCustomerId = TestHelper.AddField(project, order, "CustomerId", "int", false);
-			var relationship = new NormalRelationshipEdge(customer, order, EntityRelationshipType.OneToMany, "Orders", "Customer", false);
-			project.AddRelationship(relationship);
-			relationship.AssignFkFieldToPkField(customerId, orderCustomerId);
 			var typedList = project.AddNewTypedList("Sales", "CustomerOrders");
 			typedList.AddEntity(customer, string.Empty);
 			typedList.AddEntity(order, string.Empty);
@@ -123,13 +118,9 @@ namespace SD.EldeRia.Pro.ApplicationCore.Tests
 		public void AModelViewLosesAnEntityAndItsRelationshipRemovedFromTheModel()
 		{
 			var project = TestHelper.CreateProject("EntityModel");
-			var customer = project.AddNewEntity(string.Empty, "Customer");
-			var customerId = TestHelper.AddField(project, customer, "Id", "int", true);
-			var order = project.AddNewEntity(string.Empty, "Order");
-			var orderCustomerId = TestHelper.AddField(project, order, "CustomerId", "int", true);
-			var relationship = new NormalRelationshipEdge(customer, order, EntityRelationshipType.OneToMany, "Orders", "Customer", false);
-			project.AddRelationship(relationship);
-			relationship.AssignFkFieldToPkField(customerId, orderCustomerId);
+			var relationship = TestHelper.AddCustomerOrdersRelationship(project);
+			var customer = relationship.EntityPkSide;
+			var order = relationship.EntityFkSide;
 			project.AddEntitiesToModelView("Sales", new[] { customer, order });
 			var view = Assert.Single(project.ModelViews);
 			Assert.Same(relationship, Assert.Single(view.Edges));

@@ -62,15 +62,10 @@ namespace SD.EldeRia.Pro.ApplicationCore.Tests
 		{
 			var project = TestHelper.CreateProject("Mapping");
 			var driver = TestHelper.PostgreSqlDriver();
-			var customer = project.AddNewEntity(string.Empty, "Customer");
-			var customerId = TestHelper.AddField(project, customer, "Id", "int", true);
+			var relationship = TestHelper.AddCustomerOrdersRelationship(project);
+			var customer = relationship.EntityPkSide;
+			var order = relationship.EntityFkSide;
 			TestHelper.AddField(project, customer, "Name", "string", false);
-			var order = project.AddNewEntity(string.Empty, "Order");
-			TestHelper.AddField(project, order, "Id", "int", true);
-			var orderCustomerId = TestHelper.AddField(project, order, "CustomerId", "int", false);
-			var relationship = new NormalRelationshipEdge(customer, order, EntityRelationshipType.OneToMany, "Orders", "Customer", false);
-			project.AddRelationship(relationship);
-			relationship.AssignFkFieldToPkField(customerId, orderCustomerId);
 			var vip = project.AddNewEntity(string.Empty, "Vip");
 			project.SetSuperTypeForEntity(vip, customer, InheritanceHierarchyType.TargetPerEntity);
 			project.Properties.DefaultRelationshipUpdateRuleAction = ForeignKeyRuleAction.Cascade;

@@ -16,16 +16,11 @@ namespace SD.EldeRia.Pro.ApplicationCore.Tests
 			var project = TestHelper.CreateProject("Names");
 			project.Properties.MakeElementNamePascalCasing = false;
 			project.Properties.RemoveUnderscoresFromElementName = false;
-			var customer = project.AddNewEntity(string.Empty, "Customer");
-			var customerId = TestHelper.AddField(project, customer, "Id", "int", true);
+			var relationship = TestHelper.AddCustomerOrdersRelationship(project);
+			var customer = relationship.EntityPkSide;
+			var order = relationship.EntityFkSide;
 			TestHelper.AddField(project, customer, "CreditLimit", "int", false);
 			TestHelper.AddField(project, customer, "Credit_limit", "int", false);
-			var order = project.AddNewEntity(string.Empty, "Order");
-			TestHelper.AddField(project, order, "Id", "int", true);
-			var orderCustomerId = TestHelper.AddField(project, order, "CustomerId", "int", false);
-			var relationship = new NormalRelationshipEdge(customer, order, EntityRelationshipType.OneToMany, "Orders", "Customer", false);
-			project.AddRelationship(relationship);
-			relationship.AssignFkFieldToPkField(customerId, orderCustomerId);
 			var collector = new WorkCollector { TaskProgressInitHandler = n => { }, TaskProgressTaskStartHandler = s => { }, TaskProgressTaskCompletedHandler = () => { } };
 			project.WorkCollectorToUse = collector;
 

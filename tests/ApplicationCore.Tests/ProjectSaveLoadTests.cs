@@ -16,15 +16,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.Tests
 		public void ALoadedProjectHoldsTheSavedEntitiesFieldsAndRelationship()
 		{
 			var project = TestHelper.CreateProject("SaveLoad");
-			var customer = project.AddNewEntity(string.Empty, "Customer");
-			var customerId = TestHelper.AddField(project, customer, "Id", "int", true);
-			TestHelper.AddField(project, customer, "Name", "string", false);
-			var order = project.AddNewEntity(string.Empty, "Order");
-			TestHelper.AddField(project, order, "Id", "int", true);
-			var orderCustomerId = TestHelper.AddField(project, order, "CustomerId", "int", false);
-			var relationship = new NormalRelationshipEdge(customer, order, EntityRelationshipType.OneToMany, "Orders", "Customer", false);
-			project.AddRelationship(relationship);
-			relationship.AssignFkFieldToPkField(customerId, orderCustomerId);
+			TestHelper.AddField(project, TestHelper.AddCustomerOrdersRelationship(project).EntityPkSide, "Name", "string", false);
 			var filename = Path.Combine(Path.GetTempPath(), "SaveLoad" + Guid.NewGuid().ToString("N") + ".xml");
 			project.Properties.ProjectLocationPathFilename = filename;
 

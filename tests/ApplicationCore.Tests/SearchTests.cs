@@ -116,15 +116,8 @@ namespace SD.EldeRia.Pro.ApplicationCore.Tests
 		private static Project CreateProject()
 		{
 			var project = TestHelper.CreateProject("Search");
-			var customer = project.AddNewEntity(string.Empty, "Customer");
-			var customerId = TestHelper.AddField(project, customer, "Id", "int", true);
+			TestHelper.AddCustomerOrdersRelationship(project);
 			project.AddNewEntity(string.Empty, "CustomerType");
-			var order = project.AddNewEntity(string.Empty, "Order");
-			TestHelper.AddField(project, order, "Id", "int", true);
-			var orderCustomerId = TestHelper.AddField(project, order, "CustomerId", "int", false);
-			var relationship = new NormalRelationshipEdge(customer, order, EntityRelationshipType.OneToMany, "Orders", "Customer", false);
-			project.AddRelationship(relationship);
-			relationship.AssignFkFieldToPkField(customerId, orderCustomerId);
 			return project;
 		}
 	}

@@ -109,6 +109,24 @@ namespace SD.EldeRia.Pro.ApplicationCore.Tests
 
 
 		/// <summary>
+		/// Adds the entities Customer (Id) and Order (Id, CustomerId) to the project and the relationship Customer 1:n Order over Order.CustomerId.
+		/// </summary>
+		/// <returns>the added relationship</returns>
+		public static NormalRelationshipEdge AddCustomerOrdersRelationship(Project project)
+		{
+			var customer = project.AddNewEntity(string.Empty, "Customer");
+			var customerId = AddField(project, customer, "Id", "int", true);
+			var order = project.AddNewEntity(string.Empty, "Order");
+			AddField(project, order, "Id", "int", true);
+			var orderCustomerId = AddField(project, order, "CustomerId", "int", false);
+			var relationship = new NormalRelationshipEdge(customer, order, EntityRelationshipType.OneToMany, "Orders", "Customer", false);
+			project.AddRelationship(relationship);
+			relationship.AssignFkFieldToPkField(customerId, orderCustomerId);
+			return relationship;
+		}
+
+
+		/// <summary>
 		/// Gets the PostgreSQL driver the started core loaded from the application folder.
 		/// </summary>
 		public static DBDriverBase PostgreSqlDriver()
