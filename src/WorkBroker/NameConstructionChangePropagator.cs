@@ -400,9 +400,9 @@ namespace SD.EldeRia.Pro.ApplicationCore.WorkBroker
 			}
 
 			HashSet<string> existingNames = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
-			int paddingCounter=0;
 			foreach(IGroupableElement el in currentProject.GetAllGroupableElements())
 			{
+				int paddingCounter=0;
 				string groupingAndSeparatorString = String.Empty;
 				string currentName = CoreUtils.MakeCLSCompliantName(el.Name, currentProject.Properties.MakeElementNamePascalCasing, currentProject.Properties.RemoveUnderscoresFromElementName);
 				if((currentProject.Properties.GroupUsage == GroupUsageType.AsSeparateProjects) && (!string.IsNullOrEmpty(el.GroupName)))
@@ -415,14 +415,14 @@ namespace SD.EldeRia.Pro.ApplicationCore.WorkBroker
 				}
 				string newName = currentName + paddingCounter.PaddingCounterToString();
 				el.Name = newName;
-				existingNames.Add(newName);
+				existingNames.Add(groupingAndSeparatorString + newName);
 			}
 		}
 
 
 		/// <summary>
-		/// Makes the name sent in unique based on the names in use and the name sent in. Updates the passed in paddingCounter
-		/// to the highest value.
+		/// Makes the name sent in unique based on the names in use and the name sent in. Sets the passed in paddingCounter
+		/// back to 0 and leaves it at the counter the name got.
 		/// </summary>
 		/// <param name="existingNames">The existing names.</param>
 		/// <param name="paddingCounter">The padding counter.</param>
@@ -431,6 +431,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.WorkBroker
 		/// needed.</returns>
 		private static string MakeUniqueName(HashSet<string> existingNames, ref int paddingCounter, string newName)
 		{
+			paddingCounter = 0;
 			while(existingNames.Contains(newName.ToLowerInvariant() + paddingCounter.PaddingCounterToString()))
 			{
 				paddingCounter++;
