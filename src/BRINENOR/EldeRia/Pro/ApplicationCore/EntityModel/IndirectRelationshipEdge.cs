@@ -207,7 +207,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.EntityModel
 			{
 				while(subTree.ReadNext())
 				{
-					this.DeserializeOutputSettingValues(reader);
+					this.DeserializeOutputSettingValues(subTree);
 				}
 			}
 		}
