@@ -619,6 +619,12 @@ namespace SD.EldeRia.Pro.ApplicationCore.EntityModel
 			toReturn &= CoreUtils.Validate<int>(this._precision.MemberValue, this._precision.MemberValue, this._precision.ValidatorToUse, false, false, "Precision", this._loggedErrors, false);
 			toReturn &= CoreUtils.Validate<int>(this._scale.MemberValue, this._scale.MemberValue, this._scale.ValidatorToUse, false, false, "Scale", this._loggedErrors, false);
 
+			// The checks below set their errors themselves, so the ones an earlier validation logged are removed first.
+			foreach(string propertyName in new[] { "IsOptional", "FieldType", "IsDiscriminator", "IsReadOnly" })
+			{
+				this._loggedErrors.SetPropertyError(propertyName, string.Empty);
+			}
+
 			// Check on the two bool flags.
 			if(this.IsPartOfIdentifyingFields && this.IsOptional)
 			{

@@ -606,6 +606,10 @@ namespace SD.EldeRia.Pro.ApplicationCore.EntityModel
 				toReturn = false;
 				_loggedErrors.SetPropertyError("RepresentedType", "RepresentedType can't be null");
 			}
+			else
+			{
+				_loggedErrors.SetPropertyError("RepresentedType", string.Empty);
+			}
 			toReturn &= CoreUtils.Validate(_shortcut.MemberValue, _shortcut.MemberValue, _shortcut.ValidatorToUse, true, false, "Shortcut", _loggedErrors, false);
 			// These three checks add no error text. They only matter for negative values that came
 			// from XML.
@@ -618,6 +622,10 @@ namespace SD.EldeRia.Pro.ApplicationCore.EntityModel
 			{
 				toReturn = false;
 				_loggedErrors.SetPropertyError("DefaultPrecision", "Precision can't be smaller than scale");
+			}
+			else
+			{
+				_loggedErrors.SetPropertyError("DefaultPrecision", string.Empty);
 			}
 			return toReturn;
 		}
