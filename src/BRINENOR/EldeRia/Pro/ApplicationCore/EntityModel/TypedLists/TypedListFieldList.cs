@@ -99,7 +99,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.EntityModel.TypedLists
 						// we use the potential field as the source, cloning it to get an empty ctor.
 						TypedListFieldDefinition toAdd = new TypedListFieldDefinition(potentialField.MappedFieldWrapper, potentialField.SourceEntityAlias, aliasName, customCaption, aggregationFunction);
 						// read the output values, leave the reader at the end of this field element.
-						toAdd.DeserializeOutputSettingValues(reader);
+						toAdd.DeserializeOutputSettingValues(typedListFieldReader);
 						// add it, this will resolve the targetentity. (it's outside the deserialize from xml as it's possible that the entities aren't loaded yet. If they are
 						// loaded already the resolve below doesn't work)
 						this.Add(toAdd);
