@@ -560,7 +560,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.Extensibility
 			{
 				object runResult;
 				ExecutePassedInPlugin(subscribedPlugins.First(), toProcess, PluginExecutionType.Normal, out runResult);
-				toReturn = runResult as string;
+				toReturn = (runResult as string) ?? toProcess;
 			}
 			return toReturn;
 		}
@@ -581,7 +581,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.Extensibility
 			{
 				object runResult;
 				ExecutePassedInPlugin(subscribedPlugins.First(), toProcess, PluginExecutionType.Normal, out runResult);
-				toReturn = runResult as string;
+				toReturn = (runResult as string) ?? toProcess;
 			}
 			return toReturn;
 		}
