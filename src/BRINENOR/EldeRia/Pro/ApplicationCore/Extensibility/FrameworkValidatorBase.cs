@@ -397,8 +397,8 @@ namespace SD.EldeRia.Pro.ApplicationCore.Extensibility
 			if(navigator.ToLowerInvariant() == entity.Name.ToLowerInvariant())
 			{
 				// error. 
-				toReturn = false;
-				var messageToReport = this.CreateCorrectableMessage(true, string.Empty, true, 
+				toReturn = !error;
+				var messageToReport = this.CreateCorrectableMessage(error, string.Empty, true, 
 					"The entity '{0}' contains navigator '{1}' for relationship '{2}', however the navigator has the same name as the entity, something which isn't supported by the target framework.", 
 					entity.FullName, navigator, relationship.FullDescription).AddCorrection(
 					"Open the relationship '{0}' in its editor and change the navigator '{1}' into something else.".AsFormatted(relationship.FullDescription, navigator),
