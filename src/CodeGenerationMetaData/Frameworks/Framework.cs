@@ -210,7 +210,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.CodeGenerationMetaData.Frameworks
 					var typesInAssembly = validatorAssembly.GetTypes();
 					foreach(Type type in typesInAssembly)
 					{
-						if(type.IsSubclassOf(typeof(FrameworkValidatorBase)))
+						if(type.IsSubclassOf(typeof(FrameworkValidatorBase)) && !type.IsAbstract)
 						{
 							// found it, instantiate
 							var validatorInstance = (FrameworkValidatorBase)validatorAssembly.CreateInstance(type.FullName);

@@ -66,7 +66,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.GeneralDataStructures
 					{
 						// Every matching type adds one instance, so an assembly holding two
 						// importers adds two entries.
-						if(typeof(IImporter).IsAssignableFrom(typeInAssembly))
+						if(typeof(IImporter).IsAssignableFrom(typeInAssembly) && !typeInAssembly.IsAbstract && !typeInAssembly.IsInterface)
 						{
 							// create instance
 							IImporter importerInstance = (IImporter)(importerAssembly.CreateInstance(typeInAssembly.FullName));

@@ -66,7 +66,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.GeneralDataStructures
 					Type[] typesInAssembly = toLoad.GetTypes();
 					foreach(Type assemblyType in typesInAssembly)
 					{
-						if(!assemblyType.IsSubclassOf(typeof(PluginBase)))
+						if(!assemblyType.IsSubclassOf(typeof(PluginBase)) || assemblyType.IsAbstract)
 						{
 							continue;
 						}
