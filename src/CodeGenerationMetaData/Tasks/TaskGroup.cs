@@ -170,10 +170,14 @@ namespace SD.EldeRia.Pro.ApplicationCore.CodeGenerationMetaData.Tasks
 				// keep a name that is no longer in the list.
 				if(_contents.Count > index)
 				{
-					_contentsByName.Remove(_contents[index].Name);
+					_contentsByName.Remove(_contents[index].Name, _contents[index]);
+					_contents[index].HasBeenChanged -= OnContainedElementChanged;
+					_contents[index].ContainingGroup = null;
 				}
 				_contents[index] = value;
+				value.ContainingGroup = this;
 				_contentsByName.Add(value.Name, value);
+				value.HasBeenChanged += OnContainedElementChanged;
 			}
 		}
 
