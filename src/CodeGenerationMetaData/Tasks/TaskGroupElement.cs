@@ -126,6 +126,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.CodeGenerationMetaData.Tasks
 			tgClone.IsOptional = IsOptional;
 			tgClone.ForSpecificDatabase = ForSpecificDatabase;
 			tgClone.RequiresCleanCache = RequiresCleanCache;
+			tgClone.Dependencies.AddRange(_dependences);
 		}
 
 
@@ -249,7 +250,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.CodeGenerationMetaData.Tasks
 			}
 
 			IEnumerable<string> driverIDsOfSourceProject = executingGenerator.ProjectDefinition.GetAllDriverIDsOfDatabasesWithMetaDataInProject();
-			if(string.IsNullOrEmpty(ForSpecificDatabase))
+			if(string.IsNullOrEmpty(ForSpecificDatabase) || ForSpecificDatabase == "Once")
 			{
 				// run it once. If no driver id was previously set, get the first driver which has metadata in the project.
 				if(string.IsNullOrEmpty(executingGenerator.DriverID))
