@@ -115,6 +115,11 @@ namespace SD.EldeRia.Pro.ApplicationCore.Tests
 			userPreset.UpdateTaskPresets(queue, tasks);
 			var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "Tasks" + Guid.NewGuid().ToString("N"))).FullName;
 			userPreset.Save(Path.Combine(folder, "Mine.preset"), EncodingType.UTF8);
+			// a parameter without isOptional, and a file that holds no task
+			File.WriteAllText(Path.Combine(folder, "Mine.tasks"), "<task name=\"User.Tasks.Entities\" assemblyFilename=\"Minimal.TaskPerformers.dll\" " +
+							  "taskPerformerClass=\"Minimal.TaskPerformers.CodeEmitter\" xmlns=\"http://sd/elderia/pro/taskGroupElementDefinitions.xsd\">" +
+							  "<parameters><parameter name=\"templateID\" defaultValue=\"Minimal_EntityClass\"/></parameters></task>");
+			File.WriteAllText(Path.Combine(folder, "Other.tasks"), "<other/>");
 			try
 			{
 				coreState.LoadTasksAndPresets(new UserConfiguration { AdditionalTasksFolder = folder }, null);
@@ -129,6 +134,9 @@ namespace SD.EldeRia.Pro.ApplicationCore.Tests
 				Assert.Equal("Minimal_EntityClass", task.Parameters["templateID"].Value);
 				Assert.True(task.ElementSelectionRuleToUse.IsEnabled);
 				Assert.Equal("EntitySuffix", task.ElementSelectionRuleToUse.SettingName);
+				var userTask = (Task)coreState.LoadedCodeGenerationMetaDataStore.LoadedTaskManager.GetClonedElementsBasedOnFilter(".NET 4.8", "Minimal", "Minimal")
+																						 .Single(e => e.Name == "User.Tasks.Entities");
+				Assert.True(userTask.Parameters["templateID"].IsOptional);
 			}
 			finally
 			{

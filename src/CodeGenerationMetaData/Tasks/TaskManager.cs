@@ -199,7 +199,10 @@ namespace SD.EldeRia.Pro.ApplicationCore.CodeGenerationMetaData.Tasks
 							rootElement = ParseTaskGroupNode(cmdNode);
 						}
 					}
-					_rootElementsPerFile[tasksFilePath] = rootElement;
+					if(rootElement != null)
+					{
+						_rootElementsPerFile[tasksFilePath] = rootElement;
+					}
 				}
 				catch(Exception ex)
 				{
@@ -437,7 +440,11 @@ namespace SD.EldeRia.Pro.ApplicationCore.CodeGenerationMetaData.Tasks
 				{
 					TaskParameter param = new TaskParameter();
 					param.Value = XmlUtils.GetAttributeValue(node, "defaultValue");
-					param.IsOptional = XmlConvert.ToBoolean(XmlUtils.GetAttributeValue(node, "isOptional"));
+					string isOptional = XmlUtils.GetAttributeValue(node, "isOptional");
+					if(isOptional.Length > 0)
+					{
+						param.IsOptional = XmlConvert.ToBoolean(isOptional);
+					}
 					param.Name = XmlUtils.GetAttributeValue(node, "name");
 					param.Description = XmlUtils.GetAttributeValue(node, "description");
 					string paramValueType = XmlUtils.GetAttributeValue(node, "valueType");
