@@ -114,7 +114,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.Configuration
 		/// <param name="preferences">Current user preferences, if applicable, otherwise null.</param>
 		public void LoadXsdSchemas(UserConfiguration preferences)
 		{
-			_codeGenerationMetaDataStore.LoadXsdFiles(ConfigurationSettings.XsdRootFolder, preferences.VsNetXsdFolder);
+			_codeGenerationMetaDataStore.LoadXsdFiles(ConfigurationSettings.XsdRootFolder, preferences != null ? preferences.VsNetXsdFolder : string.Empty);
 		}
 
 
@@ -150,7 +150,8 @@ namespace SD.EldeRia.Pro.ApplicationCore.Configuration
 			CommandQueueManagerSingleton.GetInstance().BeginNonUndoablePeriod();
 			bool originalRaiseEventsSetting = CommandQueueManagerSingleton.GetInstance().RaiseEvents;
 			CommandQueueManagerSingleton.GetInstance().RaiseEvents = false;
-
+			try
+			{
 			// first load the platform data, so codeframeworks can use late lookup to find a platform.
 			this.LoadedCodeGenerationMetaDataStore.LoadFrameworkDefinitions(ConfigurationSettings.FrameworksRootFolder);
 
@@ -169,10 +170,13 @@ namespace SD.EldeRia.Pro.ApplicationCore.Configuration
 
 			this.LoadedCodeGenerationMetaDataStore.LoadTemplateBindingDefinitions(ConfigurationSettings.FrameworksSharedFolder,
 																				  additionalTemplatesFolderPreferences, additionalTemplatesFolderProject);
-
-			// restore raising events
-			CommandQueueManagerSingleton.GetInstance().RaiseEvents = originalRaiseEventsSetting;
-			CommandQueueManagerSingleton.GetInstance().EndNonUndoablePeriod();
+			}
+			finally
+			{
+				// restore raising events
+				CommandQueueManagerSingleton.GetInstance().RaiseEvents = originalRaiseEventsSetting;
+				CommandQueueManagerSingleton.GetInstance().EndNonUndoablePeriod();
+			}
 			this.LoadedCodeGenerationMetaDataStore.RefreshCompleted();
 		}
 
