@@ -613,6 +613,9 @@ namespace SD.EldeRia.Pro.ApplicationCore.Configuration
 			toReturn._additionalInterfacesRules.AddRange(this._additionalInterfacesRules);
 			toReturn._additionalNamespaces.AddRange(this._additionalNamespaces);
 			toReturn._additionalNamespacesRules.AddRange(this._additionalNamespacesRules);
+			toReturn._ignoredDefaultAttributes.AddRange(this._ignoredDefaultAttributes);
+			toReturn._ignoredDefaultAdditionalInterfaces.AddRange(this._ignoredDefaultAdditionalInterfaces);
+			toReturn._ignoredDefaultAdditionalNamespaces.AddRange(this._ignoredDefaultAdditionalNamespaces);
 			return toReturn;
 		}
 
@@ -762,9 +765,9 @@ namespace SD.EldeRia.Pro.ApplicationCore.Configuration
 		{
 			if(this._settingValues.Count <= 0)
 			{
-				return base.GetHashCode();
+				return 0;
 			}
-			int toReturn = base.GetHashCode();
+			int toReturn = 0;
 			foreach(object value in this._settingValues.Values.Where(v => v != null))
 			{
 				toReturn ^= value.GetHashCode();
