@@ -55,7 +55,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.Configuration
 			}
 			return this.Property == toCheckWith.Property &&
 					this.Operator == toCheckWith.Operator &&
-					this.Value == toCheckWith.Value &&
+					Object.Equals(this.Value, toCheckWith.Value) &&
 					this.ConcatenationOperator == toCheckWith.ConcatenationOperator;
 		}
 		
