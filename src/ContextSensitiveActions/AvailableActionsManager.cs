@@ -115,7 +115,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.ContextSensitiveActions
 		public void SetCurrentContextSensitiveState(ContextSensitiveState toEnable, bool append)
 		{
 			// add it or clear and add it, so all previous ones are no longer available. 
-			if(!_activeContextSensitiveStates.Contains(toEnable))
+			if(!_activeContextSensitiveStates.Contains(toEnable) || (!append && _activeContextSensitiveStates.Count > 1))
 			{
 				if(!append)
 				{
