@@ -1297,7 +1297,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.EntityModel
 			if(toReturn)
 			{
 				// is part of a hierarchy, check if any supertype exists. If not, this instance is the root of the hierarchy
-				EntityDefinition superType = _containingEntityModel.ContainingProject.GetSupertypeForEntity(this);
+				EntityDefinition superType = GetSuperType();
 				toReturn = (superType == null);
 			}
 			return toReturn;
