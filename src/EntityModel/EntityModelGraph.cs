@@ -66,7 +66,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.EntityModel
 					while(subTreeReader.ReadNext())
 					{
 						var entity = new EntityDefinition(this);
-						entity.DeserializeFromReader(reader, project);
+						entity.DeserializeFromReader(subTreeReader, project);
 						entity.CreateValidators(project);
 						entity.PropagateValidatorsToLoadedObjects();
 						this.Add(entity);
