@@ -57,8 +57,8 @@ namespace SD.EldeRia.Pro.ApplicationCore.EntityModel
 			{
 				try
 				{
-					this.DeserializeAdditionalAttributes(reader);
-					DeserializeFields(reader, fieldList);
+					this.DeserializeAdditionalAttributes(localReader);
+					DeserializeFields(localReader, fieldList);
 				}
 				catch(XmlReadException)
 				{
