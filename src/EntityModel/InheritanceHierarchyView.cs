@@ -83,8 +83,11 @@ namespace SD.EldeRia.Pro.ApplicationCore.EntityModel
 		/// </summary>
 		protected override void HandleEdgeRemovedFromMainGraph(InheritanceEdge edgeRemoved)
 		{
-			// remove the startvertex of the edge.
-			this.Remove(edgeRemoved.StartVertex);
+			// remove the startvertex of the edge, if the edge's supertype is part of this view.
+			if(this.Vertices.Contains(edgeRemoved.EndVertex))
+			{
+				this.Remove(edgeRemoved.StartVertex);
+			}
 		}
 
 		private void RemoveEdgesForSupertype(EntityDefinition superType)
