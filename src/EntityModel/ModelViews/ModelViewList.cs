@@ -158,7 +158,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.EntityModel.ModelViews
 		/// <param name="item">item removed from the list.</param>
 		protected override void OnRemovingItemComplete(ModelView item)
 		{
-			base.OnRemovingItem(item);
+			base.OnRemovingItemComplete(item);
 			item.ModelViewChanged -= modelView_ModelViewChanged;
 			item.UnbindEventHandlers();
 		}
