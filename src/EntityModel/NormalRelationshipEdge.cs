@@ -378,10 +378,10 @@ namespace SD.EldeRia.Pro.ApplicationCore.EntityModel
 					switch(subReader.LocalName)
 					{
 						case "FieldRelationships":
-							_fieldRelationships.DeserializeFromReader(reader, containingProject, this);
+							_fieldRelationships.DeserializeFromReader(subReader, containingProject, this);
 							break;
 						default:
-							DeserializeOutputSettingValues(reader);
+							DeserializeOutputSettingValues(subReader);
 							break;
 					}
 				}
