@@ -161,7 +161,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.EntityModel
 			{
 				groupPrefix = this.GroupName.ToLowerInvariant() + ".";
 			}
-			// The project names are checked first, and then the sibling names starting from that
+			// The project names are checked first, and then the sibling and project names starting from that
 			// counter. Example: if the project holds the names for counters 0 and 1 and a sibling
 			// in the same group holds counter 2, the first loop stops at 2 and the second at 3.
 			while(_allNamesInProject.Contains(groupPrefix + newName.ToLowerInvariant() + counter.PaddingCounterToString()))
@@ -171,7 +171,8 @@ namespace SD.EldeRia.Pro.ApplicationCore.EntityModel
 			}
 			// The sibling check ignores case, only compares entries in the same group, and skips
 			// this instance.
-			while(CheckIfCurrentRawDefinitionsContainName(newName + counter.PaddingCounterToString()))
+			while(CheckIfCurrentRawDefinitionsContainName(newName + counter.PaddingCounterToString()) ||
+				  _allNamesInProject.Contains(groupPrefix + newName.ToLowerInvariant() + counter.PaddingCounterToString()))
 			{
 				// already present, up counter
 				counter++;
