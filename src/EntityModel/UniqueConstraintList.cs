@@ -231,7 +231,14 @@ namespace SD.EldeRia.Pro.ApplicationCore.EntityModel
 		/// <param name="e">The <see cref="System.EventArgs"/> instance containing the event data.</param>
 		private void _uniqueConstraint_ElementRemoved(object sender, EventArgs e)
 		{
-			this.Remove((UniqueConstraint)sender);
+			for(int i = 0; i < this.Count; i++)
+			{
+				if(ReferenceEquals(this[i], sender))
+				{
+					this.RemoveAt(i);
+					break;
+				}
+			}
 		}
 
 
