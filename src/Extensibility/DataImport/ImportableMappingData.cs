@@ -30,7 +30,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.Extensibility.DataImport
 		/// <returns>true if there are no mappings</returns>
 		public bool IsEmpty()
 		{
-			return !this.EntityMappings.Any() && !this.TypedViewMappings.Any() && !this.SPCallMappings.Any();
+			return !this.EntityMappings.Any() && !this.TypedViewMappings.Any() && !this.SPCallMappings.Any() && !this.TvfCallMappings.Any();
 		}
 
 		
