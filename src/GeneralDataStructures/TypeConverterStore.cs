@@ -183,9 +183,9 @@ namespace SD.EldeRia.Pro.ApplicationCore.GeneralDataStructures
 			var filtered = this.Values.Where(tcd => tcd.CoreType == coreType || coreType == null);
 			if(fromType != null)
 			{
-				// A null fromType skips this test; otherwise every remaining definition must have
-				// a ConverterInstance to call.
-				filtered = filtered.Where(tcd => tcd.ConverterInstance.CanConvertFrom(fromType));
+				// A null fromType skips this test; otherwise definitions without a ConverterInstance
+				// are skipped.
+				filtered = filtered.Where(tcd => tcd.ConverterInstance != null && tcd.ConverterInstance.CanConvertFrom(fromType));
 			}
 			return filtered.ToList();
 		}
