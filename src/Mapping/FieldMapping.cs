@@ -471,7 +471,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.Mapping
 							// fails.
 							if(this.TypeConverterToUse.CoreType != mappedFieldType)
 							{
-								_loggedErrors.AppendPropertyError("TypeConverterToUse", "The type converter '" + this.TypeConverterToUse.GetType().FullName
+								_loggedErrors.AppendPropertyError("TypeConverterToUse", "The type converter '" + this.TypeConverterToUse.TypeFullName
 									+ "' doesn't have the .NET type '" + mappedFieldType.FullName + "' of the mapped field '" + this.MappedFieldInstance.FullName +
 									"' as its core type.");
 								toReturn = false;
@@ -488,7 +488,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.Mapping
 							if(this.TypeConverterToUse.CoreType != mappedFieldType)
 							{
 								// typeconverter was needed and set but the type doesn't have the same type as the mapped field, so it'll fail.
-								_loggedErrors.AppendPropertyError("TypeConverterToUse", "The type converter '" + this.TypeConverterToUse.GetType().FullName
+								_loggedErrors.AppendPropertyError("TypeConverterToUse", "The type converter '" + this.TypeConverterToUse.TypeFullName
 									+ "' doesn't have the .NET type '" + mappedFieldType.FullName + "' of the mapped field '" + this.MappedFieldInstance.FullName +
 									"' as its core type.");
 								toReturn = false;
