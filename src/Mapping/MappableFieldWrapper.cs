@@ -180,7 +180,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.Mapping
 		{
 			// Every kind of list change, whether an add, remove or move, is reported as a change
 			// of PathAsString only.
-			this.PropertyChanged.RaiseEvent(sender, "PathAsString");
+			this.PropertyChanged.RaiseEvent(this, "PathAsString");
 		}
 
 
