@@ -156,8 +156,8 @@ namespace SD.EldeRia.Pro.ApplicationCore.Mapping
 					entity.IdentifyingFields.Count() == 1 && fieldElement != null && !entity.IsSubType &&
 					fieldElement.FieldType!=null && !fieldElement.IsForeignKeyField)
 				{
-					// check for int pk type or int type..
-					if(fieldElement.FieldType.RepresentedType == typeof(int) || (fieldMapping.MappedTarget != null && fieldMapping.MappedTarget.IsIdentity))
+					// check for numeric pk type or identity target..
+					if(CoreUtils.CheckIfTypeIsNumericType(fieldElement.FieldType.RepresentedType) || (fieldMapping.MappedTarget != null && fieldMapping.MappedTarget.IsIdentity))
 					{
 						DatabaseDriverConfiguration driverConfig = CoreStateSingleton.GetInstance().GetDriverConfigurationFromCache(mappingAsEntityMapping.DriverID);
 						string suggestedSequenceName = ApplicationUtils.CreateSequenceName(fieldElement, containingProject.Properties, driverConfig.CaseSensitiveElementNames, driverConfig.NameLengthLimit);
