@@ -492,6 +492,15 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
 					spCall.GroupName = newNameToUse;
 				}
 			}
+			var targetTvfCalls = this.GetAllTvfCallsByGroupName().Where(g => g.Key==oldName).FirstOrDefault();
+			// if targetTvfCalls is null, there are no tvfcalls which have the name oldname
+			if(targetTvfCalls!=null)
+			{
+				foreach(TvfCallDefinition tvfCall in targetTvfCalls)
+				{
+					tvfCall.GroupName = newNameToUse;
+				}
+			}
 		}
 
 

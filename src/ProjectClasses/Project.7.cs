@@ -276,7 +276,9 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
                 (from t in GetAllTypedViewsByGroupName()
                  select t.Key).Union
                 (from s in GetAllSPCallsByGroupName()
-                 select s.Key).Distinct().OrderBy(s => s);
+                 select s.Key).Union
+                (from c in GetAllTvfCallsByGroupName()
+                 select c.Key).Distinct().OrderBy(s => s);
         }
 
 

@@ -75,9 +75,12 @@ namespace SD.EldeRia.Pro.ApplicationCore.Tests
 			schema.TableValuedFunctions.Add(function);
 
 			var raw = project.CreateRawElementDefinitionsFromTargets(new List<IProjectElementMapTargetElement> { function }, true, ProjectElementType.TvfCall);
-			Assert.Single(project.CreateNewTvfCallDefinitionsFromRawDefinitions(raw));
+			var tvfCall = Assert.Single(project.CreateNewTvfCallDefinitionsFromRawDefinitions(raw));
+			// the call moves with its typed view when their group is renamed
+			project.RenameGroup(tvfCall.GroupName, "Sales");
 
 			var loaded = SaveAndLoad(project);
+			Assert.Equal(new[] { "Sales" }, loaded.GetAllGroupNames());
 			var mappings = Assert.Single(loaded.GetAllTvfCallsWithTheirMappingsForDatabase(driver.DBDriverID));
 			var typedView = Assert.Single(loaded.TypedViews);
 			Assert.Equal("OrdersOfResult", typedView.Name);
