@@ -42,6 +42,8 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
 			bool ret = true;
 			existingFileVersion = ApplicationConstants.EldeRiaProVersion;
 			XmlReader reader = XmlUtils.CreateXmlReader(destinationFileName);
+			try
+			{
 			bool result = reader.PrepareReaderForFirstRead();
 			if(result)
 			{
@@ -58,7 +60,11 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
 					ret = (existingFileVersion == ApplicationConstants.EldeRiaProVersion);
 				}
 			}
-			reader.Close();
+			}
+			finally
+			{
+				reader.Close();
+			}
 			return ret;
 		}
 
