@@ -161,6 +161,12 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
 						"Project '{0}' loaded successfully", loadedProject.ProjectName);
 				}
 			}
+			catch
+			{
+				CommandQueueManagerSingleton.GetInstance().RaiseEvents = true;
+				CommandQueueManagerSingleton.GetInstance().EndNonUndoablePeriod();
+				throw;
+			}
 			finally
 			{
 				if(projectReader != null)
@@ -179,6 +185,12 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
 						projectReader = XmlUtils.CreateXmlReader(layoutFilename);
 						loadedProject.DeserializeLayoutInformation(projectReader);
 					}
+				}
+				catch
+				{
+					CommandQueueManagerSingleton.GetInstance().RaiseEvents = true;
+					CommandQueueManagerSingleton.GetInstance().EndNonUndoablePeriod();
+					throw;
 				}
 				finally
 				{

@@ -1,8 +1,10 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Xml;
 using SD.EldeRia.Pro.ApplicationCore.EntityModel;
 using SD.EldeRia.Pro.ApplicationCore.ProjectClasses;
+using SD.Tools.Algorithmia.Commands;
 using Xunit;
 
 namespace SD.EldeRia.Pro.ApplicationCore.Tests
@@ -39,6 +41,12 @@ namespace SD.EldeRia.Pro.ApplicationCore.Tests
 			var fieldRelationship = Assert.Single(loadedRelationship.FieldRelationships);
 			Assert.Same(loadedCustomer.Fields.Single(f => f.Name == "Id"), fieldRelationship.PkField);
 			Assert.Same(loadedOrder.Fields.Single(f => f.Name == "CustomerId"), fieldRelationship.FkField);
+
+			// a file that can't be read leaves the command queue raising events again
+			File.WriteAllText(filename, "<Project");
+			Assert.ThrowsAny<XmlException>(() => Project.Load(filename));
+			File.Delete(filename);
+			Assert.True(CommandQueueManagerSingleton.GetInstance().RaiseEvents);
 		}
 
 
