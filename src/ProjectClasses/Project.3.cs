@@ -626,7 +626,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
 			}
 			if(!entity.IsSubType)
 			{
-				return entity;
+				return this.InheritanceHierarchies.Contains(entity) ? entity : null;
 			}
 			// Follow the hierarchy upwards to the root
 			return GetAllEntitiesOnPathToHierarchyRoot(entity).LastOrDefault();
