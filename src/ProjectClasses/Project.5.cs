@@ -492,6 +492,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
                 {
                     fieldsToInvestigate.AddRange(subTypeEntity.GetAllRelatedFieldElements().Select(v => new KeyValuePair<RelatedFieldElement, string>(v, string.Empty)));
                 }
+                HashSet<RelatedFieldElement> investigatedFields = new HashSet<RelatedFieldElement>();
                 while(fieldsToInvestigate.Count > 0)
                 {
                     KeyValuePair<RelatedFieldElement, string> toInvestigate = fieldsToInvestigate.First();
@@ -500,11 +501,13 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
                     
                     // remove field to investigate, is now reachable.
                     fieldsToInvestigate.Remove(toReturn);
+                    investigatedFields.Add(toReturn);
                     NormalRelationshipEdge relationship = (NormalRelationshipEdge)toReturn.Container;
                     string currentRelationshipName = relationship.RelationName + toInvestigate.Value;
 
                     var subEntity = relationship.InvolvedEntity1 == entity ? relationship.InvolvedEntity2 : relationship.InvolvedEntity1;
-                    var newFields = subEntity.GetAllRelatedFieldElements().Select(v => new KeyValuePair<RelatedFieldElement, string>(v, "+" + currentRelationshipName));
+                    var newFields = subEntity.GetAllRelatedFieldElements().Where(v => !investigatedFields.Contains(v) && !fieldsToInvestigate.ContainsKey(v))
+                        .Select(v => new KeyValuePair<RelatedFieldElement, string>(v, "+" + currentRelationshipName)).ToList();
                     fieldsToInvestigate.AddRange(newFields);
                 }
             }
