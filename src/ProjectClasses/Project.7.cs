@@ -375,8 +375,9 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
             if(!nameOnly && (groupName.Length > 0))
             {
                 string correctNameIgnored;
-                toReturn &= nameValidator.Validate(groupName, false, out correctNameIgnored);
-                if(!toReturn)
+                bool groupNameIsValid = nameValidator.Validate(groupName, false, out correctNameIgnored);
+                toReturn &= groupNameIsValid;
+                if(!groupNameIsValid)
                 {
                     errorText += "Group name: " + nameValidator.ValidationError;
                 }
