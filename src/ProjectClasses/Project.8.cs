@@ -352,7 +352,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
 																	.Where(relationship => relationship.IsTargetPerEntityCandidate && entitiesToConsider.Contains(relationship.EntityFkSide)).ToList();
 			// we now have a list of relationships we can use to construct a target per entity hierarchy. We first create a dictionary off this list with the 
 			// FK-side as keys. This is to speed up getting the right relationship in the topological sorted list of entities later on.
-			Dictionary<EntityDefinition, NormalRelationshipEdge> relationshipDictionary = relationships.ToDictionary(r=>r.EntityFkSide);
+			Dictionary<EntityDefinition, NormalRelationshipEdge> relationshipDictionary = relationships.GroupBy(r=>r.EntityFkSide).ToDictionary(g=>g.Key, g=>g.First());
 			DirectedGraph<EntityDefinition, DirectedEdge<EntityDefinition>> fromTargetSideHierarchies = new DirectedGraph<EntityDefinition, DirectedEdge<EntityDefinition>>();
 			foreach(NormalRelationshipEdge r in relationships)
 			{

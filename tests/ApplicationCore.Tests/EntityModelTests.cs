@@ -57,13 +57,19 @@ namespace SD.EldeRia.Pro.ApplicationCore.Tests
 			var relationship = new NormalRelationshipEdge(customer, person, EntityRelationshipType.OneToOne, "Person", "Customer", false);
 			project.AddRelationship(relationship);
 			relationship.AssignFkFieldToPkField(personId, customerId);
+			// a second candidate for the same subtype: the first one is used
+			var contact = project.AddNewEntity(string.Empty, "Contact");
+			var contactId = TestHelper.AddField(project, contact, "Id", "int", true);
+			var secondRelationship = new NormalRelationshipEdge(customer, contact, EntityRelationshipType.OneToOne, "Contact", "Customer", false);
+			project.AddRelationship(secondRelationship);
+			secondRelationship.AssignFkFieldToPkField(contactId, customerId);
 
-			project.ConstructTargetPerEntityHierarchiesForEntities(new[] { person, customer });
+			project.ConstructTargetPerEntityHierarchiesForEntities(new[] { person, customer, contact });
 
 			Assert.Same(person, customer.GetSuperType());
 			Assert.Equal(InheritanceHierarchyType.TargetPerEntity, customer.InheritanceType);
 			Assert.Equal(InheritanceHierarchyType.TargetPerEntity, person.InheritanceType);
-			Assert.Empty(project.EntityModel.Edges);
+			Assert.Same(secondRelationship, Assert.Single(project.EntityModel.Edges));
 		}
 
 
