@@ -213,7 +213,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
 		{
 			var store = CoreStateSingleton.GetInstance().LoadedCodeGenerationMetaDataStore;
 			var currentFramework = store.Frameworks.FindFirstByKey(TargetFrameworkName);
-			var platformsForFramework = store.Platforms.Where(p => currentFramework.SupportedPlatforms.Contains(p.Name));
+			var platformsForFramework = store.Platforms.Where(p => currentFramework != null && currentFramework.SupportedPlatforms.Contains(p.Name));
 			var defaultPlatformForFramework = platformsForFramework.FirstOrDefault(p => p.IsDefault) ?? platformsForFramework.FirstOrDefault();
 			if(defaultPlatformForFramework != null)
 			{
