@@ -91,9 +91,8 @@ namespace SD.EldeRia.Pro.ApplicationCore.Search
 		/// <param name="typeOfChange">Type of the change.</param>
 		private void MarkElementAsChanged(SearchQueryChangeType typeOfChange)
 		{
-			// The change is announced first, with the enum member's name as the property name, and
-			// only then are the side effects applied.
-			eventMulticaster.RaiseEvent(this, typeOfChange.ToString());
+			// The side effects are applied first, and only then is the change announced, with the
+			// enum member's name as the property name.
 			switch(typeOfChange)
 			{
 				case SearchQueryChangeType.LanguageType:
@@ -120,6 +119,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.Search
 			// Runs for every change, including a rename, so through the CompiledAssembly setter
 			// any change forces recompilation.
 			CompiledAssembly = null;
+			eventMulticaster.RaiseEvent(this, typeOfChange.ToString());
 		}
 
 

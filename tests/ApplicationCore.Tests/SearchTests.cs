@@ -85,13 +85,24 @@ namespace SD.EldeRia.Pro.ApplicationCore.Tests
 		public void ASavedQueryAnnouncesAChangedLanguageAndElementTypeUnderThePropertiesNames()
 		{
 			var query = new SearchQueryDefinition("Orders");
+			query.QueryText = "return null;";
 			var announced = new List<string>();
-			query.PropertyChanged += (s, e) => announced.Add(e.PropertyName);
+			string textSeenAtLanguageChange = null;
+			query.PropertyChanged += (s, e) =>
+				{
+					announced.Add(e.PropertyName);
+					if(e.PropertyName == "LanguageType")
+					{
+						textSeenAtLanguageChange = query.QueryText;
+					}
+				};
 
 			query.LanguageType = SearchQueryLanguageType.VBNet;
 			query.ElementType = SearchableElementType.Entity;
 
-			Assert.Equal(new[] { "LanguageType", "ElementType", "Description" }, announced);
+			Assert.Equal(new[] { "LanguageType", "Description", "ElementType" }, announced);
+			// the listener sees the text already cleared for the new language
+			Assert.Equal(string.Empty, textSeenAtLanguageChange);
 		}
 
 
