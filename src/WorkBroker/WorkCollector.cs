@@ -84,6 +84,10 @@ namespace SD.EldeRia.Pro.ApplicationCore.WorkBroker
 			while(_collectedWork.Count > 0)
 			{
 				WorkItemBase toPerform = _collectedWork.Dequeue();
+				if(toPerform.IsSingleton)
+				{
+					_workItemSingletonPerType.Remove(toPerform.GetType());
+				}
 				// set progress information
 				toPerform.SubTaskProgressInitHandler = SubTaskProgressInitHandler;
 				toPerform.SubTaskProgressTaskCompletedHandler = SubTaskProgressTaskCompletedHandler;

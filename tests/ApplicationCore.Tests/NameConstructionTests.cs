@@ -35,6 +35,11 @@ namespace SD.EldeRia.Pro.ApplicationCore.Tests
 			Assert.Equal(new[] { "Id", "CreditLimit", "Creditlimit1", "Zip" }, customer.Fields.Select(f => f.Name));
 			Assert.Equal(new[] { "Sales.Orderline", "Sales.OrderLine1", "Stock.Orderline" }, lines.Select(e => e.GroupName + "." + e.Name));
 			Assert.Equal(new[] { "Id", "CustomerId" }, order.Fields.Select(f => f.Name));
+
+			// a later change is collected and performed again
+			project.Properties.ForeignKeyFieldPattern = "{$RelatedFieldName}{$RelatedEntityName}";
+			collector.PerformWork(project);
+			Assert.Equal(new[] { "Id", "IdCustomer" }, order.Fields.Select(f => f.Name));
 		}
 	}
 }
