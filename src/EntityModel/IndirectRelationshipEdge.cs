@@ -267,7 +267,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.EntityModel
 		/// Handles the RelationEdgeChanged event in which an edge inside this instance had changed
 		/// </summary>
 		/// <param name="sender">The sender.</param>
-		/// <param name="e">The <see cref="BRINENOR.Tools.Algorithmia.GeneralDataStructures.EventArguments.ElementChangedEventArgs&lt;BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel.RelationshipEdgeChangeType, BRINENOR.EldeRia.Pro.ApplicationCore.EntityModel.RelationshipEdge&gt;"/> instance containing the event data.</param>
+		/// <param name="e">The <see cref="SD.Tools.Algorithmia.GeneralDataStructures.EventArguments.ElementChangedEventArgs&lt;SD.EldeRia.Pro.ApplicationCore.EntityModel.RelationshipEdgeChangeType, SD.EldeRia.Pro.ApplicationCore.EntityModel.RelationshipEdge&gt;"/> instance containing the event data.</param>
 		private void _relationships_RelationEdgeChanged(object sender, ElementChangedEventArgs<RelationshipEdgeChangeType, RelationshipEdge> e)
 		{
 			this.MarkElementAsChanged(RelationshipEdgeChangeType.InnerRelationship);

@@ -659,7 +659,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.EntityModel
 		/// </summary>
 		/// <typeparam name="T"></typeparam>
 		/// <param name="sender">The sender.</param>
-		/// <param name="e">The <see cref="BRINENOR.Tools.Algorithmia.GeneralDataStructures.EventArguments.MemberChangedEventArgs{TypeShortcutChangeType, T}"/> instance containing the event data.</param>
+		/// <param name="e">The <see cref="SD.Tools.Algorithmia.GeneralDataStructures.EventArguments.MemberChangedEventArgs{TypeShortcutChangeType, T}"/> instance containing the event data.</param>
 		private void _member_ValueChanged<T>(object sender, MemberChangedEventArgs<TypeShortcutChangeType, T> e)
 		{
 			// One generic handler serves both the string member and the Type member. The change
