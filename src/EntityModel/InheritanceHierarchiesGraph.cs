@@ -657,16 +657,16 @@ namespace SD.EldeRia.Pro.ApplicationCore.EntityModel
 		/// <param name="e">EventArgs instance.</param>
 		private void _inheritanceHierarchyView_IsEmpty(object sender, EventArgs e)
 		{
-			var attemptType = sender as InheritanceHierarchyView;
-			if(attemptType==null)
+			var emptyView = sender as InheritanceHierarchyView;
+			if(emptyView==null)
 			{
 				return;
 			}
-			attemptType.IsEmpty -= new EventHandler(_inheritanceHierarchyView_IsEmpty);
+			emptyView.IsEmpty -= new EventHandler(_inheritanceHierarchyView_IsEmpty);
 			// Mark as removed. 
-			attemptType.MarkAsRemoved();
+			emptyView.MarkAsRemoved();
 			// dispose the view so it no longer listens to events itself
-			attemptType.Dispose();
+			emptyView.Dispose();
 		}
 
 
