@@ -195,9 +195,9 @@ namespace SD.EldeRia.Pro.ApplicationCore.EntityModel
 		/// <returns>Sub-hierarchy view for the entity specified. If the entity specified isn't in a hierarchy, the returned view will be empty.</returns>
 		public SubHierarchyView GetSubHierarchyForEntity(EntityDefinition entity)
 		{
-			var target = new InheritanceHierarchiesFinder(this);
-			target.FindHierarchies();
-			return target.SubHierarchyPerEntity.GetValue(entity);
+			var finder = new InheritanceHierarchiesFinder(this);
+			finder.FindHierarchies();
+			return finder.SubHierarchyPerEntity.GetValue(entity);
 		}
 
 
@@ -208,10 +208,10 @@ namespace SD.EldeRia.Pro.ApplicationCore.EntityModel
 		/// <returns>All subtypes in the sub hierarchy for the entity specified. Can be empty.</returns>
 		public IEnumerable<EntityDefinition> GetAllSubtypesInSubHierarchyForEntity(EntityDefinition entity)
 		{
-			var target = new InheritanceHierarchiesFinder(this);
-			target.FindHierarchies();
+			var finder = new InheritanceHierarchiesFinder(this);
+			finder.FindHierarchies();
 			HashSet<EntityDefinition> toReturn;
-			target.SubtypesPerSupertypeInSubHierarchy.TryGetValue(entity, out toReturn);
+			finder.SubtypesPerSupertypeInSubHierarchy.TryGetValue(entity, out toReturn);
 			return toReturn ?? new HashSet<EntityDefinition>();
 		}
 
@@ -227,10 +227,10 @@ namespace SD.EldeRia.Pro.ApplicationCore.EntityModel
 			{
 				return new HashSet<EntityDefinition>();
 			}
-			var target = new InheritanceHierarchiesFinder(this);
-			target.FindHierarchies();
+			var finder = new InheritanceHierarchiesFinder(this);
+			finder.FindHierarchies();
 			HashSet<EntityDefinition> toReturn;
-			target.SubtypesPerSupertype.TryGetValue(entity, out toReturn);
+			finder.SubtypesPerSupertype.TryGetValue(entity, out toReturn);
 			return toReturn ?? new HashSet<EntityDefinition>();
 		}
 
