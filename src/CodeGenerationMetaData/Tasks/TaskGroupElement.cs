@@ -18,7 +18,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.CodeGenerationMetaData.Tasks
 		private List<string> _supportedPlatforms;
 		private List<string> _supportedTemplateGroups;
 		private List<string> _supportedFrameworks;
-		private readonly List<string> _dependences;
+		private readonly List<string> _dependencies;
 		private bool _requiresCleanCache;
 		private bool _isEnabled;
 		private readonly TaskGroupElementType _type;
@@ -42,7 +42,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.CodeGenerationMetaData.Tasks
 		{
 			_supportedPlatforms = new List<string>();
 			_supportedTemplateGroups = new List<string>();
-			_dependences = new List<string>();
+			_dependencies = new List<string>();
 			_supportedFrameworks = new List<string>();
 			Name = string.Empty;
 			Description = string.Empty;
@@ -126,7 +126,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.CodeGenerationMetaData.Tasks
 			tgClone.IsOptional = IsOptional;
 			tgClone.ForSpecificDatabase = ForSpecificDatabase;
 			tgClone.RequiresCleanCache = RequiresCleanCache;
-			tgClone.Dependencies.AddRange(_dependences);
+			tgClone.Dependencies.AddRange(_dependencies);
 		}
 
 
@@ -337,9 +337,9 @@ namespace SD.EldeRia.Pro.ApplicationCore.CodeGenerationMetaData.Tasks
 			get { return _isEnabled; }
 			set
 			{
-				bool hasChanged = _isEnabled;
+				bool oldValue = _isEnabled;
 				_isEnabled = value;
-				if(hasChanged != value)
+				if(oldValue != value)
 				{
 					OnChanged();
 				}
@@ -406,7 +406,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.CodeGenerationMetaData.Tasks
 		/// </summary>
 		public List<string> Dependencies
 		{
-			get { return _dependences; }
+			get { return _dependencies; }
 		}
 
 
@@ -419,9 +419,9 @@ namespace SD.EldeRia.Pro.ApplicationCore.CodeGenerationMetaData.Tasks
 			get { return _requiresCleanCache; }
 			set
 			{
-				bool hasChanged = _requiresCleanCache;
+				bool oldValue = _requiresCleanCache;
 				_requiresCleanCache = value;
-				if(hasChanged != value)
+				if(oldValue != value)
 				{
 					OnChanged();
 				}
@@ -451,9 +451,9 @@ namespace SD.EldeRia.Pro.ApplicationCore.CodeGenerationMetaData.Tasks
 			get { return _displayName.Length <= 0 ? Name : _displayName; }
 			set
 			{
-				var hasChanged = _displayName;
+				var oldValue = _displayName;
 				_displayName = value;
-				if(_displayName != hasChanged)
+				if(_displayName != oldValue)
 				{
 					OnChanged();
 				}
@@ -496,9 +496,9 @@ namespace SD.EldeRia.Pro.ApplicationCore.CodeGenerationMetaData.Tasks
 			get { return _forSpecificDatabase; }
 			set
 			{
-				var hasChanged = _forSpecificDatabase;
+				var oldValue = _forSpecificDatabase;
 				_forSpecificDatabase = value;
-				if(_forSpecificDatabase != hasChanged)
+				if(_forSpecificDatabase != oldValue)
 				{
 					OnChanged();
 				}
