@@ -661,18 +661,18 @@ namespace SD.EldeRia.Pro.ApplicationCore.Mapping
 					// collect all fields which are mapped to sequences in one mapping
 					foreach(EntityMapping mappingToTest in mappingsPerEntity)
 					{
-						bool testSetValid = false;
+						bool mismatchFound = false;
 						IEnumerable<MappableFieldWrapper> testSet = mappingToTest.GetAllMappableFieldsWhichContainASequence();
 						foreach(EntityMapping mappingInList in mappingSet.Where(m => m != mappingToTest))
 						{
 							if(!mappingInList.GetAllMappableFieldsWhichContainASequence().SetEqual(testSet))
 							{
 								entitiesWithIllegalDbInformation.Add(mappingsPerEntity.Key);
-								testSetValid = true;
+								mismatchFound = true;
 								break;
 							}
 						}
-						if(testSetValid)
+						if(mismatchFound)
 						{
 							break;
 						}
