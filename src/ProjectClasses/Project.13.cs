@@ -259,7 +259,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
 			bool fkSideIsNullable = true;
 			foreach(IIdentifyingField pkField in relationship.EntityPkSide.IdentifyingFields)
 			{
-				FieldMapping typeConverterToUse = pkEntityMapping.GetFieldMappingOfField(pkField);
+				FieldMapping pkFieldMapping = pkEntityMapping.GetFieldMappingOfField(pkField);
 				// 1. Retrieve the mapped target of the pkfield and the fk constraint:
 				IProjectElementFieldMapTargetElement pkFieldTarget = pkEntityMapping.GetMappedTargetOfField(pkField);
 				DBForeignKeyConstraint fkConstraint = dbRelationship.FkConstraint;
@@ -276,11 +276,11 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
 					// the other field with the same converter as well. We don't set the ConverterClassName property, merely
 					// the already loaded converter. The mapping Serialization class will create a class name for this converter
 					// and output it as the ConverterClassName attribute (by saving the whole project)
-					if(typeConverterToUse.TypeConverterToUse != null)
+					if(pkFieldMapping.TypeConverterToUse != null)
 					{
 						// Only if the pk side field has a converter to use, set the converter of the pk field in use in the fk field in use.
 						FieldMapping fkFieldMapping = fkEntityMapping.GetFieldMappingOfField(mappableField);
-						fkFieldMapping.TypeConverterToUse = typeConverterToUse.TypeConverterToUse;
+						fkFieldMapping.TypeConverterToUse = pkFieldMapping.TypeConverterToUse;
 					}
 					relationship.AssignFkFieldToPkField(pkField, mappableField);
 				}
@@ -384,7 +384,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
 			// Remove entity as subtype
 			RemoveEntityAsSubtype(subType);
 			// Fetch a possible existing one to one relationship between the two entities.
-			NormalRelationshipEdge targetPerEntity = this.GetPkPkRelationshipBetweenSuperAndSubType(subType, newSuperType);
+			NormalRelationshipEdge pkPkRelationship = this.GetPkPkRelationshipBetweenSuperAndSubType(subType, newSuperType);
 
 			// get existing inheritance types.
 			if(newSuperType.InheritanceType == InheritanceHierarchyType.None)
@@ -397,12 +397,12 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
 			}
 
 			this.InheritanceHierarchies.Add(new InheritanceEdge(subType, newSuperType));
-			if(targetPerEntity != null)
+			if(pkPkRelationship != null)
 			{
-				this.EntityModel.UpdateFkSideFieldsInFieldRelationships(targetPerEntity);
-				this.EntityModel.Remove(targetPerEntity);
+				this.EntityModel.UpdateFkSideFieldsInFieldRelationships(pkPkRelationship);
+				this.EntityModel.Remove(pkPkRelationship);
 			}
-			subType.FinalizeSupertypeSwitch(targetPerEntity);
+			subType.FinalizeSupertypeSwitch(pkPkRelationship);
 		}
 
 
