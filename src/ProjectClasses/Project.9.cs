@@ -66,9 +66,9 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
 			Dictionary<RelationshipEdge, Pair<string, string>> toReturn = new Dictionary<RelationshipEdge, Pair<string, string>>();
 			foreach(var edge in this.EntityModel.Edges)
 			{
-				string gn, gm;
-				ApplicationUtils.CreateNavigatorNames(edge, this.Properties, out gn, out gm);
-				toReturn.Add(edge, new Pair<string, string>(gn, gm));
+				string startNavigatorName, endNavigatorName;
+				ApplicationUtils.CreateNavigatorNames(edge, this.Properties, out startNavigatorName, out endNavigatorName);
+				toReturn.Add(edge, new Pair<string, string>(startNavigatorName, endNavigatorName));
 			}
 			return toReturn;
 		}
