@@ -481,10 +481,10 @@ namespace SD.EldeRia.Pro.ApplicationCore.CodeGenerationMetaData.Tasks
 		{
 			foreach(TaskGroupPresetElement taskGroupElement in toApply.TaskPresets)
 			{
-				TaskGroupElement runnableElqement = Preset.CreateRunnableElement(taskGroupElement, this, platformName, templateGroupName, frameworkName);
-				if(runnableElqement != null)
+				TaskGroupElement runnableElement = Preset.CreateRunnableElement(taskGroupElement, this, platformName, templateGroupName, frameworkName);
+				if(runnableElement != null)
 				{
-					container.Add(runnableElqement);
+					container.Add(runnableElement);
 				}
 			}
 			container.IsChanged = false;
