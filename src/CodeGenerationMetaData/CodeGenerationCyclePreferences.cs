@@ -133,19 +133,19 @@ namespace SD.EldeRia.Pro.ApplicationCore.CodeGenerationMetaData
 		/// </returns>
 		public override bool Equals(object obj)
 		{
-			CodeGenerationCyclePreferences oge = obj as CodeGenerationCyclePreferences;
-			if(oge == null)
+			CodeGenerationCyclePreferences other = obj as CodeGenerationCyclePreferences;
+			if(other == null)
 			{
 				return false;
 			}
-			return this.DestinationRootFolder == oge.DestinationRootFolder && 
-				this.LanguageName == oge.LanguageName &&
-				this.PlatformName == oge.PlatformName &&
-				this.PresetName == oge.PresetName &&
-				this.FrameworkName == oge.FrameworkName &&
-				this.RootNamespace == oge.RootNamespace && 
-				this.TemplateBindings != null && oge.TemplateBindings != null &&
-				this.TemplateBindings.SequenceEqual(oge.TemplateBindings);
+			return this.DestinationRootFolder == other.DestinationRootFolder && 
+				this.LanguageName == other.LanguageName &&
+				this.PlatformName == other.PlatformName &&
+				this.PresetName == other.PresetName &&
+				this.FrameworkName == other.FrameworkName &&
+				this.RootNamespace == other.RootNamespace && 
+				this.TemplateBindings != null && other.TemplateBindings != null &&
+				this.TemplateBindings.SequenceEqual(other.TemplateBindings);
 		}
 
 		/// <summary>
