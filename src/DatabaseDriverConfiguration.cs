@@ -110,40 +110,40 @@ namespace SD.EldeRia.Pro.ApplicationCore
 			this.NameLengthLimit = 0;
 
 			XmlNode node=driverConfigDOM.SelectSingleNode("/databaseDriver");
-			XmlNode feed=node.SelectSingleNode("shortName");
-			this.ShortName=feed.InnerText;
+			XmlNode valueNode=node.SelectSingleNode("shortName");
+			this.ShortName=valueNode.InnerText;
 
-			feed=node.SelectSingleNode("name");
-			this.Name=feed.InnerText;
+			valueNode=node.SelectSingleNode("name");
+			this.Name=valueNode.InnerText;
 
-			feed=node.SelectSingleNode("databaseName");
-			this.DatabaseName=feed.InnerText;
+			valueNode=node.SelectSingleNode("databaseName");
+			this.DatabaseName=valueNode.InnerText;
 
-			feed=node.SelectSingleNode("databaseShortName");
-			this.DatabaseShortName=feed.InnerText;
+			valueNode=node.SelectSingleNode("databaseShortName");
+			this.DatabaseShortName=valueNode.InnerText;
 
-			feed=node.SelectSingleNode("assemblyFilename");
-			this.AssemblyFilename=feed.InnerText;
+			valueNode=node.SelectSingleNode("assemblyFilename");
+			this.AssemblyFilename=valueNode.InnerText;
 
-			feed=node.SelectSingleNode("namespace");
-			this.Namespace=feed.InnerText;
+			valueNode=node.SelectSingleNode("namespace");
+			this.Namespace=valueNode.InnerText;
 
-			feed=node.SelectSingleNode("className");
-			this.ClassName=feed.InnerText;
+			valueNode=node.SelectSingleNode("className");
+			this.ClassName=valueNode.InnerText;
 
-			feed=node.SelectSingleNode("driverID");
-			this.DriverID=feed.InnerText;
+			valueNode=node.SelectSingleNode("driverID");
+			this.DriverID=valueNode.InnerText;
 
-			feed=node.SelectSingleNode("dynamicQueryEngineNamespace");
-			this.DynamicQueryEngineNamespace = feed.InnerText;
+			valueNode=node.SelectSingleNode("dynamicQueryEngineNamespace");
+			this.DynamicQueryEngineNamespace = valueNode.InnerText;
 
-			feed = node.SelectSingleNode("caseSensitiveElementNames");
-			this.CaseSensitiveElementNames = XmlConvert.ToBoolean(feed.InnerText);
+			valueNode = node.SelectSingleNode("caseSensitiveElementNames");
+			this.CaseSensitiveElementNames = XmlConvert.ToBoolean(valueNode.InnerText);
 
-			feed=node.SelectSingleNode("nameLengthLimit");
-			if(feed!=null)
+			valueNode=node.SelectSingleNode("nameLengthLimit");
+			if(valueNode!=null)
 			{
-				this.NameLengthLimit = XmlConvert.ToInt32(feed.InnerText);
+				this.NameLengthLimit = XmlConvert.ToInt32(valueNode.InnerText);
 			}
 		}
 		#endregion
