@@ -169,16 +169,16 @@ namespace SD.EldeRia.Pro.ApplicationCore.EntityModel
 			{
 				return new List<EntityDefinition>();
 			}
-			var sorter = new DirectedGraph<EntityDefinition, InheritanceEdge>();
+			var inheritanceGraph = new DirectedGraph<EntityDefinition, InheritanceEdge>();
 			foreach(var edge in _containingProject.InheritanceHierarchies.Edges)
 			{
-				sorter.Add(edge);
+				inheritanceGraph.Add(edge);
 			}
 			foreach(var entity in this.Vertices)
 			{
-				sorter.Add(entity);
+				inheritanceGraph.Add(entity);
 			}
-			var ts = new TopologicalSorter<EntityDefinition, InheritanceEdge>(sorter);
+			var ts = new TopologicalSorter<EntityDefinition, InheritanceEdge>(inheritanceGraph);
 			ts.Sort();
 			return ts.SortResults;
 		}
@@ -190,17 +190,17 @@ namespace SD.EldeRia.Pro.ApplicationCore.EntityModel
 		/// <returns>A topological sorted list of entities</returns>
 		public IEnumerable<EntityDefinition> GetEntitiesTopologicalSortedBasedOnNormalRelationships()
 		{
-			var sorter = new DirectedGraph<EntityDefinition, DirectedEdge<EntityDefinition>>();
+			var dependencyGraph = new DirectedGraph<EntityDefinition, DirectedEdge<EntityDefinition>>();
 			foreach(var r in this.Edges.OfType<NormalRelationshipEdge>())
 			{
-				sorter.Add(new DirectedEdge<EntityDefinition>(r.EntityFkSide, r.EntityPkSide));
+				dependencyGraph.Add(new DirectedEdge<EntityDefinition>(r.EntityFkSide, r.EntityPkSide));
 			}
 
 			foreach(var entity in this.Vertices)
 			{
-				sorter.Add(entity);
+				dependencyGraph.Add(entity);
 			}
-			var ts = new TopologicalSorter<EntityDefinition, DirectedEdge<EntityDefinition>>(sorter, true)
+			var ts = new TopologicalSorter<EntityDefinition, DirectedEdge<EntityDefinition>>(dependencyGraph, true)
 					 {
 						 SeeCycleCreatingEdgesAsNonExistend = true
 					 };
@@ -226,7 +226,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.EntityModel
 			}
 
 			// check for selfreferencing relationships and check for cyclic graph
-			var graphSorter = new DirectedGraph<EntityDefinition, DirectedEdge<EntityDefinition>>(false);
+			var dependencyGraph = new DirectedGraph<EntityDefinition, DirectedEdge<EntityDefinition>>(false);
 			var selfRefEntities = new List<EntityDefinition>();
 			var edgeCasts = this.Edges.Where(e => e.RelationshipType != EntityRelationshipType.ManyToMany);
 			foreach(NormalRelationshipEdge rel in edgeCasts)
@@ -239,13 +239,13 @@ namespace SD.EldeRia.Pro.ApplicationCore.EntityModel
 				}
 				
 				// add the inverted edge, so there are no cycles across all edges. (cycles in this graph indicate recursion)
-				graphSorter.Add(new DirectedEdge<EntityDefinition>(rel.EntityFkSide, rel.EntityPkSide));
+				dependencyGraph.Add(new DirectedEdge<EntityDefinition>(rel.EntityFkSide, rel.EntityPkSide));
 			}
 
 			// cycle check done via toposort.
 			try
 			{
-				var ts = new TopologicalSorter<EntityDefinition, DirectedEdge<EntityDefinition>>(graphSorter);
+				var ts = new TopologicalSorter<EntityDefinition, DirectedEdge<EntityDefinition>>(dependencyGraph);
 				ts.Sort();
 			}
 			catch(InvalidOperationException cycleException)
