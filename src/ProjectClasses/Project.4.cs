@@ -181,10 +181,10 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
             }
 
             var driver = CoreStateSingleton.GetInstance().GetDriverInstanceFromCache(driverID, false);
-            var supportedWhereClaueTypes = false;
+            var supportsRowValueConstructorsAndInValues = false;
             if(driver != null)
             {
-                supportedWhereClaueTypes = driver.RdbmsFunctionalityAspects.Contains(RdbmsFunctionalityAspect.RowValueConstructors)
+                supportsRowValueConstructorsAndInValues = driver.RdbmsFunctionalityAspects.Contains(RdbmsFunctionalityAspect.RowValueConstructors)
                     && driver.RdbmsFunctionalityAspects.Contains(RdbmsFunctionalityAspect.InValues);
             }                        
             var setGroupNameAfterSchemaName = this.Properties.SetGroupNameAfterSchemaName;
@@ -213,7 +213,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
                 toReturn.Add(new RawEntityDefinition(targetToMap, 
                                                      sqlSchemaName, 
                                                      uniqueModelElementName, 
-                                                     supportedWhereClaueTypes, 
+                                                     supportsRowValueConstructorsAndInValues, 
                                                      toReturn, 
                                                      this, 
                                                      mappedTargets.Contains(targetToMap), 
