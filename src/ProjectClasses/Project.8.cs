@@ -104,9 +104,9 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
         public TvfCallDefinition CreateNewTvfCallDefinition(string groupName, string tvfCallName, string returnElementName)
         {
             string[] returnElementNameSplit = (returnElementName??string.Empty).Split('.');
-            GroupableModelElement mapTo = this.FindGroupableModelElement(returnElementNameSplit.Length==1 ? string.Empty : returnElementNameSplit[0],
+            GroupableModelElement returnElement = this.FindGroupableModelElement(returnElementNameSplit.Length==1 ? string.Empty : returnElementNameSplit[0],
                                                                          returnElementNameSplit.Length == 1 ? returnElementNameSplit[0] : returnElementNameSplit[1]);
-            return this.CreateNewTvfCallDefinition(groupName, tvfCallName, mapTo);
+            return this.CreateNewTvfCallDefinition(groupName, tvfCallName, returnElement);
         }
 
 
