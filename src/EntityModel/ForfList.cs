@@ -122,17 +122,17 @@ namespace SD.EldeRia.Pro.ApplicationCore.EntityModel
 				reader.PrepareReaderForFirstRead();
 				// get a reader which is scoped to the sub-tree of the current node of the reader, so
 				// it won't read-past it.
-				using(var subTreereader = reader.GetSubtreeReader())
+				using(var subtreeReader = reader.GetSubtreeReader())
 				{
 					// Each child element becomes a bucket, not a field, so Count is unchanged when
 					// this method returns; the buckets are turned into model data later in the
 					// project load.
-					while(subTreereader.ReadNext())
+					while(subtreeReader.ReadNext())
 					{
 						// deserialize the bucket of this element. This bucket contains the existing data to set
 						// after all data is read. Based on the read data, we know what type of Forf to deserialize.
 						var bucket = new ForfReadXmlBucket(containingElement);
-						bucket.DeserializeFromReader(subTreereader);
+						bucket.DeserializeFromReader(subtreeReader);
 						// all succeeded: store bucket so we can enrich the model with it during the entire model loading process
 						containingProject.DeserializationTempData.ForfReadXmlBuckets.Add(bucket);
 					}
