@@ -19,7 +19,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
 	/// </summary>
 	public partial class Project : ISerializableToXml, IOutputSettingValuesTarget
 	{
-		#region newly added after a piece of functionality was moved / private
+		#region Meta-data production from model and mappings / private
 
 		/// <summary>
 		/// Marks the invalid FK based and UC based constrains for deletion for all mapped target elements
@@ -86,9 +86,9 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
 					}
 
 					// get all field mappings which use a field of a custom type
-					IEnumerable<FieldMapping> fieldMappingsWithCustomTypeShorcut = mappedEntity.FieldMappings.Where(fm => customTypeShortcuts.Contains(fm.MappedFieldInstance.FieldType));
+					IEnumerable<FieldMapping> fieldMappingsWithCustomTypeShortcut = mappedEntity.FieldMappings.Where(fm => customTypeShortcuts.Contains(fm.MappedFieldInstance.FieldType));
 					List<Pair<IProjectElementFieldMapTargetElement, TypeShortcutDefaultValue>> mappingPairs = new List<Pair<IProjectElementFieldMapTargetElement, TypeShortcutDefaultValue>>();
-					foreach(FieldMapping fieldMapping in fieldMappingsWithCustomTypeShorcut)
+					foreach(FieldMapping fieldMapping in fieldMappingsWithCustomTypeShortcut)
 					{
 						TypeShortcut tcs = fieldMapping.MappedFieldInstance.FieldType as TypeShortcut;
 						if(tcs != null && customTypeShortcuts.Contains(tcs))
