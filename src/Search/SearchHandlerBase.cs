@@ -482,8 +482,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.Search
 			// the dll's into the dom. Also add any language specific additions from the custom language class.
 			parameters.CompilerOptions = "/t:library" + this.GetAdditionalCompilerOptions();
 
-			CompilerResults returnValue = provider.CompileAssemblyFromSource(parameters, new[] { queryText });
-			return returnValue;
+			return provider.CompileAssemblyFromSource(parameters, new[] { queryText });
 		}
 
 
