@@ -67,11 +67,11 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses {
 			this.RelationshipRemoved.RaiseEvent(this, new ProjectElementAddedRemovedEventArgs<RelationshipEdge>(e.InvolvedElement, false));
 			if(!e.InvolvedElement.StartVertex.SuppressEvents)
 			{
-				this.EntityDefinitionChanged.RaiseEvent(e.InvolvedElement.StartVertex, new ElementChangedEventArgs<GroupableModelElementChangeType, GroupableModelElement>(GroupableModelElementChangeType.Relationships, (GroupableModelElement)e.InvolvedElement.StartVertex));
+				this.EntityDefinitionChanged.RaiseEvent(e.InvolvedElement.StartVertex, new ElementChangedEventArgs<GroupableModelElementChangeType, GroupableModelElement>(GroupableModelElementChangeType.Relationships, e.InvolvedElement.StartVertex));
 			}
 			if(!e.InvolvedElement.EndVertex.SuppressEvents)
 			{
-				this.EntityDefinitionChanged.RaiseEvent(e.InvolvedElement.EndVertex, new ElementChangedEventArgs<GroupableModelElementChangeType, GroupableModelElement>(GroupableModelElementChangeType.Relationships, (GroupableModelElement)e.InvolvedElement.EndVertex));
+				this.EntityDefinitionChanged.RaiseEvent(e.InvolvedElement.EndVertex, new ElementChangedEventArgs<GroupableModelElementChangeType, GroupableModelElement>(GroupableModelElementChangeType.Relationships, e.InvolvedElement.EndVertex));
 			}
 		}
 
@@ -87,11 +87,11 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses {
 			this.RelationshipAdded.RaiseEvent(this, new ProjectElementAddedRemovedEventArgs<RelationshipEdge>(e.InvolvedElement, true));
 			if(!e.InvolvedElement.StartVertex.SuppressEvents)
 			{
-				this.EntityDefinitionChanged.RaiseEvent(e.InvolvedElement.StartVertex, new ElementChangedEventArgs<GroupableModelElementChangeType, GroupableModelElement>(GroupableModelElementChangeType.Relationships, (GroupableModelElement)e.InvolvedElement.StartVertex));
+				this.EntityDefinitionChanged.RaiseEvent(e.InvolvedElement.StartVertex, new ElementChangedEventArgs<GroupableModelElementChangeType, GroupableModelElement>(GroupableModelElementChangeType.Relationships, e.InvolvedElement.StartVertex));
 			}
 			if(!e.InvolvedElement.EndVertex.SuppressEvents)
 			{
-				this.EntityDefinitionChanged.RaiseEvent(e.InvolvedElement.EndVertex, new ElementChangedEventArgs<GroupableModelElementChangeType, GroupableModelElement>(GroupableModelElementChangeType.Relationships, (GroupableModelElement)e.InvolvedElement.EndVertex));
+				this.EntityDefinitionChanged.RaiseEvent(e.InvolvedElement.EndVertex, new ElementChangedEventArgs<GroupableModelElementChangeType, GroupableModelElement>(GroupableModelElementChangeType.Relationships, e.InvolvedElement.EndVertex));
 			}
 		}
 
@@ -129,8 +129,8 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses {
 				}
 			}
 
-			this.EntityDefinitionChanged.RaiseEvent(e.InvolvedElement.StartVertex, new ElementChangedEventArgs<GroupableModelElementChangeType, GroupableModelElement>(GroupableModelElementChangeType.Relationships, (GroupableModelElement)e.InvolvedElement.StartVertex));
-			this.EntityDefinitionChanged.RaiseEvent(e.InvolvedElement.EndVertex, new ElementChangedEventArgs<GroupableModelElementChangeType, GroupableModelElement>(GroupableModelElementChangeType.Relationships, (GroupableModelElement)e.InvolvedElement.EndVertex));
+			this.EntityDefinitionChanged.RaiseEvent(e.InvolvedElement.StartVertex, new ElementChangedEventArgs<GroupableModelElementChangeType, GroupableModelElement>(GroupableModelElementChangeType.Relationships, e.InvolvedElement.StartVertex));
+			this.EntityDefinitionChanged.RaiseEvent(e.InvolvedElement.EndVertex, new ElementChangedEventArgs<GroupableModelElementChangeType, GroupableModelElement>(GroupableModelElementChangeType.Relationships, e.InvolvedElement.EndVertex));
 		}
 
 
@@ -166,7 +166,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses {
 		private void InheritanceHierarchies_VertexRemoved(object sender, GraphChangeEventArgs<EntityDefinition> e)
 		{
 			this._controlledProject.IsChanged=true;
-			this.EntityDefinitionChanged.RaiseEvent(e.InvolvedElement, new ElementChangedEventArgs<GroupableModelElementChangeType, GroupableModelElement>(GroupableModelElementChangeType.InheritanceHierarchy, (GroupableModelElement)e.InvolvedElement));
+			this.EntityDefinitionChanged.RaiseEvent(e.InvolvedElement, new ElementChangedEventArgs<GroupableModelElementChangeType, GroupableModelElement>(GroupableModelElementChangeType.InheritanceHierarchy, e.InvolvedElement));
 		}
 
 
@@ -178,7 +178,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses {
 		private void InheritanceHierarchies_VertexAdded(object sender, GraphChangeEventArgs<EntityDefinition> e)
 		{
 			this._controlledProject.IsChanged=true;
-			this.EntityDefinitionChanged.RaiseEvent(e.InvolvedElement, new ElementChangedEventArgs<GroupableModelElementChangeType, GroupableModelElement>(GroupableModelElementChangeType.InheritanceHierarchy, (GroupableModelElement)e.InvolvedElement));
+			this.EntityDefinitionChanged.RaiseEvent(e.InvolvedElement, new ElementChangedEventArgs<GroupableModelElementChangeType, GroupableModelElement>(GroupableModelElementChangeType.InheritanceHierarchy, e.InvolvedElement));
 		}
 
 
