@@ -399,8 +399,8 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
 		internal Dictionary<InheritanceEdge, DBForeignKeyConstraint> RetrieveInheritanceEdgesToMetaDataElementPairs(string driverID)
 		{
 			var toReturn = new Dictionary<InheritanceEdge, DBForeignKeyConstraint>();
-			var inheritanceEdges = InheritanceHierarchies.Edges.Where(e => ((InheritanceEdge)e).StartVertex.InheritanceType == InheritanceHierarchyType.TargetPerEntity &&
-																			((InheritanceEdge)e).EndVertex.InheritanceType == InheritanceHierarchyType.TargetPerEntity);
+			var inheritanceEdges = InheritanceHierarchies.Edges.Where(e => e.StartVertex.InheritanceType == InheritanceHierarchyType.TargetPerEntity &&
+																			e.EndVertex.InheritanceType == InheritanceHierarchyType.TargetPerEntity);
 			foreach(var edge in inheritanceEdges)
 			{
 				var fieldPairs = GetFieldPairsForInheritanceEdge(edge, driverID);
