@@ -194,7 +194,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
 		{
 			if(Properties.TargetPerEntityEdgesRequireBackingFkConstraint)
 			{
-				var edges = InheritanceHierarchies.Edges.Where(e => ((Edge<EntityDefinition>)e).StartVertex.InheritanceType == InheritanceHierarchyType.TargetPerEntity && ((Edge<EntityDefinition>)e).EndVertex.InheritanceType == InheritanceHierarchyType.TargetPerEntity);
+				var edges = InheritanceHierarchies.Edges.Where(e => e.StartVertex.InheritanceType == InheritanceHierarchyType.TargetPerEntity && e.EndVertex.InheritanceType == InheritanceHierarchyType.TargetPerEntity);
 				foreach(InheritanceEdge edge in edges)
 				{
 					ProduceFkConstraintsForInheritanceEdge(edge, modelBasedForeignKeyConstraints);
@@ -282,14 +282,14 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
 				{
 					continue;
 				}
-				IProjectElementFieldMapTargetElement fkTargetField = fkSideMappedFields.GetValue((IFieldElementCore)fkFieldInRelation);
+				IProjectElementFieldMapTargetElement fkTargetField = fkSideMappedFields.GetValue(fkFieldInRelation);
 				if(fkTargetField == null)
 				{
 					continue;
 				}
 				IIdentifyingField pkFieldInRelation = fieldRelationship.PkField;
 				// get the target field for the pk field mapped into the current driver.
-				IProjectElementFieldMapTargetElement pkTargetField = pkSideMappedFields.GetValue((IFieldElementCore)pkFieldInRelation);
+				IProjectElementFieldMapTargetElement pkTargetField = pkSideMappedFields.GetValue(pkFieldInRelation);
 				if(pkTargetField == null)
 				{
 					continue;
