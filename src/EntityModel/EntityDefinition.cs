@@ -746,7 +746,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.EntityModel
 		protected internal override void CreateValidators(Project containingProject)
 		{
 			base.CreateValidators(containingProject);
-			_fieldsMappedOntoRelatedFields.NameValidatorToUse = new FieldNameValidator((GroupableModelElement)this, containingProject);
+			_fieldsMappedOntoRelatedFields.NameValidatorToUse = new FieldNameValidator(this, containingProject);
 		}
 
 
