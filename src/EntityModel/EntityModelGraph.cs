@@ -486,7 +486,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.EntityModel
 				List<IndirectRelationshipEdge> allIndirectRelationEdgesContainingThisEdge = FindIndirectEdgesContainingRemovedEdge((NormalRelationshipEdge)edgeRemoved);
 				foreach(var edge in allIndirectRelationEdgesContainingThisEdge)
 				{
-					base.Remove((RelationshipEdge)edge);
+					base.Remove(edge);
 				}
 			}
 		}
