@@ -19,7 +19,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
 	/// </summary>
 	public partial class Project : ISerializableToXml, IOutputSettingValuesTarget
 	{
-		#region newly added after a piece of functionality was moved / private
+		#region Meta-data production from model and mappings / private
 
 		/// <summary>
 		/// Marks the invalid FK based and UC based constrains for deletion for all mapped target elements
@@ -86,9 +86,9 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
 					}
 
 					// get all field mappings which use a field of a custom type
-					IEnumerable<FieldMapping> fieldMappingsWithCustomTypeShorcut = mappedEntity.FieldMappings.Where(fm => customTypeShortcuts.Contains(fm.MappedFieldInstance.FieldType));
+					IEnumerable<FieldMapping> fieldMappingsWithCustomTypeShortcut = mappedEntity.FieldMappings.Where(fm => customTypeShortcuts.Contains(fm.MappedFieldInstance.FieldType));
 					List<Pair<IProjectElementFieldMapTargetElement, TypeShortcutDefaultValue>> mappingPairs = new List<Pair<IProjectElementFieldMapTargetElement, TypeShortcutDefaultValue>>();
-					foreach(FieldMapping fieldMapping in fieldMappingsWithCustomTypeShorcut)
+					foreach(FieldMapping fieldMapping in fieldMappingsWithCustomTypeShortcut)
 					{
 						TypeShortcut tcs = fieldMapping.MappedFieldInstance.FieldType as TypeShortcut;
 						if(tcs != null && customTypeShortcuts.Contains(tcs))
@@ -194,7 +194,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
 		{
 			if(Properties.TargetPerEntityEdgesRequireBackingFkConstraint)
 			{
-				var edges = InheritanceHierarchies.Edges.Where(e => ((Edge<EntityDefinition>)e).StartVertex.InheritanceType == InheritanceHierarchyType.TargetPerEntity && ((Edge<EntityDefinition>)e).EndVertex.InheritanceType == InheritanceHierarchyType.TargetPerEntity);
+				var edges = InheritanceHierarchies.Edges.Where(e => e.StartVertex.InheritanceType == InheritanceHierarchyType.TargetPerEntity && e.EndVertex.InheritanceType == InheritanceHierarchyType.TargetPerEntity);
 				foreach(InheritanceEdge edge in edges)
 				{
 					ProduceFkConstraintsForInheritanceEdge(edge, modelBasedForeignKeyConstraints);
@@ -282,14 +282,14 @@ namespace SD.EldeRia.Pro.ApplicationCore.ProjectClasses
 				{
 					continue;
 				}
-				IProjectElementFieldMapTargetElement fkTargetField = fkSideMappedFields.GetValue((IFieldElementCore)fkFieldInRelation);
+				IProjectElementFieldMapTargetElement fkTargetField = fkSideMappedFields.GetValue(fkFieldInRelation);
 				if(fkTargetField == null)
 				{
 					continue;
 				}
 				IIdentifyingField pkFieldInRelation = fieldRelationship.PkField;
 				// get the target field for the pk field mapped into the current driver.
-				IProjectElementFieldMapTargetElement pkTargetField = pkSideMappedFields.GetValue((IFieldElementCore)pkFieldInRelation);
+				IProjectElementFieldMapTargetElement pkTargetField = pkSideMappedFields.GetValue(pkFieldInRelation);
 				if(pkTargetField == null)
 				{
 					continue;
