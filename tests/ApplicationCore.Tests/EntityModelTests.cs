@@ -91,12 +91,19 @@ namespace SD.EldeRia.Pro.ApplicationCore.Tests
 				{
 					new Pair<string, SettingRule>("Col(\"{$GroupName}/{$ContainingElementName}/{$Name}\")", null)
 				});
-			Assert.Same(relationship, Assert.Single(typedList.Edges).RepresentedRelationship);
+			var edge = Assert.Single(typedList.Edges);
+			Assert.Same(relationship, edge.RepresentedRelationship);
+			// each alias joins on its own entity's fields
+			Assert.Same(edge.StartVertex.AliassedEntity, Assert.Single(edge.GetRelationshipFieldsFromStartEntityAlias()).ContainingElement);
+			Assert.Same(edge.EndVertex.AliassedEntity, Assert.Single(edge.GetRelationshipFieldsFromEndEntityAlias()).ContainingElement);
 			var filename = Path.Combine(Path.GetTempPath(), "TypedList" + Guid.NewGuid().ToString("N") + ".xml");
 			project.Properties.ProjectLocationPathFilename = filename;
 
 			Assert.True(project.Save());
 			var loaded = Project.Load(filename);
+			// a relationship the project doesn't hold is left out of the loaded list
+			File.WriteAllText(filename, File.ReadAllText(filename).Replace("<Relationship Name=\"", "<Relationship Name=\"Gone"));
+			Assert.Empty(Assert.Single(Project.Load(filename).TypedLists).Edges);
 			File.Delete(filename);
 
 			var loadedList = Assert.Single(loaded.TypedLists);

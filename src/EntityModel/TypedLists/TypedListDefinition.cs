@@ -1063,8 +1063,11 @@ namespace SD.EldeRia.Pro.ApplicationCore.EntityModel.TypedLists
 							WarningMessage m = new WarningMessage("TypedListDefinition.DeserializeFromReader", "DZ0010", false, "Entity with textual representation '{0}' wasn't found in the TypedList. Relationship '{1}' was ignored.", endNodeAlias, relName);
 							MessageManagerSingleton.GetInstance().DispatchMessage(m);
 						}
-						// always add, as otherwise we can't continue.
-						base.Add(new TypedListRelationshipEdge(startAlias, endAlias, normalRel, joinHint, startIsStartVertex));
+						// added only when all three were found; otherwise it's ignored, as the warnings say.
+						if((normalRel != null) && (startAlias != null) && (endAlias != null))
+						{
+							base.Add(new TypedListRelationshipEdge(startAlias, endAlias, normalRel, joinHint, startIsStartVertex));
+						}
 					}
 					catch(Exception ex)
 					{

@@ -239,17 +239,17 @@ namespace SD.EldeRia.Pro.ApplicationCore.EntityModel.TypedLists
 						   select pkField;
 			var fkFields = from IFieldElementCore fkField in this.RepresentedRelationship.GetFkFieldsFromFkSide() 
 						   select fkField;
-			// The result is the FK side's fields when the two flags are equal (both true or both
-			// false) and the PK side's fields otherwise. For example, an edge in the
-			// relationship's direction whose start entity is the PK side returns the FK fields.
+			// The result is the PK side's fields when the two flags are equal (both true or both
+			// false) and the FK side's fields otherwise. For example, an edge in the
+			// relationship's direction whose start entity is the PK side returns the PK fields.
 			if(this.StartVertexIsRelationshipStartVertex)
 			{
-				return this.RepresentedRelationship.StartEntityIsPkSide ? fkFields : pkFields;
+				return this.RepresentedRelationship.StartEntityIsPkSide ? pkFields : fkFields;
 			}
 			else
 			{
 				// opposite
-				return this.RepresentedRelationship.StartEntityIsPkSide ? pkFields : fkFields;
+				return this.RepresentedRelationship.StartEntityIsPkSide ? fkFields : pkFields;
 			}
 		}
 
@@ -266,16 +266,16 @@ namespace SD.EldeRia.Pro.ApplicationCore.EntityModel.TypedLists
 			var fkFields = from IFieldElementCore fkField in this.RepresentedRelationship.GetFkFieldsFromFkSide() 
 						   select fkField;
 			// Mirror of GetRelationshipFieldsFromStartEntityAlias: for the same flags the two
-			// methods always return opposite sides, and here the PK fields are returned when the
+			// methods always return opposite sides, and here the FK fields are returned when the
 			// flags are equal.
 			if(this.StartVertexIsRelationshipStartVertex)
 			{
-				return this.RepresentedRelationship.StartEntityIsPkSide ? pkFields : fkFields;
+				return this.RepresentedRelationship.StartEntityIsPkSide ? fkFields : pkFields;
 			}
 			else
 			{
 				// opposite
-				return this.RepresentedRelationship.StartEntityIsPkSide ? fkFields : pkFields;
+				return this.RepresentedRelationship.StartEntityIsPkSide ? pkFields : fkFields;
 			}
 		}
 
