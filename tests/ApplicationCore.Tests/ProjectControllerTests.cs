@@ -34,6 +34,15 @@ namespace SD.EldeRia.Pro.ApplicationCore.Tests
 				project.AddEmptyMetaAndMappingDataStore(driver);
 				project.AutoMapUnmappedEntitiesToTargets(null);
 				project.AddEntitiesToModelView("SalesView", new[] { customer });
+				// moving a placed entity, or collapsing it, marks the project as changed
+				var view = project.ModelViews.Single();
+				view.UpdateStoredEntityGlyphState(customer, 10, 20, false);
+				foreach(var collapsed in new[] { false, true })
+				{
+					project.IsChanged = false;
+					view.UpdateStoredEntityGlyphState(customer, 30, 40, collapsed);
+					Assert.True(project.IsChanged);
+				}
 				project.RemoveModelView(project.ModelViews.Single());
 				var table = (DBTable)project.GetGroupableModelElementMapping(customer, driver.DBDriverID).MappedTarget;
 				Assert.Equal(new[] { "HomeStreet", "Id" }, table.Fields.Select(f => f.FieldName).OrderBy(n => n));

@@ -153,9 +153,9 @@ namespace SD.EldeRia.Pro.ApplicationCore.EntityModel.ModelViews
             bool changed=false;
 		    if(coordinates==null)
 		    {
-		        // Only a first placement counts as a change: placing a new entity at (10, 20)
-		        // raises LayoutCoordinates, while moving it later to (30, 40) just rewrites the
-		        // existing pair and raises nothing.
+		        // A first placement, a move and a changed collapse flag count as a change: placing
+		        // a new entity at (10, 20) raises LayoutCoordinates, and so does moving it later to
+		        // (30, 40); storing the same state again raises nothing.
 		        coordinates = new Pair<float, float>(x, y);
 		        _coordinatesPerEntityDefinition.Add(entity, coordinates);
                 changed=true;
@@ -164,10 +164,11 @@ namespace SD.EldeRia.Pro.ApplicationCore.EntityModel.ModelViews
 		    {
 		        // The pair is updated in place, so a Pair previously handed out by
 		        // GetStoredCoordinates or CoordinatesPerEntityDefinition shows the new position.
+		        changed = (coordinates.Value1 != x) || (coordinates.Value2 != y);
 		        coordinates.Value1 = x;
 		        coordinates.Value2 = y;
 		    }
-		    // The collapse flag is stored on every call but never raises a change event by itself.
+		    changed |= (GetCollapsedState(entity) != collapsed);
 		    _collapseStatePerEntityDefinition[entity] = collapsed;
             if(changed)
             {
