@@ -161,7 +161,7 @@ namespace SD.EldeRia.Pro.ApplicationCore.Extensibility
 					{
 						continue;
 					}
-					if(importableConstraint.FieldPairs.Any() && _importToRealDBTable.ContainsKey(importableConstraint.AppliedToTable))
+					if(importableConstraint.FieldPairs.Any() && _importToNewlyCreatedTable.ContainsKey(importableConstraint.AppliedToTable))
 					{
 						// check if we have to import the constraint: check if the table of the pk side is imported
 						ImportableDBTable parent = importableConstraint.FieldPairs.First().Value1.Parent as ImportableDBTable;

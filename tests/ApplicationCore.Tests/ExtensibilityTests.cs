@@ -73,6 +73,8 @@ namespace SD.EldeRia.Pro.ApplicationCore.Tests
 			offered.Take(2).ToList().ForEach(e => e.ImportElement = true);
 			var dataToImport = importer.GetSecondLevelInfo(offered.Where(e => e.ImportElement).ToList());
 			importer.Reset();
+			var driverId = TestHelper.PostgreSqlDriver().DBDriverID;
+			AddTablesWithAForeignKey(dataToImport, driverId);
 
 			var project = new Project();
 			project.AddNewValueType("Sales", "Address");
@@ -85,6 +87,36 @@ namespace SD.EldeRia.Pro.ApplicationCore.Tests
 			var relationship = Assert.IsType<NormalRelationshipEdge>(Assert.Single(project.EntityModel.Edges));
 			Assert.Same(customer, relationship.EntityPkSide);
 			Assert.Equal("CustomerId", relationship.GetFkFieldsAsStringFromFkSide(false));
+			// imported again: the tables exist now and keep their one foreign key constraint
+			project.ImportData(dataToImport, coreState.CurrentPreferences);
+			var orderTable = (DBTable)project.GetGroupableModelElementMapping(project.EntityModel.Vertices.Single(e => e.Name == "Order"), driverId).MappedTarget;
+			Assert.Single(orderTable.ForeignKeyConstraints);
+		}
+
+
+		/// <summary>
+		/// Adds the tables customer and order, the foreign key constraint order.customer_id - customer.id and the mappings of the entities Customer and
+		/// Order onto those tables to the data specified.
+		/// </summary>
+		private static void AddTablesWithAForeignKey(ImportableData data, string driverId)
+		{
+			var dbData = new ImportableDBData { DriverID = driverId };
+			var mappingData = new ImportableMappingData { DriverID = driverId };
+			var tables = data.Entities.ToDictionary(e => e.Name, e => new ImportableDBTable { Name = e.Name.ToLowerInvariant(), Schema = "public", Catalog = "shop" });
+			foreach(var entity in data.Entities)
+			{
+				var table = tables[entity.Name];
+				table.Fields.Add(new ImportableDBField { FieldName = "id", Parent = table, IsPrimaryKey = true, OrdinalPosition = 1, DbTypeAsString = "integer", DbTypeAsNETType = typeof(int) });
+				dbData.Tables.Add(table);
+				mappingData.EntityMappings.Add(new ImportableGroupableModelElementMapping<ImportableEntity> { MappedElement = entity, MappedTarget = table });
+			}
+			var customerId = new ImportableDBField { FieldName = "customer_id", Parent = tables["Order"], OrdinalPosition = 2, DbTypeAsString = "integer", DbTypeAsNETType = typeof(int) };
+			tables["Order"].Fields.Add(customerId);
+			var constraint = new ImportableDBForeignKeyConstraint { Name = "fk_order_customer", AppliedToTable = tables["Order"] };
+			constraint.FieldPairs.Add(new Pair<ImportableDBField, ImportableDBField>(tables["Customer"].Fields[0], customerId));
+			dbData.ForeignKeyConstraints.Add(constraint);
+			data.DBData.Add(dbData);
+			data.MappingData.Add(mappingData);
 		}
 
 
