@@ -238,8 +238,8 @@ namespace SD.EldeRia.Pro.ApplicationCore.MetaData
 						if(value!=null)
 						{
 							allTypedViewsWithRTTargetMappings.Add(tv, value);
+							returnElementsToMigrateTvfCalls.Add(tv);
 						}
-						returnElementsToMigrateTvfCalls.Add(tv);
 					}
 				}
 				AddElementLogNodesToParent(returnElementsToMigrateTvfCalls, tvfCallNode, "Table Valued Function call return element");

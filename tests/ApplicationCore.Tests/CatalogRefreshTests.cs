@@ -23,9 +23,12 @@ namespace SD.EldeRia.Pro.ApplicationCore.Tests
 			var schema = project.MetaData.GetMetaDataForDriverID(driver.DBDriverID).PopulatedCatalogs[0].FindSchemaByName("public");
 			schema.FindTableByName("customer").FindFieldByName("name").CustomProperties["Caption"] = "Name";
 			var function = new DBTableValuedFunction(schema, "top_customers") { Resultset = new DBStoredProcedureResultset("Resultset") };
+			function.Resultset.Fields.Add(new DBViewField("id", driver.GetCompatibleDBTypeDefinitionsForNetType(typeof(int), 0, 0, 0)[0], string.Empty));
 			schema.TableValuedFunctions.Add(function);
 			project.CreateNewTvfCallDefinitionsFromRawDefinitions(
 					project.CreateRawElementDefinitionsFromTargets(new List<IProjectElementMapTargetElement> { function }, true, ProjectElementType.TvfCall));
+			// the call's typed view has no mapping of its own
+			project.MappingData.MappingDataPerDriverID.FindFirstByKey(driver.DBDriverID).RemoveTypedViewMapping(project.TypedViews.Single(), true);
 			var newCatalog = CreateCatalog(driver, "customer", "id", "name", "email");
 			newCatalog.FindSchemaByName("public").FindTableByName("customer").FindFieldByName("name").CustomProperties["Caption"] = "Full name";
 			var preferences = new UserConfiguration { UpdateCustomPropertiesAfterRefresh = true };
